@@ -1,0 +1,59 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using System.Xml.Serialization;
+using System.IO.IsolatedStorage;
+using System.Windows.Browser;
+using VideoPlayer;
+using Telerik.Windows.Controls;
+
+namespace GradFlash
+{
+	public partial class Answer : ChildWindow
+	{
+        /// <summary>
+        /// Rating chosen by the learner: -1 wrong, 0 correct on the right/wrong buttons; 1 to 4 for
+        /// Fail, OK, Good and Excellent on the graded scale.
+        /// </summary>
+        public int GetAnswer { get; set; }
+        
+        private void WrongButton_Click(object sender, RoutedEventArgs e)
+        {
+            GetAnswer = -1;
+            // Setting DialogResult closes the window, so GetAnswer must be assigned before it for
+            // the caller to read the rating.
+            DialogResult = true;
+        }
+        
+        private void CorrectButton_Click(object sender, RoutedEventArgs e)
+        {
+            GetAnswer = 0;
+            DialogResult = true;
+        }
+
+        private void FailButton_Click(object sender, RoutedEventArgs e)
+        {
+            GetAnswer = 1;
+            DialogResult = true;
+        }
+
+        private void OKButton_Click(object sender, RoutedEventArgs e)
+        {
+            GetAnswer = 2;
+            DialogResult = true;
+        }
+
+        private void GoodButton_Click(object sender, RoutedEventArgs e)
+        {
+            GetAnswer = 3;
+            DialogResult = true;
+        }
+
+        private void ExcellentButton_Click(object sender, RoutedEventArgs e)
+        {
+            GetAnswer = 4;
+            DialogResult = true;
+        }
+	}
+}

@@ -1,0 +1,19 @@
+#pragma warning disable 1591
+
+#pragma warning restore 1591
+namespace GradFlash {
+    public class RibbonGroupCards : System.Windows.Controls.UserControl {
+        internal System.Windows.Controls.Grid LayoutRoot;
+        private bool _contentLoaded;
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            global::System.Windows.Application.LoadComponent(this, new System.Uri("/GradFlashV1_1;component/RibbonGroupCards.xaml", System.UriKind.Relative));
+            LayoutRoot = ((System.Windows.Controls.Grid)(this.FindName("LayoutRoot")));
+        }
+    }
+}
