@@ -17,6 +17,21 @@ namespace GradFlash
         /// Fail, OK, Good and Excellent on the graded scale.
         /// </summary>
         public int GetAnswer { get; set; }
+
+        /// <summary>
+        /// Asks how the card went: Correct and Wrong in normal play (playMode true), Fail, OK,
+        /// Good and Excellent in spaced review.
+        /// </summary>
+        public Answer(bool playMode)
+        {
+            InitializeComponent();
+            // No rating yet: a prompt closed without one matches none of the caller's cases.
+            GetAnswer = int.MinValue;
+            StandardButtons.Visibility = playMode ? Visibility.Visible : Visibility.Collapsed;
+            SpacedButtons.Visibility = playMode ? Visibility.Collapsed : Visibility.Visible;
+            Title = "Answer";
+            txtQuestion.Text = playMode ? "Did you know the answer?" : "How well did you know the answer?";
+        }
         
         private void WrongButton_Click(object sender, RoutedEventArgs e)
         {

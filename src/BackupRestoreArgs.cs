@@ -9,5 +9,11 @@ namespace GradFlash
     {
         public readonly int Type;
         public readonly bool Success;
+
+        public BackupRestoreArgs(int type, bool success)
+        {
+            Type = type;
+            Success = success;
+        }
     }
 }

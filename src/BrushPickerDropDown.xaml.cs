@@ -25,6 +25,11 @@ namespace GradFlash
         public event EventHandler DropDownOpened;
         public event EventHandler DropDownClosed;
 
+        public BrushPickerDropDown()
+        {
+            DefaultStyleKey = typeof(BrushPickerDropDown);
+        }
+
         public Brush SelectedBrush
         {
             get { return GetValue(SelectedBrushProperty) as Brush; }
@@ -244,6 +249,11 @@ namespace GradFlash
     public partial class SelectedBrushEventArgs : EventArgs
     {
         public readonly Brush SelectedBrush;
+
+        public SelectedBrushEventArgs(Brush selectedBrush)
+        {
+            SelectedBrush = selectedBrush;
+        }
     }
 
 }

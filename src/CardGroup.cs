@@ -20,6 +20,19 @@ namespace GradFlash
        private ReadOnlyObservableCollection<CardSet> _readOnlyCardSets;
 
        /// <summary>
+       /// Wraps a group element; the name is read from it without marking the group dirty.
+       /// </summary>
+       public CardGroup(XElement element)
+       {
+           _cardSets = new ObservableCollection<CardSet>();
+           _readOnlyCardSets = new ReadOnlyObservableCollection<CardSet>(_cardSets);
+           StorageElement = element;
+           Name = (string)element.Attribute(h.av.arg(12606));
+           IsDirty = false;
+           PropertyChanged += CardGroup_PropertyChanged;
+       }
+
+       /// <summary>
        /// Handles the PropertyChanged event of the CardGroup control.
        /// </summary>
        /// <param name="sender">The source of the event.</param>
@@ -46,8 +59,6 @@ private void CardGroup_PropertyChanged(object sender, PropertyChangedEventArgs e
                    ModifiedItemsContainer.Items.Remove(this);
                }
 
-               // This enumerates _readOnlyCardSets, which is null until CardSets has been read
-               // once.
                foreach (var cardSet in _readOnlyCardSets)
                {
                    cardSet.IsDirty = false;

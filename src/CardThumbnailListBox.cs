@@ -8,6 +8,11 @@ namespace GradFlash
 {
     public class CardThumbnailListBox : ListBox
     {
+        public CardThumbnailListBox()
+        {
+            DefaultStyleKey = typeof(CardThumbnailListBox);
+        }
+
         /// <summary>
         /// Default thumbnail height is 127 pixels when no value is set.
         /// </summary>

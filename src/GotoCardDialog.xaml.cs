@@ -7,6 +7,12 @@ namespace GradFlash
 {
     public partial class GotoCardDialog : ChildWindow
     {
+        public GotoCardDialog()
+        {
+            InitializeComponent();
+            Title = "Go to card";
+        }
+
         /// <summary>
         /// Enter and Escape act like OK and Cancel, so the number can be typed and confirmed
         /// without the mouse.

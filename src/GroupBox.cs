@@ -10,6 +10,12 @@ namespace GradFlash
         private RectangleGeometry _gapRegion;
         private ContentControl _headerPresenter;
 
+        public GroupBox()
+        {
+            DefaultStyleKey = typeof(GroupBox);
+            SizeChanged += GroupBox_SizeChanged;
+        }
+
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", 
                                                                                                typeof(object), 
                                                                                                typeof(GroupBox), 

@@ -11,6 +11,11 @@ namespace GradFlash
     {
         private Image PART_image = null;
 
+        public HeaderedImageControl()
+        {
+            DefaultStyleKey = typeof(HeaderedImageControl);
+        }
+
         public static readonly DependencyProperty ImageSourceProperty =
             DependencyProperty.Register(
                 "ImageSource",

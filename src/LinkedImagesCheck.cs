@@ -5,6 +5,12 @@ namespace GradFlash
 {
     public partial class LinkedImagesCheck : ChildWindow
     {
+        public LinkedImagesCheck()
+        {
+            InitializeComponent();
+            chkCheckLinkedImages.IsChecked = Settings.Instance.CheckLinkedImages;
+        }
+
         /// <summary>
         /// Shows the dialog only when the user still wants to be asked and at least one linked
         /// image is unloaded; otherwise nothing opens.

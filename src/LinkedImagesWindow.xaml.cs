@@ -37,6 +37,30 @@ namespace GradFlash
         int totalAssetsToRemove;
         bool isRemoveInProgress;
 
+        /// <summary>
+        /// What a report from the loading worker tells the window.
+        /// </summary>
+        enum Progress
+        {
+            AssetProgressChanged,
+            TotalProgressChanged,
+            AssetDownloadCompleted,
+            AssetSpaceRequested
+        }
+
+        public LinkedImagesWindow() {
+            InitializeComponent();
+            storage = new StorageSystem();
+            assetsToDownload = new List<XElement>();
+            assetsToRemove = new List<XElement>();
+            downloader = new WebClient();
+            loadLinkedImagesBackgroundWorker = new BackgroundWorker();
+            InitializeLoadLinkedImagesBackgroundWorker();
+            unloadLinkedImagesBackgroundWorker = new BackgroundWorker();
+            InitializeUnloadLinkedImagesBackgroundWorker();
+            Closing += ChildWindow_Closing;
+        }
+
         // Stop all pending work when the window is closing.
         void ChildWindow_Closing(object sender, CancelEventArgs e) {
             if (downloader.IsBusy) {
@@ -150,10 +174,10 @@ namespace GradFlash
             LoaderProgressBar2.IsIndeterminate = false;
 
             // Display message of download results on the progress log
-            if (assetsDownloadStatus > 0)
+            if (assetsDownloadStatus < totalAssetsDownloaded)
             {
-                this.ProgressMessage.Text += "\nSome assets could not be loaded.";
-                this.ProgressMessage.Text += "\nCompleted downloading " + assetsDownloadStatus.ToString() +
+                if (assetsDownloadStatus > 0) this.ProgressMessage.Text += "\nSome assets could not be loaded.";
+                this.ProgressMessage.Text += "\nCompleted downloading " + (totalAssetsDownloaded - assetsDownloadStatus).ToString() +
                     " of " + totalAssetsToDownload.ToString() + " assets.";
             }
             else

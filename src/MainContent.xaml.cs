@@ -963,6 +963,12 @@ namespace GradFlash
             AssetSelectedAsBackground(DesignerBack, element);
         }
 
+        private void Designer_SelectedElementChanged(object sender, EventArgs e)
+        {
+            CardFaceDesigner designer = (CardFaceDesigner)sender;
+            AssetSelectedAsBackground(designer, designer.SelectedElement);
+        }
+
         private void AssetSelectedAsBackground(CardFaceDesigner designer, FrameworkElement element)
         {
             DesignerSelectionChanged(designer);
@@ -1055,7 +1061,7 @@ namespace GradFlash
         {
             // Add element to designer.
             if (designer == null)
-                designer = _cardFaceDesigner;
+                designer = _cardFaceDesigner ?? DesignerFront;
 
             designer.Add(childVisual);
 
@@ -1293,10 +1299,28 @@ namespace GradFlash
 
         private void ButtonBold_Checked(object sender, RoutedEventArgs e)
         {
+            if (_cardFaceDesigner != null)
+            {
+                RichTextBox rtb = _cardFaceDesigner.SelectedElement as RichTextBox;
+                if (rtb != null)
+                {
+                    rtb.Selection.ApplyPropertyValue(Inline.FontWeightProperty, FontWeights.Bold);
+                    rtb.Focus();
+                }
+            }
         }
 
         private void ButtonUnderLine_Checked(object sender, RoutedEventArgs e)
         {
+            if (_cardFaceDesigner != null)
+            {
+                RichTextBox rtb = _cardFaceDesigner.SelectedElement as RichTextBox;
+                if (rtb != null)
+                {
+                    rtb.Selection.ApplyPropertyValue(Inline.TextDecorationsProperty, TextDecorations.Underline);
+                    rtb.Focus();
+                }
+            }
         }
 
         #endregion

@@ -26,7 +26,25 @@ namespace GradFlash
 
         MediaPlayer()
         {
+            Unloaded += MediaPlayer_Unloaded;
+        }
 
+        /// <summary>
+        /// Plays a file kept in storage under the given id.
+        /// </summary>
+        public MediaPlayer(string id) : this()
+        {
+            _source = id;
+            Content = MediaElement_MediaFailed(_source);
+        }
+
+        /// <summary>
+        /// Plays the media at the given address.
+        /// </summary>
+        public MediaPlayer(Uri uri) : this()
+        {
+            _source = uri;
+            Content = MediaElement_MediaFailed(_source);
         }
 
         /// <summary>

@@ -10,6 +10,11 @@ namespace GradFlash
 {
     public partial class MediaPlayerPlaceholder : UserControl
     {
+        public MediaPlayerPlaceholder()
+        {
+            InitializeComponent();
+        }
+
         public Uri Source { get; set; }
 
         private void PlayIcon_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)

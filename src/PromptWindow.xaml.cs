@@ -5,6 +5,11 @@ namespace GradFlash
 {
 	public partial class PromptWindow : ChildWindow
 	{
+		public PromptWindow()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Keeps the caption from the markup when no question text is set.
 		/// </summary>

@@ -21,6 +21,11 @@ namespace GradFlash
         private Button buttonCut;
         private Button buttonPaste;
 
+        public RTBContextMenu(RichTextBox selection)
+        {
+            this.selection = selection;
+        }
+
         /// <summary>
         /// Builds the menu from the application-wide "DefaultTemplate" resource. The template must
         /// contain buttons named cutbutton, copybutton and pastebutton, or the casts and handler

@@ -6,6 +6,11 @@ namespace GradFlash
 {
     public class ScaleControl : ContentControl
     {
+        public ScaleControl()
+        {
+            Loaded += ControlLoaded;
+        }
+
         private void ControlLoaded(object sender, RoutedEventArgs e)
         {
             DependencyObject parent = this as DependencyObject;

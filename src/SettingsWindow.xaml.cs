@@ -7,6 +7,11 @@ namespace GradFlash
 {
 	public partial class SettingsWindow : ChildWindow
 	{
+		public SettingsWindow()
+		{
+			InitializeComponent();
+			initState();
+		}
 		
 		/// <summary>
 		/// Copies the current settings into the controls; also called after a reset so the dialog

@@ -171,6 +171,13 @@ namespace GradFlash
 
 		private void TreeViewStorage_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
 		{
+			var oldItem = e.OldValue as EditingBase;
+			if (oldItem != null)
+				oldItem.IsSelected = false;
+
+			var newItem = e.NewValue as EditingBase;
+			if (newItem != null)
+				newItem.IsSelected = true;
 		}
 
 		public void RaiseSelectedCardSetChanged(CardSet cardSet, bool selectFirstCard)

@@ -9,6 +9,11 @@ namespace GradFlash
 {
     public partial class TestPage : UserControl
     {
+        public TestPage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// These handlers are attached by name from TestPage.xaml, so renaming one requires the
         /// matching XAML attribute to change too.
@@ -38,7 +43,7 @@ namespace GradFlash
         /// </summary>
         private void ResizeWindowFromBottom(object sender, MouseButtonEventArgs e)
         {
-           
+            Application.Current.MainWindow.DragResize(WindowResizeEdge.BottomRight);
         }
     }
 }

@@ -1,0 +1,17 @@
+#pragma warning disable 1591
+
+#pragma warning restore 1591
+namespace GradFlash {
+    public partial class App : System.Windows.Application {
+        private bool _contentLoaded;
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            global::System.Windows.Application.LoadComponent(this, new System.Uri("/GradFlashV1_1;component/App.xaml", System.UriKind.Relative));
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace GradFlash
+{
+    /// <summary>
+    /// The colour list of BrushPickerDropDown's template (part ColorChoices).
+    /// </summary>
+    public class ComboBoxEx : ComboBox
+    {
+    }
+}

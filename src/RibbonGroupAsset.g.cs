@@ -1,0 +1,21 @@
+#pragma warning disable 1591
+
+#pragma warning restore 1591
+namespace GradFlash {
+    public partial class RibbonGroupAsset : System.Windows.Controls.UserControl {
+        internal GradFlash.GroupBox LayoutRoot;
+        internal System.Windows.Controls.Button BtnRemoveAsset;
+        private bool _contentLoaded;
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            global::System.Windows.Application.LoadComponent(this, new System.Uri("/GradFlashV1_1;component/RibbonGroupAsset.xaml", System.UriKind.Relative));
+            LayoutRoot = ((GradFlash.GroupBox)(this.FindName("LayoutRoot")));
+            BtnRemoveAsset = ((System.Windows.Controls.Button)(this.FindName("BtnRemoveAsset")));
+        }
+    }
+}

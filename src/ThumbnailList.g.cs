@@ -1,0 +1,21 @@
+#pragma warning disable 1591
+
+#pragma warning restore 1591
+namespace GradFlash {
+    public partial class ThumbnailList : System.Windows.Controls.UserControl {
+        internal System.Windows.Controls.Grid LayoutRoot;
+        internal GradFlash.CardThumbnailListBox ListBoxCardThumbnails;
+        private bool _contentLoaded;
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            global::System.Windows.Application.LoadComponent(this, new System.Uri("/GradFlashV1_1;component/ThumbnailList.xaml", System.UriKind.Relative));
+            LayoutRoot = ((System.Windows.Controls.Grid)(this.FindName("LayoutRoot")));
+            ListBoxCardThumbnails = ((GradFlash.CardThumbnailListBox)(this.FindName("ListBoxCardThumbnails")));
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace GradFlash
+{
+    public partial class TitleBar : UserControl
+    {
+        public TitleBar()
+        {
+            InitializeComponent();
+        }
+    }
+}
