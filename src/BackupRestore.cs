@@ -1,24 +1,20 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Xml.Linq;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Restore points (copies of the data document kept in the store) and backup files (the
-    /// document and the Media files in one zip file). The window shows the outcome; Done reports
-    /// it with its type: 1 backup, 2 restore, 3 delete, 4 export, 5 import.
-    /// </summary>
+    /// <summary>Restore points (copies of the data document) and backup files (a zip of it and Media/).
+    /// The window shows the outcome; Done reports it: type 1 backup, 2 restore, 3 delete, 4 export, 5 import.</summary>
     public class BackupRestore : ChildWindow
     {
-        const string BackupFileFilter = "GradFlash backup (*.gfbackup)|*.gfbackup|All files (*.*)|*.*";
+        const string Filter = "GradFlash backup (*.gfbackup)|*.gfbackup|All files (*.*)|*.*", NoBackup = "The file is not a GradFlash backup.";
 
-        readonly TextBlock _message;
+        readonly TextBlock _message = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 10) };
+        readonly StorageSystem _storage = new StorageSystem();
         Action _pendingWork;
 
         public event EventHandler<BackupRestoreArgs> Done;
@@ -26,247 +22,143 @@ namespace GradFlash
         public BackupRestore()
         {
             Title = "Backup and Restore";
-
-            var panel = new StackPanel { Margin = new Thickness(10) };
-            _message = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 10) };
-            panel.Children.Add(_message);
             var okButton = new Button { Content = "OK", Width = 75, HorizontalAlignment = HorizontalAlignment.Right };
             okButton.Click += (sender, e) => DialogResult = true;
-            panel.Children.Add(okButton);
-            Content = panel;
-
-            // A restore or delete is asked for first and runs once the window is shown.
-            Loaded += BackupRestore_Loaded;
+            Content = new StackPanel { Margin = new Thickness(10), Children = { _message, okButton } };
+            // A restore or delete runs once the window is shown.
+            Loaded += (sender, e) =>
+            {
+                var work = _pendingWork;
+                _pendingWork = null;
+                work?.Invoke();
+            };
         }
 
-        void BackupRestore_Loaded(object sender, RoutedEventArgs e)
-        {
-            var work = _pendingWork;
-            _pendingWork = null;
-            if (work != null)
-                work();
-        }
-
-        /// <summary>
-        /// Makes a restore point of the saved document, named by the time now.
-        /// </summary>
+        /// <summary>Makes a restore point of the saved document, named by the time now.</summary>
         public bool Backup()
         {
-            bool success;
             var time = DateTime.Now;
-            try
+            return Report(1, Try("The restore point could not be created: ", () =>
             {
-                var storage = new StorageSystem();
                 Storage.EnsureDataFile();
-                storage.CreateDirectory(Storage.RestorePointDirectory);
+                _storage.CreateDirectory(Storage.RestorePointDirectory);
                 // Two points made within one tick get distinct times.
-                while (storage.FileExists(Storage.RestorePointPath(time)))
+                while (_storage.FileExists(Storage.RestorePointPath(time)))
                     time = time.AddTicks(1);
-                using (var source = storage.OpenFileForReading(Storage.DataFileName))
-                using (var target = storage.OpenFileForWriting(Storage.RestorePointPath(time)))
-                    StorageSystem.CopyStreams(source, target);
-                _message.Text = "Restore point created: " + time.ToString();
-                success = true;
-            }
-            catch (Exception ex)
-            {
-                _message.Text = "The restore point could not be created: " + ex.Message;
-                success = false;
-            }
-            RaiseDone(1, success);
-            return success;
+                Copy(_storage.OpenFileForReading(Storage.DataFileName), Storage.RestorePointPath(time));
+                return "Restore point created: " + time;
+            }));
         }
 
-        /// <summary>
-        /// Checks that the restore point exists; it replaces the data document once the window is
-        /// shown.
-        /// </summary>
-        public bool Restore(DateTime? point)
+        public bool Restore(DateTime? point) => Later(point, 2, "The restore point could not be restored: ", time =>
         {
-            if (!RestorePointExists(point))
-                return false;
-            DateTime time = point.Value;
-            _pendingWork = () =>
-            {
-                bool success;
-                try
-                {
-                    var storage = new StorageSystem();
-                    // The point must be a data document before it replaces the current one.
-                    XDocument document;
-                    using (var source = storage.OpenFileForReading(Storage.RestorePointPath(time)))
-                        document = XDocument.Load(source);
-                    if (!Storage.IsDataDocument(document))
-                        throw new InvalidDataException("The restore point holds no card data.");
-                    using (var target = storage.OpenFileForWriting(Storage.DataFileName))
-                        document.Save(target);
-                    Storage.Forget();
-                    _message.Text = "Restored the cards as they were at " + time.ToString() + ".";
-                    success = true;
-                }
-                catch (Exception ex)
-                {
-                    _message.Text = "The restore point could not be restored: " + ex.Message;
-                    success = false;
-                }
-                RaiseDone(2, success);
-            };
-            return true;
-        }
+            Storage.Replace(Storage.ReadDataDocument(_storage.OpenFileForReading(Storage.RestorePointPath(time)), "The restore point holds no card data."));
+            return "Restored the cards as they were at " + time + ".";
+        });
 
-        /// <summary>
-        /// Checks that the restore point exists; it is deleted once the window is shown.
-        /// </summary>
-        public bool Delete(DateTime? point)
+        public bool Delete(DateTime? point) => Later(point, 3, "The restore point could not be deleted: ", time =>
         {
-            if (!RestorePointExists(point))
-                return false;
-            DateTime time = point.Value;
-            _pendingWork = () =>
-            {
-                bool success;
-                try
-                {
-                    new StorageSystem().DeleteFile(Storage.RestorePointPath(time));
-                    _message.Text = "Deleted the restore point of " + time.ToString() + ".";
-                    success = true;
-                }
-                catch (Exception ex)
-                {
-                    _message.Text = "The restore point could not be deleted: " + ex.Message;
-                    success = false;
-                }
-                RaiseDone(3, success);
-            };
-            return true;
-        }
+            _storage.DeleteFile(Storage.RestorePointPath(time));
+            return "Deleted the restore point of " + time + ".";
+        });
 
-        /// <summary>
-        /// Writes the saved document and the Media files into a backup file the user chooses, and
-        /// shows the outcome.
-        /// </summary>
         public void ExportIsolatedStorage()
         {
-            var dialog = new SaveFileDialog { Filter = BackupFileFilter };
+            var dialog = new SaveFileDialog { Filter = Filter };
             if (dialog.ShowDialog() != true)
                 return;
-
-            bool success;
-            try
+            bool success = Try("The backup file could not be written: ", () =>
             {
-                var storage = new StorageSystem();
                 Storage.EnsureDataFile();
                 using (var file = dialog.OpenFile())
                 using (var zip = new ZipArchive(file, ZipArchiveMode.Create))
                 {
-                    AddEntry(zip, Storage.DataFileName, storage, Storage.DataFileName);
-                    foreach (var name in storage.GetFileNames(Storage.MediaDirectory))
-                        AddEntry(zip, Storage.MediaPath(name), storage, Storage.MediaPath(name));
+                    foreach (var path in _storage.GetFileNames(Storage.MediaDirectory).Select(Storage.MediaPath).Prepend(Storage.DataFileName))
+                    {
+                        var entry = zip.CreateEntry(path);
+                        using (var source = _storage.OpenFileForReading(path))
+                        using (var target = entry.Open())
+                            StorageSystem.CopyStreams(source, target);
+                    }
                 }
-                _message.Text = "The cards and their media were saved to the backup file.";
-                success = true;
-            }
-            catch (Exception ex)
-            {
-                _message.Text = "The backup file could not be written: " + ex.Message;
-                success = false;
-            }
-            RaiseDone(4, success);
+                return "The cards and their media were saved to the backup file.";
+            });
             Show();
+            Report(4, success);
         }
 
-        /// <summary>
-        /// Reads a backup file the user chooses back into the store: its document replaces the data
-        /// document and its Media files are stored. A file that is no backup changes nothing.
-        /// </summary>
+        /// <summary>Reads a backup file the user chooses into the store; a file that is no backup changes nothing.</summary>
         public void ImportIsolatedStorage()
         {
-            var dialog = new OpenFileDialog { Filter = BackupFileFilter, Multiselect = false };
+            var dialog = new OpenFileDialog { Filter = Filter, Multiselect = false };
             if (dialog.ShowDialog() != true)
             {
-                RaiseDone(5, false);
+                Report(5, false);
                 return;
             }
-
-            bool success;
-            try
+            bool success = Try("The backup file could not be restored: ", () =>
             {
                 using (var file = dialog.File.OpenRead())
                 using (var zip = new ZipArchive(file, ZipArchiveMode.Read))
                 {
                     // Everything is checked before anything in the store changes.
-                    var dataEntry = zip.GetEntry(Storage.DataFileName);
-                    if (dataEntry == null)
-                        throw new InvalidDataException("The file is not a GradFlash backup.");
-                    XDocument document;
-                    using (var source = dataEntry.Open())
-                        document = XDocument.Load(source);
-                    if (!Storage.IsDataDocument(document))
-                        throw new InvalidDataException("The file is not a GradFlash backup.");
-                    var mediaEntries = new List<ZipArchiveEntry>();
-                    foreach (var entry in zip.Entries)
-                    {
-                        string name = MediaEntryName(entry.FullName);
-                        if (name != null)
-                            mediaEntries.Add(entry);
-                    }
-
-                    var storage = new StorageSystem();
-                    if (!storage.RequestFreeSpace(mediaEntries.Sum(entry => entry.Length) + dataEntry.Length))
+                    var data = zip.GetEntry(Storage.DataFileName) ?? throw new InvalidDataException(NoBackup);
+                    var document = Storage.ReadDataDocument(data.Open(), NoBackup);
+                    var media = zip.Entries.Where(entry => MediaEntryName(entry) != null).ToList();
+                    if (!_storage.RequestFreeSpace(media.Sum(entry => entry.Length) + data.Length))
                         throw new IOException("There is not enough room in the store.");
-                    storage.CreateDirectory(Storage.MediaDirectory);
-                    foreach (var entry in mediaEntries)
-                    {
-                        using (var source = entry.Open())
-                        using (var target = storage.OpenFileForWriting(Storage.MediaPath(MediaEntryName(entry.FullName))))
-                            StorageSystem.CopyStreams(source, target);
-                    }
-                    using (var target = storage.OpenFileForWriting(Storage.DataFileName))
-                        document.Save(target);
-                    Storage.Forget();
+                    _storage.CreateDirectory(Storage.MediaDirectory);
+                    foreach (var entry in media)
+                        Copy(entry.Open(), Storage.MediaPath(MediaEntryName(entry)));
+                    Storage.Replace(document);
                 }
-                _message.Text = "The cards and their media were restored from the backup file.";
-                success = true;
+                return "The cards and their media were restored from the backup file.";
+            });
+            Show();
+            Report(5, success);
+        }
+
+        bool Later(DateTime? point, int type, string failure, Func<DateTime, string> work)
+        {
+            if (!point.HasValue || !_storage.FileExists(Storage.RestorePointPath(point.Value)))
+                return false;
+            _pendingWork = () => Report(type, Try(failure, () => work(point.Value)));
+            return true;
+        }
+
+        /// <summary>Shows the text the work returns, or the failure and the error.</summary>
+        bool Try(string failure, Func<string> work)
+        {
+            try
+            {
+                _message.Text = work();
+                return true;
             }
             catch (Exception ex)
             {
-                _message.Text = "The backup file could not be restored: " + ex.Message;
-                success = false;
+                _message.Text = failure + ex.Message;
+                return false;
             }
-            Show();
-            RaiseDone(5, success);
         }
 
-        static void AddEntry(ZipArchive zip, string entryName, StorageSystem storage, string path)
+        bool Report(int type, bool success)
         {
-            var entry = zip.CreateEntry(entryName);
-            using (var source = storage.OpenFileForReading(path))
-            using (var target = entry.Open())
+            Done?.Invoke(this, new BackupRestoreArgs(type, success));
+            return success;
+        }
+
+        void Copy(Stream source, string path)
+        {
+            using (source)
+            using (var target = _storage.OpenFileForWriting(path))
                 StorageSystem.CopyStreams(source, target);
         }
 
-        /// <summary>
-        /// The file name of a Media entry of a backup file; null for any other entry.
-        /// </summary>
-        static string MediaEntryName(string entryName)
+        /// <summary>The file name of a Media entry; null for any other entry.</summary>
+        static string MediaEntryName(ZipArchiveEntry entry)
         {
-            string prefix = Storage.MediaDirectory + "/";
-            if (!entryName.StartsWith(prefix, StringComparison.Ordinal))
-                return null;
-            string name = entryName.Substring(prefix.Length);
-            return Storage.IsFileName(name) ? name : null;
-        }
-
-        static bool RestorePointExists(DateTime? point)
-        {
-            return point.HasValue && new StorageSystem().FileExists(Storage.RestorePointPath(point.Value));
-        }
-
-        void RaiseDone(int type, bool success)
-        {
-            var handler = Done;
-            if (handler != null)
-                handler(this, new BackupRestoreArgs(type, success));
+            string prefix = Storage.MediaDirectory + "/", name = entry.FullName;
+            return name.StartsWith(prefix, StringComparison.Ordinal) && Storage.IsFileName(name = name.Substring(prefix.Length)) ? name : null;
         }
     }
 }

@@ -1,214 +1,61 @@
 using System;
-using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
+using static System.Globalization.CultureInfo;
+using static System.Globalization.NumberStyles;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Flash card: a front and a back face, and the scores of normal play (Status) and of spaced
-    /// review (EF, IV, Iteration, LastViewed, NextView), kept as attributes of its element.
-    /// </summary>
+    /// <summary>Flash card: two faces, and the scores of normal play and spaced review as attributes.</summary>
     public class Card : EditingBase, ISerialization
     {
-        internal const string ElementName = "Card";
-        internal const string FaceElementName = "Root";
-
-        const string NewStatus = "New";
-        const double DefaultEF = 2.5;
-        const int DefaultIV = 2;
-        const int DefaultIteration = 1;
-
         string _status;
         double _ef;
-        int _iv;
-        int _iteration;
-        DateTime? _lastViewed;
-        DateTime? _nextView;
+        int _iv, _iteration;
+        DateTime? _lastViewed, _nextView;
 
-        /// <summary>
-        /// Wraps a card element; a missing face element is added.
-        /// </summary>
         public Card(XElement element, CardSet cardSet)
         {
             StorageElement = element;
             CardSet = cardSet;
-
-            var faces = element.Elements(FaceElementName).ToList();
-            while (faces.Count < 2)
-            {
-                var face = new XElement(FaceElementName);
-                element.Add(face);
-                faces.Add(face);
-            }
+            while (element.Elements("Root").Count() < 2)
+                element.Add(new XElement("Root"));
+            var faces = element.Elements("Root").ToList();
             FrontFace = new CardFace(faces[0], this);
             BackFace = new CardFace(faces[1], this);
-
-            _status = (string)element.Attribute("Status") ?? NewStatus;
-            _ef = ReadDouble(element, "EF", DefaultEF);
-            _iv = ReadInt(element, "IV", DefaultIV);
-            _iteration = ReadInt(element, "Iteration", DefaultIteration);
+            _status = (string)element.Attribute("Status") ?? "New";
+            _ef = double.TryParse((string)element.Attribute("EF"), Float, InvariantCulture, out var ef) ? ef : 2.5;
+            _iv = ReadInt(element, "IV", 2);
+            _iteration = ReadInt(element, "Iteration", 1);
             _lastViewed = ReadDate(element, "LastViewed");
             _nextView = ReadDate(element, "NextView");
-
-            PropertyChanged += Card_PropertyChanged;
+            ListWhileDirty(this);
         }
 
-        /// <summary>
-        /// A new card's element: a text box with a prompt on the front, an empty back.
-        /// </summary>
-        internal static XElement CreateElement()
-        {
-            return new XElement(ElementName,
-                new XElement(FaceElementName,
-                    new XElement(CardFace.RichTextBoxElementName,
-                        new XAttribute("Width", "200"),
-                        new XAttribute("Height", "100"),
-                        new XAttribute("Canvas.Left", "100"),
-                        new XAttribute("Canvas.Top", "100"),
-                        new XAttribute("BorderThickness", "0"),
-                        new XAttribute("Background", "#00FFFFFF"),
-                        new XAttribute("VerticalScrollBarVisibility", "Auto"),
-                        new XElement("Paragraph",
-                            new XElement("Run", new XAttribute("Text", "Click here to add text"))))),
-                new XElement(FaceElementName));
-        }
-
-        /// <summary>
-        /// Keeps the card on the unsaved list while it is dirty.
-        /// </summary>
-        void Card_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName != h.av.arg(12552))
-                return;
-            if (IsDirty)
-            {
-                if (!ModifiedItemsContainer.Items.Contains(this))
-                    ModifiedItemsContainer.Items.Add(this);
-            }
-            else
-            {
-                ModifiedItemsContainer.Items.Remove(this);
-            }
-        }
-
-        /// <summary>
-        /// The set that holds the card.
-        /// </summary>
         public CardSet CardSet { get; set; }
 
-        /// <summary>
-        /// The card's position in its set (-1 when it is in none).
-        /// </summary>
-        public int Index
-        {
-            get { return CardSet == null ? -1 : CardSet.Cards.IndexOf(this); }
-        }
+        public int Index => CardSet == null ? -1 : CardSet.Cards.IndexOf(this);
 
-        /// <summary>
-        /// Tells the views that show the index that it may have changed.
-        /// </summary>
-        public void UpdateIndex()
-        {
-            OnPropertyChanged("Index");
-        }
+        public void UpdateIndex() => OnPropertyChanged("Index");
 
         public CardFace FrontFace { get; private set; }
 
         public CardFace BackFace { get; private set; }
 
-        /// <summary>
-        /// Normal play's score: "New", "Missed" or "Correct".
-        /// </summary>
-        public string Status
-        {
-            get { return _status; }
-            set
-            {
-                if (_status == value)
-                    return;
-                _status = value;
-                Changed("Status");
-            }
-        }
+        /// <summary>"New", "Missed" or "Correct".</summary>
+        public string Status { get => _status; set => Change(ref _status, value); }
 
-        /// <summary>
-        /// Ease factor of spaced review.
-        /// </summary>
-        public double EF
-        {
-            get { return _ef; }
-            set
-            {
-                if (_ef == value)
-                    return;
-                _ef = value;
-                Changed("EF");
-            }
-        }
+        public double EF { get => _ef; set => Change(ref _ef, value); }
 
-        /// <summary>
-        /// Interval of spaced review, in days.
-        /// </summary>
-        public int IV
-        {
-            get { return _iv; }
-            set
-            {
-                if (_iv == value)
-                    return;
-                _iv = value;
-                Changed("IV");
-            }
-        }
+        /// <summary>Days to the next review.</summary>
+        public int IV { get => _iv; set => Change(ref _iv, value); }
 
-        /// <summary>
-        /// Number of successful reviews in a row, counted from 1.
-        /// </summary>
-        public int Iteration
-        {
-            get { return _iteration; }
-            set
-            {
-                if (_iteration == value)
-                    return;
-                _iteration = value;
-                Changed("Iteration");
-            }
-        }
+        public int Iteration { get => _iteration; set => Change(ref _iteration, value); }
 
-        public DateTime? LastViewed
-        {
-            get { return _lastViewed; }
-            set
-            {
-                if (_lastViewed == value)
-                    return;
-                _lastViewed = value;
-                Changed("LastViewed");
-                OnPropertyChanged("SpacedStatus");
-            }
-        }
+        public DateTime? LastViewed { get => _lastViewed; set { if (Change(ref _lastViewed, value)) OnPropertyChanged("SpacedStatus"); } }
 
-        public DateTime? NextView
-        {
-            get { return _nextView; }
-            set
-            {
-                if (_nextView == value)
-                    return;
-                _nextView = value;
-                Changed("NextView");
-                OnPropertyChanged("SpacedStatus");
-            }
-        }
+        public DateTime? NextView { get => _nextView; set { if (Change(ref _nextView, value)) OnPropertyChanged("SpacedStatus"); } }
 
-        /// <summary>
-        /// Spaced review's state of the card, in the groups review uses: "New" (never viewed),
-        /// "Missed" (last answer failed), "Due" (due today or earlier), else "Next review" and
-        /// its date.
-        /// </summary>
         public string SpacedStatus
         {
             get
@@ -223,57 +70,30 @@ namespace GradFlash
             }
         }
 
-        /// <summary>
-        /// Writes the scores and the faces into the card's element.
-        /// </summary>
         public void Save()
         {
             StorageElement.SetAttributeValue("Status", Status);
-            StorageElement.SetAttributeValue("EF", EF.ToString("R", CultureInfo.InvariantCulture));
-            StorageElement.SetAttributeValue("IV", IV.ToString(CultureInfo.InvariantCulture));
-            StorageElement.SetAttributeValue("Iteration", Iteration.ToString(CultureInfo.InvariantCulture));
-            StorageElement.SetAttributeValue("LastViewed", FormatDate(LastViewed));
-            StorageElement.SetAttributeValue("NextView", FormatDate(NextView));
+            StorageElement.SetAttributeValue("EF", EF.ToString("R", InvariantCulture));
+            StorageElement.SetAttributeValue("IV", IV.ToString(InvariantCulture));
+            StorageElement.SetAttributeValue("Iteration", Iteration.ToString(InvariantCulture));
+            StorageElement.SetAttributeValue("LastViewed", LastViewed?.ToString("o", InvariantCulture));
+            StorageElement.SetAttributeValue("NextView", NextView?.ToString("o", InvariantCulture));
             FrontFace.Save();
             BackFace.Save();
         }
 
-        void Changed(string propertyName)
+        bool Change<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
-            OnPropertyChanged(propertyName);
+            if (!Set(ref field, value, propertyName))
+                return false;
             IsDirty = true;
+            return true;
         }
 
-        static string FormatDate(DateTime? date)
-        {
-            return date.HasValue ? date.Value.ToString("o", CultureInfo.InvariantCulture) : null;
-        }
+        static int ReadInt(XElement element, string name, int defaultValue) =>
+            int.TryParse((string)element.Attribute(name), Integer, InvariantCulture, out var value) ? value : defaultValue;
 
-        static DateTime? ReadDate(XElement element, string name)
-        {
-            DateTime value;
-            string text = (string)element.Attribute(name);
-            if (text != null && DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out value))
-                return value;
-            return null;
-        }
-
-        static double ReadDouble(XElement element, string name, double defaultValue)
-        {
-            double value;
-            string text = (string)element.Attribute(name);
-            if (text != null && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-                return value;
-            return defaultValue;
-        }
-
-        static int ReadInt(XElement element, string name, int defaultValue)
-        {
-            int value;
-            string text = (string)element.Attribute(name);
-            if (text != null && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
-                return value;
-            return defaultValue;
-        }
+        static DateTime? ReadDate(XElement element, string name) =>
+            DateTime.TryParse((string)element.Attribute(name), InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out var value) ? value : (DateTime?)null;
     }
 }

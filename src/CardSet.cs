@@ -1,124 +1,64 @@
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Xml.Linq;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Flash card set: a named, ordered list of cards inside a card group.
-    /// </summary>
+    /// <summary>Flash card set: a named, ordered list of cards inside a card group.</summary>
     public class CardSet : EditingBase, ISerialization
     {
         readonly List<Card> _cards = new List<Card>();
         bool _isLoaded;
 
-        /// <summary>
-        /// Wraps a set element; the name is read from it without marking the set dirty.
-        /// </summary>
         public CardSet(XElement element, CardGroup cardGroup)
         {
             StorageElement = element;
             CardGroup = cardGroup;
             Name = (string)element.Attribute(h.av.arg(12606));
             IsDirty = false;
-            PropertyChanged += CardSet_PropertyChanged;
+            ListWhileDirty(this);
         }
 
-        /// <summary>
-        /// Keeps the set on the unsaved list while it is dirty.
-        /// </summary>
-        void CardSet_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName != h.av.arg(12552))
-                return;
-            if (IsDirty)
-            {
-                if (!ModifiedItemsContainer.Items.Contains(this))
-                    ModifiedItemsContainer.Items.Add(this);
-            }
-            else
-            {
-                ModifiedItemsContainer.Items.Remove(this);
-            }
-        }
-
-        /// <summary>
-        /// The group that holds the set.
-        /// </summary>
         public CardGroup CardGroup { get; private set; }
 
-        /// <summary>
-        /// The cards in their order. Card elements added to the set's element by other code (an
-        /// import) join the list the next time it is read.
-        /// </summary>
+        /// <summary>The cards in their order; card elements added by an import join the list here.</summary>
         public IList<Card> Cards
         {
             get
             {
-                var known = new HashSet<XElement>(_cards.Select(card => card.StorageElement));
-                foreach (var element in StorageElement.Elements(Card.ElementName).ToList())
-                {
-                    if (!known.Contains(element))
-                        _cards.Add(new Card(element, this));
-                }
+                foreach (var element in StorageElement.Elements("Card").Except(_cards.Select(card => card.StorageElement)).ToList())
+                    _cards.Add(new Card(element, this));
                 return _cards;
             }
         }
 
-        /// <summary>
-        /// True while the set is the one shown for editing.
-        /// </summary>
-        public bool IsLoaded
-        {
-            get { return _isLoaded; }
-            set
-            {
-                if (_isLoaded == value)
-                    return;
-                _isLoaded = value;
-                OnPropertyChanged("IsLoaded");
-            }
-        }
+        /// <summary>True while the set is the one shown for editing.</summary>
+        public bool IsLoaded { get => _isLoaded; set => Set(ref _isLoaded, value); }
 
-        /// <summary>
-        /// Appends a new card: a text box with a prompt on the front, an empty back.
-        /// </summary>
         public Card AddCard()
         {
-            var element = Card.CreateElement();
-            var card = new Card(element, this);
+            var card = new Card(XElement.Parse("<Card><Root><RichTextBox Width='200' Height='100' Canvas.Left='100' Canvas.Top='100' BorderThickness='0' Background='#00FFFFFF' VerticalScrollBarVisibility='Auto'><Paragraph><Run Text='Click here to add text'/></Paragraph></RichTextBox></Root><Root/></Card>"), this);
             hq(card, Cards.Count, false);
             card.IsDirty = true;
             return card;
         }
 
-        /// <summary>
-        /// Takes the card out of the set, and its element out of the set's element.
-        /// </summary>
         public void RemoveCard(Card card)
         {
-            var cards = Cards;
-            if (!cards.Remove(card))
+            if (!Cards.Remove(card))
                 return;
-
-            // While a drag inserts a card at its new place before the old entry is removed, the
-            // card is listed twice; its element then follows the entry that stays.
-            int index = cards.IndexOf(card);
+            // While a drag inserts a card before its old entry is removed, the card is listed
+            // twice; its element then follows the entry that stays.
+            int index = _cards.IndexOf(card);
             if (index >= 0)
                 PlaceElement(card, index);
             else if (card.StorageElement.Parent == StorageElement)
                 card.StorageElement.Remove();
-
             Storage.IsDirty = true;
             UpdateIndexes();
         }
 
-        /// <summary>
-        /// Inserts the card at the index (the end when the index is out of range) and its element at
-        /// the matching place in the set's element; the element leaves its old parent first. A moved
-        /// card (one that comes from another set) is marked dirty, so it is saved with its new set.
-        /// </summary>
+        /// <summary>Inserts the card and its element at the index (else at the end); a moved card is made dirty.</summary>
         public void hq(Card card, int index, bool move)
         {
             var cards = Cards;
@@ -133,49 +73,25 @@ namespace GradFlash
             UpdateIndexes();
         }
 
-        /// <summary>
-        /// Detaches the set's element from its group.
-        /// </summary>
         public void OnRemove()
         {
             StorageElement.Remove();
             IsDirty = false;
         }
 
-        /// <summary>
-        /// Writes the name; the cards live inside the set's element.
-        /// </summary>
-        public void Save()
-        {
-            StorageElement.SetAttributeValue(h.av.arg(12606), Name);
-        }
+        public void Save() => StorageElement.SetAttributeValue(h.av.arg(12606), Name);
 
-        /// <summary>
-        /// Puts the card's element after the element of the nearest card listed before it, or
-        /// before the first card element when none is.
-        /// </summary>
+        /// <summary>Puts the card's element after that of the nearest card before it, else first.</summary>
         void PlaceElement(Card card, int index)
         {
             var element = card.StorageElement;
             if (element.Parent != null)
                 element.Remove();
-
-            XElement previous = null;
-            for (int i = index - 1; i >= 0 && previous == null; i--)
-            {
-                var other = _cards[i];
-                if (other != card && other.StorageElement.Parent == StorageElement)
-                    previous = other.StorageElement;
-            }
-
+            var previous = _cards.Take(index).LastOrDefault(other => other != card && other.StorageElement.Parent == StorageElement);
+            var first = StorageElement.Element("Card");
             if (previous != null)
-            {
-                previous.AddAfterSelf(element);
-                return;
-            }
-
-            var first = StorageElement.Elements(Card.ElementName).FirstOrDefault();
-            if (first != null)
+                previous.StorageElement.AddAfterSelf(element);
+            else if (first != null)
                 first.AddBeforeSelf(element);
             else
                 StorageElement.Add(element);

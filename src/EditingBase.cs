@@ -1,91 +1,52 @@
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Base of the items shown in the storage tree and the card list: a name, the dirty flag that
-    /// puts an item on the unsaved list, the tree's selection and rename state, and the XML
-    /// element the item is stored in.
-    /// </summary>
+    /// <summary>Base of the items of the storage tree and the card list, stored in StorageElement.</summary>
     public abstract class EditingBase : INotifyPropertyChanged
     {
         string _name;
-        bool _isDirty;
-        bool _isSelected;
-        bool _isEditing;
+        bool _isDirty, _isSelected, _isEditing;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        /// <summary>
-        /// The element this item is stored in.
-        /// </summary>
         public XElement StorageElement { get; protected set; }
 
-        /// <summary>
-        /// The shown name; a change marks the item dirty so the next save writes it.
-        /// </summary>
-        public string Name
+        public string Name { get => _name; set { if (Set(ref _name, value)) IsDirty = true; } }
+
+        public bool IsDirty { get => _isDirty; set => Set(ref _isDirty, value, h.av.arg(12552)); }
+
+        public bool IsSelected { get => _isSelected; set => Set(ref _isSelected, value); }
+
+        public bool IsEditing { get => _isEditing; set => Set(ref _isEditing, value); }
+
+        protected void OnPropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        /// <summary>Sets the field and raises PropertyChanged; false when the value is unchanged.</summary>
+        protected bool Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
-            get { return _name; }
-            set
-            {
-                if (_name == value)
-                    return;
-                _name = value;
-                OnPropertyChanged("Name");
-                IsDirty = true;
-            }
+            if (EqualityComparer<T>.Default.Equals(field, value))
+                return false;
+            field = value;
+            OnPropertyChanged(propertyName);
+            return true;
         }
 
-        /// <summary>
-        /// True while the item has changes that are not written into its element. Announced under
-        /// the name the items' own handlers wait for.
-        /// </summary>
-        public bool IsDirty
+        /// <summary>Keeps the item on ModifiedItemsContainer.Items while it is dirty.</summary>
+        protected void ListWhileDirty(ISerialization item)
         {
-            get { return _isDirty; }
-            set
+            PropertyChanged += (sender, e) =>
             {
-                if (_isDirty == value)
+                if (e.PropertyName != h.av.arg(12552))
                     return;
-                _isDirty = value;
-                OnPropertyChanged(h.av.arg(12552));
-            }
-        }
-
-        public bool IsSelected
-        {
-            get { return _isSelected; }
-            set
-            {
-                if (_isSelected == value)
-                    return;
-                _isSelected = value;
-                OnPropertyChanged("IsSelected");
-            }
-        }
-
-        /// <summary>
-        /// True while the item is being renamed.
-        /// </summary>
-        public bool IsEditing
-        {
-            get { return _isEditing; }
-            set
-            {
-                if (_isEditing == value)
-                    return;
-                _isEditing = value;
-                OnPropertyChanged("IsEditing");
-            }
-        }
-
-        protected void OnPropertyChanged(string propertyName)
-        {
-            var handler = PropertyChanged;
-            if (handler != null)
-                handler(this, new PropertyChangedEventArgs(propertyName));
+                if (!IsDirty)
+                    ModifiedItemsContainer.Items.Remove(item);
+                else if (!ModifiedItemsContainer.Items.Contains(item))
+                    ModifiedItemsContainer.Items.Add(item);
+            };
         }
     }
 }

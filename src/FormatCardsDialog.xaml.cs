@@ -7,10 +7,7 @@ using System.Windows.Media;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Sets the font and the size of the text on every card in the store, with the choices the
-    /// editor's font group offers.
-    /// </summary>
+    /// <summary>Sets the font and the size of the text on every card in the store.</summary>
     public partial class FormatCardsDialog : ChildWindow
     {
         public FormatCardsDialog()
@@ -21,73 +18,52 @@ namespace GradFlash
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             var fontItem = CBoxFonts.SelectedItem as ComboBoxItem;
-            FontFamily fontFamily = fontItem == null ? null : new FontFamily((string)fontItem.Tag);
-            double? fontSize = cmbFontSizes.SelectedItem as double?;
-
-            if (fontFamily != null || fontSize.HasValue)
+            var font = fontItem == null ? null : new FontFamily((string)fontItem.Content);
+            var size = cmbFontSizes.SelectedItem as double?;
+            if (font != null || size.HasValue)
             {
-                foreach (var cardSet in App.Instance.MainContent.StorageBrowser.GetAllCardSets())
+                foreach (var card in App.Instance.MainContent.StorageBrowser.GetAllCardSets().SelectMany(cardSet => cardSet.Cards))
                 {
-                    foreach (var card in cardSet.Cards)
-                    {
-                        // Either face with text changed makes the card one to save.
-                        bool front = FormatFace(card.FrontFace, fontFamily, fontSize);
-                        bool back = FormatFace(card.BackFace, fontFamily, fontSize);
-                        if (front || back)
-                            card.IsDirty = true;
-                    }
+                    // Either face with text changed makes the card one to save.
+                    if (Format(card.FrontFace, font, size) | Format(card.BackFace, font, size))
+                        card.IsDirty = true;
                 }
                 App.Instance.Save(false);
             }
-
             DialogResult = true;
         }
 
-        private void CancelButton_Click(object sender, RoutedEventArgs e)
-        {
-            DialogResult = false;
-        }
+        private void CancelButton_Click(object sender, RoutedEventArgs e) => DialogResult = false;
 
-        /// <summary>
-        /// Gives every run in the face's text boxes the font and the size that are not null;
-        /// true when the face has a run.
-        /// </summary>
-        static bool FormatFace(CardFace face, FontFamily fontFamily, double? fontSize)
+        /// <summary>Gives the face's runs the font and size that are not null; true when it has one.</summary>
+        static bool Format(CardFace face, FontFamily font, double? size)
         {
             bool changed = false;
-            foreach (var rtb in face.Canvas.Children.OfType<RichTextBox>())
-            {
-                foreach (var paragraph in rtb.Blocks.OfType<Paragraph>())
-                {
-                    if (FormatInlines(paragraph.Inlines, fontFamily, fontSize))
-                        changed = true;
-                }
-            }
+            foreach (var paragraph in face.Canvas.Children.OfType<RichTextBox>().SelectMany(rtb => rtb.Blocks.OfType<Paragraph>()))
+                changed |= Format(paragraph.Inlines, font, size);
             if (changed)
                 face.IsDirty = true;
             return changed;
         }
 
-        static bool FormatInlines(IEnumerable<Inline> inlines, FontFamily fontFamily, double? fontSize)
+        static bool Format(IEnumerable<Inline> inlines, FontFamily font, double? size)
         {
             bool changed = false;
             foreach (var inline in inlines)
             {
                 var run = inline as Run;
-                if (run != null)
+                if (run == null)
                 {
-                    if (fontFamily != null)
-                        run.FontFamily = fontFamily;
-                    if (fontSize.HasValue)
-                        run.FontSize = fontSize.Value;
-                    changed = true;
+                    // Bold, Italic and Underline are spans too.
+                    var span = inline as Span;
+                    changed |= span != null && Format(span.Inlines, font, size);
                     continue;
                 }
-
-                // Bold, Italic and Underline are spans too; their runs are formatted inside them.
-                var span = inline as Span;
-                if (span != null && FormatInlines(span.Inlines, fontFamily, fontSize))
-                    changed = true;
+                if (font != null)
+                    run.FontFamily = font;
+                if (size.HasValue)
+                    run.FontSize = size.Value;
+                changed = true;
             }
             return changed;
         }

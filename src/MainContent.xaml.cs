@@ -1026,7 +1026,7 @@ namespace GradFlash
                 FontFamily fontFamily = _selectedRichTextBox.Selection.GetPropertyValue(Inline.FontFamilyProperty) as FontFamily;
                 if (fontFamily != null)
                 {
-                    ComboBoxItem cbi = CBoxFonts.Items.Cast<ComboBoxItem>().Where(i => (string)i.Tag == fontFamily.Source).First();
+                    ComboBoxItem cbi = CBoxFonts.Items.Cast<ComboBoxItem>().Where(i => (string)i.Tag == fontFamily.Source).FirstOrDefault();
 
                     CBoxFonts.SelectedItem = cbi;
                 }
@@ -1273,7 +1273,8 @@ namespace GradFlash
 
         private void cmbFonts_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            FontFamily_Changed(new FontFamily((string)(e.AddedItems[0] as ComboBoxItem).Tag));
+            if (e.AddedItems.Count > 0)
+                FontFamily_Changed(new FontFamily((string)(e.AddedItems[0] as ComboBoxItem).Tag));
         }
 
         private void cmbFontSizes_SelectionChanged(object sender, SelectionChangedEventArgs e)

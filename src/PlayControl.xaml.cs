@@ -27,74 +27,36 @@ namespace GradFlash {
         public PlayControl() {
             InitializeComponent();
             cardCollection = new List<Card>();
-
-            // The clock bar counts the seconds of the advance delay: one step a second up to a
-            // maximum of the delay.
             ProgressBarClockTimer = new DispatcherTimer() { Interval = new TimeSpan(0, 0, 1) };
-            ProgressBarClockTimer.Tick += new EventHandler(ProgressBarClockTimer_Tick);
+            ProgressBarClockTimer.Tick += ProgressBarClockTimer_Tick;
             ShowAdvanceDelay();
-            TxtAdvanceDelay.TextChanged += new TextChangedEventHandler(TxtAdvanceDelay_TextChanged);
-
+            TxtAdvanceDelay.TextChanged += (sender, e) => {
+                int delay;
+                if(int.TryParse(TxtAdvanceDelay.Text, out delay) && delay > 0)
+                    Settings.Instance.AdvanceDelay = delay;
+            };
             source = new GotoCardDialog();
-            ShowControlsForMode();
-
-            // Both handlers are detached by StopTimers when play ends.
-            Settings.Instance.PropertyChanged += new PropertyChangedEventHandler(Settings_PropertyChanged);
-            Settings.Instance.PropertyChanged += new PropertyChangedEventHandler(Play_Updated);
+            spNormalViewSelection.Visibility = spNormalButtons.Visibility = Settings.Instance.PlayMode ? Visibility.Visible : Visibility.Collapsed;
+            spSpacedButtons.Visibility = spReview.Visibility = ReviewMissedCheckBox.Visibility = Settings.Instance.PlayMode ? Visibility.Collapsed : Visibility.Visible;
+            // StopTimers detaches both.
+            Settings.Instance.PropertyChanged += Settings_PropertyChanged;
+            Settings.Instance.PropertyChanged += Play_Updated;
         }
 
         /// <summary>
-        /// Shows the buttons and counters of the current mode: the card selection, Correct and
-        /// Incorrect in Play mode; Review missed, the review counter and Fail to Excellent in
-        /// Review mode.
-        /// </summary>
-        private void ShowControlsForMode() {
-            Visibility normal = Settings.Instance.PlayMode ? Visibility.Visible : Visibility.Collapsed;
-            Visibility spaced = Settings.Instance.PlayMode ? Visibility.Collapsed : Visibility.Visible;
-            spNormalViewSelection.Visibility = normal;
-            spNormalButtons.Visibility = normal;
-            spSpacedButtons.Visibility = spaced;
-            spReview.Visibility = spaced;
-            ReviewMissedCheckBox.Visibility = spaced;
-        }
-
-        /// <summary>
-        /// Shows the advance delay in its box and makes it the clock bar's maximum.
+        /// Shows the advance delay in its box (unless it holds it, so typing is not disturbed) and
+        /// makes it the clock bar's maximum.
         /// </summary>
         private void ShowAdvanceDelay() {
-            ProgressBarClock.Maximum = Settings.Instance.AdvanceDelay;
-            // The box is left alone while it already holds the value, so typing is not disturbed.
-            int shown;
-            if(!int.TryParse(TxtAdvanceDelay.Text, out shown) || shown != Settings.Instance.AdvanceDelay)
-                TxtAdvanceDelay.Text = Settings.Instance.AdvanceDelay.ToString();
+            int delay = Settings.Instance.AdvanceDelay, shown;
+            ProgressBarClock.Maximum = delay;
+            if(!int.TryParse(TxtAdvanceDelay.Text, out shown) || shown != delay)
+                TxtAdvanceDelay.Text = delay.ToString();
         }
 
-        /// <summary>
-        /// A whole number of seconds (above zero) typed in the delay box becomes the advance
-        /// delay; other text is ignored.
-        /// </summary>
-        private void TxtAdvanceDelay_TextChanged(object sender, TextChangedEventArgs e) {
-            int delay;
-            if(int.TryParse(TxtAdvanceDelay.Text, out delay) && delay > 0)
-                Settings.Instance.AdvanceDelay = delay;
-        }
-
-        /// <summary>
-        /// Keeps the delay box and the clock bar in step with the advance delay, and the shown
-        /// controls, the play collection and the counters with the mode.
-        /// </summary>
         void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e) {
-            switch(e.PropertyName) {
-                case "AdvanceDelay":
-                    ShowAdvanceDelay();
-                    break;
-                case "PlayMode":
-                    ShowControlsForMode();
-                    ResetCounts();
-                    InitalizeSpecialViewToZero();
-                    SetCardIndexTo(0);
-                    break;
-            }
+            if(e.PropertyName == "AdvanceDelay")
+                ShowAdvanceDelay();
         }
 
         public Canvas CardFaceCanvas {
@@ -121,10 +83,8 @@ namespace GradFlash {
                 ProgressBarClockTimer.Stop();
                 ProgressBarClockTimer = null;
             }
-
-            // Play is ending: the control stops following the settings.
-            Settings.Instance.PropertyChanged -= new PropertyChangedEventHandler(Settings_PropertyChanged);
-            Settings.Instance.PropertyChanged -= new PropertyChangedEventHandler(Play_Updated);
+            Settings.Instance.PropertyChanged -= Settings_PropertyChanged;
+            Settings.Instance.PropertyChanged -= Play_Updated;
         }
                 
         private void LayoutRoot_KeyUp(object sender, KeyEventArgs e) {
@@ -874,7 +834,7 @@ namespace GradFlash {
         /// Rebuilds the play collection when another selection of cards is chosen.
         /// </summary>
         private void cbPlaySelection_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            // The first item's IsSelected raises this while the XAML loads, before the control is ready.
+            // Raised while the XAML loads.
             if(cardCollection == null)
                 return;
             ResetCounts();

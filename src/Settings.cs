@@ -1,105 +1,47 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
-using System.IO;
-using System.IO.IsolatedStorage;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media;
 using System.Xml.Linq;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// The user's settings, kept in a small XML file in isolated storage; defaults stand in for a
-    /// missing file or a missing value.
-    /// </summary>
+    /// <summary>The user's settings in Settings.xml; defaults stand in for a missing file or value.</summary>
     public class Settings : INotifyPropertyChanged
     {
         const string FileName = "Settings.xml";
 
         static Settings _instance;
 
-        bool _playMode;
-        bool _autoPrompt;
+        bool _playMode, _autoPrompt, _checkLinkedImages;
         int _advanceDelay;
-        bool _checkLinkedImages;
-        Brush _cardFrontBackground;
-        Brush _cardBackBackground;
+        Brush _cardFrontBackground, _cardBackBackground;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        Settings()
-        {
-            Read();
-        }
+        Settings() => Reload();
 
-        public static Settings Instance
-        {
-            get
-            {
-                if (_instance == null)
-                    _instance = new Settings();
-                return _instance;
-            }
-        }
+        public static Settings Instance => _instance ?? (_instance = new Settings());
 
-        /// <summary>
-        /// True for normal play (New / Missed / Correct), false for spaced review.
-        /// </summary>
-        public bool PlayMode
-        {
-            get { return _playMode; }
-            set { if (_playMode != value) { _playMode = value; OnPropertyChanged("PlayMode"); } }
-        }
+        /// <summary>True for normal play (New / Missed / Correct), false for spaced review.</summary>
+        public bool PlayMode { get => _playMode; set => Set(ref _playMode, value); }
 
-        /// <summary>
-        /// True to ask for the answer after each card is shown.
-        /// </summary>
-        public bool AutoPrompt
-        {
-            get { return _autoPrompt; }
-            set { if (_autoPrompt != value) { _autoPrompt = value; OnPropertyChanged("AutoPrompt"); } }
-        }
+        /// <summary>True to ask for the answer after each card is shown.</summary>
+        public bool AutoPrompt { get => _autoPrompt; set => Set(ref _autoPrompt, value); }
 
-        /// <summary>
-        /// Seconds before play advances on its own.
-        /// </summary>
-        public int AdvanceDelay
-        {
-            get { return _advanceDelay; }
-            set { if (_advanceDelay != value) { _advanceDelay = value; OnPropertyChanged("AdvanceDelay"); } }
-        }
+        /// <summary>Seconds before play advances on its own.</summary>
+        public int AdvanceDelay { get => _advanceDelay; set => Set(ref _advanceDelay, value); }
 
-        /// <summary>
-        /// True to ask at start whether linked images that are not stored yet are to be loaded.
-        /// </summary>
-        public bool CheckLinkedImages
-        {
-            get { return _checkLinkedImages; }
-            set { if (_checkLinkedImages != value) { _checkLinkedImages = value; OnPropertyChanged("CheckLinkedImages"); } }
-        }
+        /// <summary>True to ask at start whether linked images not stored yet are to be loaded.</summary>
+        public bool CheckLinkedImages { get => _checkLinkedImages; set => Set(ref _checkLinkedImages, value); }
 
-        /// <summary>
-        /// Background of the card fronts: a linear gradient of two stops.
-        /// </summary>
-        public Brush CardFrontBackground
-        {
-            get { return _cardFrontBackground; }
-            set { if (_cardFrontBackground != value) { _cardFrontBackground = value; OnPropertyChanged("CardFrontBackground"); } }
-        }
+        public Brush CardFrontBackground { get => _cardFrontBackground; set => Set(ref _cardFrontBackground, value); }
 
-        /// <summary>
-        /// Background of the card backs: a linear gradient of two stops.
-        /// </summary>
-        public Brush CardBackBackground
-        {
-            get { return _cardBackBackground; }
-            set { if (_cardBackBackground != value) { _cardBackBackground = value; OnPropertyChanged("CardBackBackground"); } }
-        }
+        public Brush CardBackBackground { get => _cardBackBackground; set => Set(ref _cardBackBackground, value); }
 
-        /// <summary>
-        /// Writes the settings to their file.
-        /// </summary>
         public void Save()
         {
             var element = new XElement("Settings",
@@ -109,102 +51,65 @@ namespace GradFlash
                 new XAttribute("CheckLinkedImages", CheckLinkedImages),
                 new XAttribute("CardFrontBackground", FormatGradient(CardFrontBackground)),
                 new XAttribute("CardBackBackground", FormatGradient(CardBackBackground)));
-
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (var stream = new IsolatedStorageFileStream(FileName, FileMode.Create, FileAccess.Write, store))
+            using (var stream = new StorageSystem().OpenFileForWriting(FileName))
                 element.Save(stream);
         }
 
-        /// <summary>
-        /// Reads the settings from their file again, dropping changes that were not saved.
-        /// </summary>
+        /// <summary>Reads the settings from their file again, dropping unsaved changes.</summary>
         public void Reload()
         {
-            Read();
+            XElement element = null;
+            var storage = new StorageSystem();
+            try
+            {
+                if (storage.FileExists(FileName))
+                {
+                    using (var stream = storage.OpenFileForReading(FileName))
+                        element = XElement.Load(stream);
+                }
+            }
+            catch (Exception)
+            {
+                // An unreadable file counts as missing.
+            }
+            Apply(element);
         }
 
-        /// <summary>
-        /// Puts back the default settings and saves them.
-        /// </summary>
         public void Reset()
         {
             Apply(null);
             Save();
         }
 
-        void Read()
-        {
-            XElement element = null;
-            try
-            {
-                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-                {
-                    if (store.FileExists(FileName))
-                    {
-                        using (var stream = new IsolatedStorageFileStream(FileName, FileMode.Open, FileAccess.Read, store))
-                            element = XElement.Load(stream);
-                    }
-                }
-            }
-            catch (Exception)
-            {
-                // An unreadable file counts as missing: the defaults apply.
-                element = null;
-            }
-            Apply(element);
-        }
-
-        /// <summary>
-        /// Sets every property from the element, or to its default where the element (or the
-        /// value) is missing; new brushes are made, so colours changed in place are dropped.
-        /// </summary>
+        /// <summary>Sets every property from the element, or to its default; the brushes are new ones.</summary>
         void Apply(XElement element)
         {
-            PlayMode = ReadBool(element, "PlayMode", true);
-            AutoPrompt = ReadBool(element, "AutoPrompt", false);
-            int delay;
-            string delayText = element == null ? null : (string)element.Attribute("AdvanceDelay");
-            AdvanceDelay = delayText != null && int.TryParse(delayText, NumberStyles.Integer, CultureInfo.InvariantCulture, out delay) && delay > 0 ? delay : 5;
-            CheckLinkedImages = ReadBool(element, "CheckLinkedImages", true);
-            CardFrontBackground = ReadGradient(element, "CardFrontBackground", Colors.White, Color.FromArgb(0xFF, 0xAD, 0xD8, 0xE6));
-            CardBackBackground = ReadGradient(element, "CardBackBackground", Colors.White, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xE0));
-        }
-
-        static bool ReadBool(XElement element, string name, bool defaultValue)
-        {
+            string Read(string name) => (string)element?.Attribute(name);
             bool value;
-            string text = element == null ? null : (string)element.Attribute(name);
-            return text != null && bool.TryParse(text, out value) ? value : defaultValue;
+            PlayMode = !bool.TryParse(Read("PlayMode"), out value) || value;
+            AutoPrompt = bool.TryParse(Read("AutoPrompt"), out value) && value;
+            AdvanceDelay = int.TryParse(Read("AdvanceDelay"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var delay) && delay > 0 ? delay : 5;
+            CheckLinkedImages = !bool.TryParse(Read("CheckLinkedImages"), out value) || value;
+            CardFrontBackground = Gradient(Read("CardFrontBackground"), Color.FromArgb(0xFF, 0xAD, 0xD8, 0xE6));
+            CardBackBackground = Gradient(Read("CardBackBackground"), Color.FromArgb(0xFF, 0xFF, 0xFF, 0xE0));
         }
 
-        static Brush ReadGradient(XElement element, string name, Color defaultStart, Color defaultStop)
+        /// <summary>A vertical gradient of the colours in the text ("#AARRGGBB #AARRGGBB"), else white to stop.</summary>
+        static Brush Gradient(string text, Color stop)
         {
-            Color start = defaultStart;
-            Color stop = defaultStop;
-            string text = element == null ? null : (string)element.Attribute(name);
-            if (text != null)
+            Color start = Colors.White;
+            var parts = (text ?? "").Split(' ');
+            if (parts.Length == 2 && ParseColor(parts[0]) is Color first && ParseColor(parts[1]) is Color second)
             {
-                var parts = text.Split(' ');
-                Color first, second;
-                if (parts.Length == 2 && TryParseColor(parts[0], out first) && TryParseColor(parts[1], out second))
-                {
-                    start = first;
-                    stop = second;
-                }
+                start = first;
+                stop = second;
             }
-            return MakeGradient(start, stop);
-        }
-
-        static Brush MakeGradient(Color start, Color stop)
-        {
-            var brush = new LinearGradientBrush
+            return new LinearGradientBrush
             {
                 StartPoint = new Point(0.5, 0),
-                EndPoint = new Point(0.5, 1)
+                EndPoint = new Point(0.5, 1),
+                GradientStops = { new GradientStop { Color = start, Offset = 0 }, new GradientStop { Color = stop, Offset = 1 } }
             };
-            brush.GradientStops.Add(new GradientStop { Color = start, Offset = 0 });
-            brush.GradientStops.Add(new GradientStop { Color = stop, Offset = 1 });
-            return brush;
         }
 
         static string FormatGradient(Brush brush)
@@ -215,27 +120,23 @@ namespace GradFlash
             return FormatColor(gradient.GradientStops[0].Color) + " " + FormatColor(gradient.GradientStops[1].Color);
         }
 
-        internal static string FormatColor(Color color)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}", color.A, color.R, color.G, color.B);
-        }
+        internal static string FormatColor(Color color) =>
+            string.Format(CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}", color.A, color.R, color.G, color.B);
 
-        internal static bool TryParseColor(string text, out Color color)
+        static Color? ParseColor(string text)
         {
-            color = Colors.Transparent;
             uint value;
-            if (text == null || text.Length != 9 || text[0] != '#'
-                || !uint.TryParse(text.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
-                return false;
-            color = Color.FromArgb((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
-            return true;
+            if (text.Length != 9 || text[0] != '#' || !uint.TryParse(text.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+                return null;
+            return Color.FromArgb((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
         }
 
-        void OnPropertyChanged(string propertyName)
+        void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
-            var handler = PropertyChanged;
-            if (handler != null)
-                handler(this, new PropertyChangedEventArgs(propertyName));
+            if (EqualityComparer<T>.Default.Equals(field, value))
+                return;
+            field = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -9,88 +9,52 @@ using System.Xml.Linq;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// The data store: one XML document in isolated storage holding every card group, set and
-    /// card, the imported files under Media/, and the restore points under RestorePoints/.
-    /// </summary>
-    /// <remarks>
-    /// Document: a root element holding one element per card group (its name under the name
-    /// attribute); a group holds its set elements, a set holds its Card elements; a card holds two
-    /// Root elements (front, back) with the faces' XAML and keeps its play values as attributes.
-    /// </remarks>
+    /// <summary>The data store: one XML document (GradFlash holding CardGroups, their sets and Cards),
+    /// imported files under Media/ and restore points under RestorePoints/.</summary>
     public static class Storage
     {
-        internal const string DataFileName = "GradFlash.xml";
-        internal const string RootElementName = "GradFlash";
-        internal const string CardGroupElementName = "CardGroup";
-        internal const string MediaDirectory = "Media";
-        internal const string RestorePointDirectory = "RestorePoints";
-        const string RestorePointExtension = ".xml";
+        internal const string DataFileName = "GradFlash.xml", MediaDirectory = "Media", RestorePointDirectory = "RestorePoints";
 
         static readonly object _lock = new object();
         static XDocument _document;
 
-        /// <summary>
-        /// Set when groups were added or removed and the document is to be written.
-        /// </summary>
         public static bool IsDirty { get; set; }
 
-        /// <summary>
-        /// Reads the document from the store again (an empty one when there is none yet) and
-        /// returns its card groups.
-        /// </summary>
         public static List<CardGroup> Load()
         {
             lock (_lock)
                 _document = ReadDocument();
-            return _document.Root.Elements(CardGroupElementName).Select(element => new CardGroup(element)).ToList();
+            return _document.Root.Elements("CardGroup").Select(element => new CardGroup(element)).ToList();
         }
 
-        /// <summary>
-        /// Writes the document into the store.
-        /// </summary>
         public static void Save()
         {
             lock (_lock)
             {
-                var document = Document;
-                var storage = new StorageSystem();
-                using (var stream = storage.OpenFileForWriting(DataFileName))
-                    document.Save(stream);
+                Write(Document);
                 IsDirty = false;
             }
         }
 
-        /// <summary>
-        /// Adds a new, empty card group with the given name.
-        /// </summary>
         public static CardGroup CreateCardGroup(string name)
         {
-            var element = new XElement(CardGroupElementName, new XAttribute(h.av.arg(12606), name));
+            var element = new XElement("CardGroup", new XAttribute(h.av.arg(12606), name));
             Document.Root.Add(element);
             IsDirty = true;
             return new CardGroup(element);
         }
 
-        /// <summary>
-        /// Writes the text box's paragraphs into the RichTextBox element of a face template,
-        /// in place of the paragraphs it holds.
-        /// </summary>
+        /// <summary>Writes the text box's paragraphs into the template's RichTextBox element.</summary>
         public static void SaveTextAsset(XElement root, RichTextBox rtb)
         {
-            var element = root.DescendantsAndSelf(CardFace.RichTextBoxElementName).FirstOrDefault();
+            var element = root.DescendantsAndSelf("RichTextBox").FirstOrDefault();
             if (element == null)
-            {
-                element = new XElement(CardFace.RichTextBoxElementName);
-                root.Add(element);
-            }
+                root.Add(element = new XElement("RichTextBox"));
             element.RemoveNodes();
             CardFace.WriteBlocks(element, rtb);
         }
 
-        /// <summary>
-        /// Copies the stream into Media/name; false when it could not be stored.
-        /// </summary>
+        /// <summary>Copies the stream into Media/name; false when it could not be stored.</summary>
         public static bool ImportFile(Stream stream, string name)
         {
             if (stream == null || !IsFileName(name))
@@ -114,39 +78,14 @@ namespace GradFlash
             }
         }
 
-        /// <summary>
-        /// Opens Media/name for reading.
-        /// </summary>
-        public static Stream OpenDataFileForReading(string name)
-        {
-            return new StorageSystem().OpenFileForReading(MediaPath(name));
-        }
+        public static Stream OpenDataFileForReading(string name) => new StorageSystem().OpenFileForReading(MediaPath(name));
 
-        /// <summary>
-        /// All image assets that link to an address.
-        /// </summary>
-        public static List<XElement> LinkedImageAssets
-        {
-            get
-            {
-                return Document.Root.Descendants(CardFace.ImageAssetElementName)
-                    .Where(element => element.Attribute("Url") != null)
-                    .ToList();
-            }
-        }
+        public static List<XElement> LinkedImageAssets => Document.Root.Descendants("ImageAsset").Where(element => element.Attribute("Url") != null).ToList();
 
-        /// <summary>
-        /// The linked image assets whose image is stored in Media/ (their Name is the file's name).
-        /// </summary>
-        public static List<XElement> LoadedLinkedImageAssets
-        {
-            get { return LinkedImageAssets.Where(IsLoaded).ToList(); }
-        }
+        /// <summary>The linked image assets whose image is stored in Media/ under their Name.</summary>
+        public static List<XElement> LoadedLinkedImageAssets => LinkedImageAssets.Where(IsLoaded).ToList();
 
-        /// <summary>
-        /// The linked image assets whose image is not stored. Each one's Name is pointed (back) at
-        /// its HTML-encoded address, where loading reads it.
-        /// </summary>
+        /// <summary>The linked image assets not stored; each one's Name is set to its encoded address.</summary>
         public static List<XElement> UnloadedLinkedImageAssets
         {
             get
@@ -165,79 +104,62 @@ namespace GradFlash
             }
         }
 
-        /// <summary>
-        /// The times of the restore points, newest first.
-        /// </summary>
+        /// <summary>The times of the restore points, newest first.</summary>
         public static List<DateTime> GetRestorePointList()
         {
             var points = new List<DateTime>();
             foreach (var fileName in new StorageSystem().GetFileNames(RestorePointDirectory))
             {
                 long ticks;
-                if (Path.GetExtension(fileName) == RestorePointExtension
+                if (Path.GetExtension(fileName) == ".xml"
                     && long.TryParse(Path.GetFileNameWithoutExtension(fileName), NumberStyles.None, CultureInfo.InvariantCulture, out ticks)
                     && ticks <= DateTime.MaxValue.Ticks)
                     points.Add(new DateTime(ticks));
             }
-            points.Sort((a, b) => b.CompareTo(a));
-            return points;
+            return points.OrderByDescending(point => point).ToList();
         }
 
-        /// <summary>
-        /// The document in memory, read from the store the first time it is needed.
-        /// </summary>
-        internal static XDocument Document
+        static XDocument Document
         {
             get
             {
                 lock (_lock)
-                {
-                    if (_document == null)
-                        _document = ReadDocument();
-                    return _document;
-                }
+                    return _document ?? (_document = ReadDocument());
             }
         }
 
-        internal static string MediaPath(string name)
+        internal static string MediaPath(string name) => MediaDirectory + "/" + name;
+
+        internal static string RestorePointPath(DateTime time) => RestorePointDirectory + "/" + time.Ticks.ToString(CultureInfo.InvariantCulture) + ".xml";
+
+        internal static bool IsStoredFile(string name) => IsFileName(name) && new StorageSystem().FileExists(MediaPath(name));
+
+        internal static bool IsFileName(string name) =>
+            !string.IsNullOrEmpty(name) && name != "." && name != ".." && name.IndexOfAny(new[] { '/', '\\', ':' }) < 0 && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
+
+        /// <summary>Reads a document to replace the store's; it must have the store's root.</summary>
+        internal static XDocument ReadDataDocument(Stream source, string error)
         {
-            return MediaDirectory + "/" + name;
+            using (source)
+            {
+                var document = XDocument.Load(source);
+                if (document.Root?.Name != "GradFlash")
+                    throw new InvalidDataException(error);
+                return document;
+            }
         }
 
-        internal static string RestorePointPath(DateTime time)
+        /// <summary>Writes the document as the store's, to be read again at its next use.</summary>
+        internal static void Replace(XDocument document)
         {
-            return RestorePointDirectory + "/" + time.Ticks.ToString(CultureInfo.InvariantCulture) + RestorePointExtension;
+            lock (_lock)
+            {
+                Write(document);
+                _document = null;
+            }
         }
 
-        /// <summary>
-        /// True when the name names a file stored in Media/.
-        /// </summary>
-        internal static bool IsStoredFile(string name)
-        {
-            return IsFileName(name) && new StorageSystem().FileExists(MediaPath(name));
-        }
-
-        /// <summary>
-        /// True when the text can be a file name inside a folder of the store (no folder parts).
-        /// </summary>
-        internal static bool IsFileName(string name)
-        {
-            return !string.IsNullOrEmpty(name) && name != "." && name != ".."
-                && name.IndexOfAny(new[] { '/', '\\', ':' }) < 0
-                && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
-        }
-
-        /// <summary>
-        /// True when the document looks like this store's: its root is the store's root element.
-        /// </summary>
-        internal static bool IsDataDocument(XDocument document)
-        {
-            return document.Root != null && document.Root.Name == RootElementName;
-        }
-
-        /// <summary>
-        /// Writes the document out when the store holds none yet, so there is a file to copy.
-        /// </summary>
+        /// <summary>Writes the document out when the store holds none yet, so there is a file to copy.</summary>
         internal static void EnsureDataFile()
         {
             lock (_lock)
@@ -247,25 +169,19 @@ namespace GradFlash
             }
         }
 
-        /// <summary>
-        /// Forgets the document in memory, so the next use reads the store again.
-        /// </summary>
-        internal static void Forget()
-        {
-            lock (_lock)
-                _document = null;
-        }
+        static bool IsLoaded(XElement asset) => IsStoredFile((string)asset.Attribute("Name"));
 
-        static bool IsLoaded(XElement asset)
+        static void Write(XDocument document)
         {
-            return IsStoredFile((string)asset.Attribute("Name"));
+            using (var stream = new StorageSystem().OpenFileForWriting(DataFileName))
+                document.Save(stream);
         }
 
         static XDocument ReadDocument()
         {
             var storage = new StorageSystem();
             if (!storage.FileExists(DataFileName))
-                return new XDocument(new XElement(RootElementName));
+                return new XDocument(new XElement("GradFlash"));
             using (var stream = storage.OpenFileForReading(DataFileName))
                 return XDocument.Load(stream);
         }

@@ -5,46 +5,35 @@ using System.IO.IsolatedStorage;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// File work in the user's isolated storage: folders, files and the quota.
-    /// </summary>
+    /// <summary>File work in the user's isolated storage: folders, files and the quota.</summary>
     public class StorageSystem
     {
-        static IsolatedStorageFile OpenStore()
-        {
-            return IsolatedStorageFile.GetUserStoreForApplication();
-        }
+        static IsolatedStorageFile Store => IsolatedStorageFile.GetUserStoreForApplication();
 
         public void CreateDirectory(string path)
         {
-            using (var store = OpenStore())
+            using (var store = Store)
             {
                 if (!store.DirectoryExists(path))
                     store.CreateDirectory(path);
             }
         }
 
-        /// <summary>
-        /// Creates the file, or empties it when it exists, and opens it for writing.
-        /// </summary>
         public Stream OpenFileForWriting(string path)
         {
-            using (var store = OpenStore())
+            using (var store = Store)
                 return new IsolatedStorageFileStream(path, FileMode.Create, FileAccess.Write, store);
         }
 
         internal Stream OpenFileForReading(string path)
         {
-            using (var store = OpenStore())
+            using (var store = Store)
                 return new IsolatedStorageFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, store);
         }
 
-        /// <summary>
-        /// Deletes the file when it exists.
-        /// </summary>
         public void DeleteFile(string path)
         {
-            using (var store = OpenStore())
+            using (var store = Store)
             {
                 if (store.FileExists(path))
                     store.DeleteFile(path);
@@ -55,7 +44,7 @@ namespace GradFlash
         {
             try
             {
-                using (var store = OpenStore())
+                using (var store = Store)
                     return store.FileExists(path);
             }
             catch (Exception)
@@ -65,33 +54,22 @@ namespace GradFlash
             }
         }
 
-        /// <summary>
-        /// The names (without folder) of the files in a folder; none when it does not exist.
-        /// </summary>
+        /// <summary>The names of the files in a folder; none when it does not exist.</summary>
         internal List<string> GetFileNames(string directory)
         {
-            using (var store = OpenStore())
-            {
-                if (!store.DirectoryExists(directory))
-                    return new List<string>();
-                return new List<string>(store.GetFileNames(Path.Combine(directory, "*")));
-            }
+            using (var store = Store)
+                return new List<string>(store.DirectoryExists(directory) ? store.GetFileNames(Path.Combine(directory, "*")) : new string[0]);
         }
 
-        /// <summary>
-        /// Makes sure the store has room for the given number of bytes, asking for a larger quota
-        /// when the free space is short; true when there is enough room.
-        /// </summary>
+        /// <summary>True when the store has room for size bytes, asking for more quota if needed.</summary>
         public bool RequestFreeSpace(long size)
         {
-            using (var store = OpenStore())
+            using (var store = Store)
             {
                 long available = store.AvailableFreeSpace;
-                if (available >= size)
-                    return true;
                 try
                 {
-                    return store.IncreaseQuotaTo(store.Quota + (size - available));
+                    return available >= size || store.IncreaseQuotaTo(store.Quota + (size - available));
                 }
                 catch (Exception)
                 {
@@ -100,9 +78,6 @@ namespace GradFlash
             }
         }
 
-        /// <summary>
-        /// Copies the rest of the source into the target.
-        /// </summary>
         public static void CopyStreams(Stream source, Stream target)
         {
             var buffer = new byte[64 * 1024];

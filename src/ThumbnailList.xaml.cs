@@ -34,9 +34,14 @@ namespace GradFlash
             get { return ListBoxCardThumbnails.SelectedItems.Cast<Card>().ToList(); }
             set
             {
+                // Detached while the selection is rebuilt, so its empty state in between does not
+                // make UpdateCardSelection pick a card of its own; it runs once afterwards.
+                ListBoxCardThumbnails.SelectionChanged -= ListBoxCardThumbnails_SelectionChanged;
                 ListBoxCardThumbnails.SelectedItems.Clear();
                 foreach (Card card in value)
                     ListBoxCardThumbnails.SelectedItems.Add(card);
+                ListBoxCardThumbnails.SelectionChanged += ListBoxCardThumbnails_SelectionChanged;
+                App.Instance.MainContent.UpdateCardSelection();
             }
         }
 

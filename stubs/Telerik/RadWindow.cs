@@ -1,117 +1,52 @@
-// Stand-in for Telerik RadControls for Silverlight's Telerik.Windows.Controls.RadWindow,
-// WindowStartupLocation and WindowClosedEventArgs. The window opens like a ChildWindow (in a
-// Popup: Loaded runs in its tree and VisualTreeHelper.GetOpenPopups lists it); ShowDialog does not
-// block, as in Silverlight; Close() closes it and raises Closed with WindowClosedEventArgs. Setting
-// DialogResult only keeps the value (Telerik's window closes on Close()).
+// Stand-in for Telerik RadControls for Silverlight's RadWindow, WindowStartupLocation and WindowClosedEventArgs:
+// the window opens in a Popup (Loaded runs in its tree; GetOpenPopups lists it); ShowDialog returns at once, as in
+// Silverlight; Close() closes it and raises Closed. DialogResult is only kept: Telerik's window closes on Close().
 using System;
-using System.Collections.Generic;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-namespace Telerik.Windows.Controls
+namespace Telerik.Windows.Controls;
+
+public enum WindowStartupLocation
 {
-    public enum WindowStartupLocation
+    Manual,
+    CenterScreen,
+    CenterOwner,
+}
+
+public class WindowClosedEventArgs : EventArgs
+{
+    public bool? DialogResult { get; set; }
+}
+
+public class RadWindow : HeaderedContentControl
+{
+    Popup _popup;
+
+    public RadWindow() => DefaultStyleKey = typeof(RadWindow);
+
+    public WindowStartupLocation WindowStartupLocation { get; set; }
+    public bool? DialogResult { get; set; }
+    internal bool IsOpen => _popup?.IsOpen == true;
+    internal bool IsModal { get; private set; }
+
+    public event EventHandler<WindowClosedEventArgs> Closed;
+
+    public void Show() => Open(false);
+
+    public void ShowDialog() => Open(true);
+
+    void Open(bool modal)
     {
-        Manual = 0,
-        CenterScreen = 1,
-        CenterOwner = 2,
+        IsModal = modal;
+        (_popup ??= new Popup { Child = this }).IsOpen = true;
     }
 
-    public class WindowClosedEventArgs : EventArgs
+    public void Close()
     {
-        public WindowClosedEventArgs()
-        {
-        }
-
-        public bool? DialogResult { get; set; }
-
-        public string PromptResult { get; set; }
-    }
-
-    public class RadWindow : HeaderedContentControl
-    {
-        public static readonly DependencyProperty WindowStartupLocationProperty =
-            DependencyProperty.Register("WindowStartupLocation", typeof(WindowStartupLocation), typeof(RadWindow), new PropertyMetadata(WindowStartupLocation.Manual));
-        public static readonly DependencyProperty DialogResultProperty =
-            DependencyProperty.Register("DialogResult", typeof(bool?), typeof(RadWindow), null);
-        public static readonly DependencyProperty IsModalProperty =
-            DependencyProperty.Register("IsModal", typeof(bool), typeof(RadWindow), new PropertyMetadata(false));
-
-        /// <summary>The RadWindows now open, oldest first.</summary>
-        internal static readonly List<RadWindow> OpenWindows = new List<RadWindow>();
-
-        Popup _popup;
-        bool _isOpen;
-
-        public RadWindow()
-        {
-            DefaultStyleKey = typeof(RadWindow);
-        }
-
-        public WindowStartupLocation WindowStartupLocation
-        {
-            get => (WindowStartupLocation)GetValue(WindowStartupLocationProperty);
-            set => SetValue(WindowStartupLocationProperty, value);
-        }
-
-        public bool? DialogResult
-        {
-            get => (bool?)GetValue(DialogResultProperty);
-            set => SetValue(DialogResultProperty, value);
-        }
-
-        /// <summary>True while shown by ShowDialog.</summary>
-        public bool IsModal
-        {
-            get => (bool)GetValue(IsModalProperty);
-            private set => SetValue(IsModalProperty, value);
-        }
-
-        public bool IsOpen => _isOpen;
-
-        public event EventHandler<WindowClosedEventArgs> Closed;
-        public event EventHandler Opened;
-
-        public void Show()
-        {
-            Open(false);
-        }
-
-        /// <summary>Opens the window as modal; like every Silverlight dialog it returns at once.</summary>
-        public void ShowDialog()
-        {
-            Open(true);
-        }
-
-        void Open(bool modal)
-        {
-            if (_isOpen)
-                return;
-            IsModal = modal;
-            if (_popup == null)
-                _popup = new Popup { Child = this };
-            _isOpen = true;
-            lock (OpenWindows)
-                OpenWindows.Add(this);
-            _popup.IsOpen = true;
-            Opened?.Invoke(this, EventArgs.Empty);
-        }
-
-        public void Close()
-        {
-            if (!_isOpen)
-                return;
-            _isOpen = false;
-            lock (OpenWindows)
-                OpenWindows.Remove(this);
-            _popup.IsOpen = false;
-            OnClosed(new WindowClosedEventArgs { DialogResult = DialogResult });
-        }
-
-        protected virtual void OnClosed(WindowClosedEventArgs args)
-        {
-            Closed?.Invoke(this, args);
-        }
+        if (!IsOpen)
+            return;
+        _popup.IsOpen = false;
+        Closed?.Invoke(this, new WindowClosedEventArgs { DialogResult = DialogResult });
     }
 }

@@ -1,34 +1,18 @@
-// Stand-in for the VideoPlayer control library's VideoPlayer.Page: a UserControl holding a
-// MediaElement that plays an address (Source) or a stream (SetSource). No registry serves the
-// library; this one keeps the source in its MediaElement and plays nothing.
+// Stand-in for the VideoPlayer control library's VideoPlayer.Page (no registry serves it): a UserControl holding a
+// MediaElement that keeps the address (Source) or stream (SetSource) it is given; nothing plays.
 using System;
 using System.IO;
 using System.Windows.Controls;
 
-namespace VideoPlayer
+namespace VideoPlayer;
+
+public class Page : UserControl
 {
-    public class Page : UserControl
-    {
-        readonly MediaElement _media;
+    public Page() => Content = Media = new MediaElement();
 
-        public Page()
-        {
-            _media = new MediaElement();
-            Content = _media;
-        }
+    internal MediaElement Media { get; }
 
-        /// <summary>The player's media element.</summary>
-        internal MediaElement Media => _media;
+    public Uri Source { get => Media.Source; set => Media.Source = value; }
 
-        public Uri Source
-        {
-            get => _media.Source;
-            set => _media.Source = value;
-        }
-
-        public void SetSource(Stream stream)
-        {
-            _media.SetSource(stream);
-        }
-    }
+    public void SetSource(Stream stream) => Media.SetSource(stream);
 }

@@ -58,7 +58,55 @@ namespace GradFlash.Tests
 
         public static void Answer(params string[] lines) => Console.SetIn(new StringReader(string.Join("\n", lines) + "\n"));
 
-        public static void Click(ButtonBase button) => button.PerformClick();
+        /// <summary>Runs the action and returns what it wrote on the console.</summary>
+        public static string Output(Action action)
+        {
+            var previous = Console.Out;
+            var writer = new StringWriter();
+            Console.SetOut(writer);
+            try { action(); }
+            finally { Console.SetOut(previous); }
+            return writer.ToString();
+        }
+
+        /// <summary>A fresh store holding one group "G" with the given sets, each with cards whose front texts are given; the App restarted on it.</summary>
+        public static App StartWithSets(params string[][] setsOfFronts)
+        {
+            WipeStore();
+            var app = Start();
+            var group = Storage.CreateCardGroup("G");
+            for (int i = 0; i < setsOfFronts.Length; i++)
+            {
+                var set = group.AddCardSet();
+                set.Name = "S" + (i + 1);
+                foreach (var front in setsOfFronts[i])
+                {
+                    var card = set.AddCard();
+                    var rtb = (RichTextBox)card.FrontFace.Canvas.Children[0];
+                    rtb.Selection.Text = front;
+                    card.IsDirty = true;
+                }
+            }
+            app.Save(false);
+            return Restart();
+        }
+
+        /// <summary>The plain text of a face's first text box.</summary>
+        public static string Text(CardFace face) => face.GetCanvas().Children.OfType<RichTextBox>().First().Selection.Text;
+
+        /// <summary>Shows a set in the editor as a click on its name does.</summary>
+        public static void ShowSet(CardSet set)
+        {
+            SelectInTree(set);
+            App.Instance.MainContent.StorageBrowser.FindText(set.Name).RaiseMouseLeftButtonDown(new Point());
+        }
+
+        /// <summary>Clicks as the UI thread does: never while a timer tick runs.</summary>
+        public static void Click(ButtonBase button)
+        {
+            lock (System.Windows.Threading.Dispatcher.Gate)
+                button.PerformClick();
+        }
 
         public static object Call(object target, string method, params object[] args)
         {
@@ -82,6 +130,31 @@ namespace GradFlash.Tests
                     return (T)field.GetValue(target);
             }
             throw new MissingFieldException(name);
+        }
+
+        /// <summary>Chooses an item of the open pop-up Menu (its list is the dialog's content).</summary>
+        public static void ChooseMenuItem(int index)
+        {
+            var popup = Popup.OpenPopups.Last();
+            var list = ((Grid)popup.Child).Children.OfType<ListBox>().Single();
+            list.SelectedIndex = index;
+        }
+
+        /// <summary>Selects a group or set in the storage tree as a click on it does.</summary>
+        public static void SelectInTree(EditingBase item) => App.Instance.MainContent.StorageBrowser.TreeViewStorage.SelectedItem = item;
+
+        /// <summary>The first TextBlock showing the text, found by walking the visual tree.</summary>
+        public static TextBlock FindText(this DependencyObject root, string text)
+        {
+            if (root is TextBlock block && block.Text == text)
+                return block;
+            for (int i = 0; i < System.Windows.Media.VisualTreeHelper.GetChildrenCount(root); i++)
+            {
+                var found = FindText(System.Windows.Media.VisualTreeHelper.GetChild(root, i), text);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         public static T OpenWindow<T>() where T : ChildWindow => ChildWindow.OpenWindows.OfType<T>().LastOrDefault();

@@ -1,326 +1,472 @@
-// Stand-in for Silverlight 4's rich text content model: System.Windows.Documents.TextElement,
-// Inline, Run, LineBreak, Span, Bold, Italic, Underline, Block, Paragraph, InlineCollection,
-// BlockCollection, TextPointer, LogicalDirection, and System.Windows.TextDecorations /
-// TextDecorationCollection. The elements keep their text and formatting (local values on the
-// shared TextElement properties); nothing is laid out or drawn.
-using System;
+// Stand-in for Silverlight 4's rich text model: System.Windows.Documents TextElement, Inline, Run, LineBreak, Span,
+// Bold, Italic, Underline, Block, Paragraph, their collections, TextPointer, LogicalDirection and TextSelection.
+// Elements keep text and formatting (local values of the TextElement properties). A RichTextBox's selection covers
+// the whole content unless Select() narrows it; Text, ApplyPropertyValue and GetPropertyValue work on the Runs in
+// it (splitting a Run at its ends); a format applied to an empty selection goes to the text inserted next.
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media;
 
-namespace System.Windows
+namespace System.Windows.Documents;
+
+public enum LogicalDirection
 {
-    /// <summary>A set of text decorations; Silverlight 4 knows only Underline.</summary>
-    public sealed class TextDecorationCollection
+    Backward,
+    Forward,
+}
+
+public abstract class TextElement : DependencyObject
+{
+    public static readonly DependencyProperty FontSizeProperty = Reg<double>("FontSize", 11.0);
+    public static readonly DependencyProperty FontFamilyProperty = Reg<FontFamily>("FontFamily", new FontFamily("Portable User Interface"));
+    public static readonly DependencyProperty FontWeightProperty = Reg<FontWeight>("FontWeight", FontWeights.Normal);
+    public static readonly DependencyProperty FontStyleProperty = Reg<FontStyle>("FontStyle", FontStyles.Normal);
+    public static readonly DependencyProperty ForegroundProperty = Reg<Brush>("Foreground", new SolidColorBrush(Colors.Black));
+
+    internal static DependencyProperty Reg<T>(string name, object defaultValue) => DependencyProperty.Register(name, typeof(T), typeof(TextElement),
+        new PropertyMetadata(defaultValue, (d, e) => ((TextElement)d).Changed()));
+
+    internal TextElement()
     {
-        internal TextDecorationCollection(string name)
-        {
-            Name = name;
-        }
-
-        internal string Name { get; }
-
-        public override string ToString() => Name;
     }
 
-    public static class TextDecorations
-    {
-        static readonly TextDecorationCollection _underline = new TextDecorationCollection("Underline");
+    public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+    public FontFamily FontFamily { get => (FontFamily)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+    public FontWeight FontWeight { get => (FontWeight)GetValue(FontWeightProperty); set => SetValue(FontWeightProperty, value); }
+    public FontStyle FontStyle { get => (FontStyle)GetValue(FontStyleProperty); set => SetValue(FontStyleProperty, value); }
+    public Brush Foreground { get => (Brush)GetValue(ForegroundProperty); set => SetValue(ForegroundProperty, value); }
 
-        /// <summary>Always the same instance, so a reference comparison finds it.</summary>
-        public static TextDecorationCollection Underline => _underline;
+    internal DependencyObject ParentNode { get; set; }
+
+    internal RichTextBox Box => ParentNode as RichTextBox ?? (ParentNode as TextElement)?.Box;
+
+    internal void Changed() => Box?.OnDocumentChanged();
+
+    internal void CopyFormattingTo(TextElement target)
+    {
+        foreach (DependencyProperty dp in new[] { FontSizeProperty, FontFamilyProperty, FontWeightProperty, FontStyleProperty, ForegroundProperty, Inline.TextDecorationsProperty })
+            if (ReadLocalValue(dp) is var value && value != DependencyProperty.UnsetValue)
+                target.SetValue(dp, value);
     }
 }
 
-namespace System.Windows.Documents
+public abstract class Inline : TextElement
 {
-    public enum LogicalDirection
+    public static readonly DependencyProperty TextDecorationsProperty = Reg<TextDecorationCollection>("TextDecorations", null);
+
+    public TextDecorationCollection TextDecorations { get => (TextDecorationCollection)GetValue(TextDecorationsProperty); set => SetValue(TextDecorationsProperty, value); }
+}
+
+[ContentProperty("Text")]
+public sealed class Run : Inline
+{
+    string _text = "";
+
+    public string Text
     {
-        Backward = 0,
-        Forward = 1,
-    }
-
-    public abstract class TextElement : DependencyObject
-    {
-        public static readonly DependencyProperty FontSizeProperty =
-            DependencyProperty.Register("FontSize", typeof(double), typeof(TextElement), new PropertyMetadata(11.0, OnFormattingChanged));
-        public static readonly DependencyProperty FontFamilyProperty =
-            DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(TextElement), new PropertyMetadata(new FontFamily("Portable User Interface"), OnFormattingChanged));
-        public static readonly DependencyProperty FontWeightProperty =
-            DependencyProperty.Register("FontWeight", typeof(FontWeight), typeof(TextElement), new PropertyMetadata(FontWeights.Normal, OnFormattingChanged));
-        public static readonly DependencyProperty FontStyleProperty =
-            DependencyProperty.Register("FontStyle", typeof(FontStyle), typeof(TextElement), new PropertyMetadata(FontStyles.Normal, OnFormattingChanged));
-        public static readonly DependencyProperty ForegroundProperty =
-            DependencyProperty.Register("Foreground", typeof(Brush), typeof(TextElement), new PropertyMetadata(new SolidColorBrush(Colors.Black), OnFormattingChanged));
-
-        internal TextElement()
+        get => _text;
+        set
         {
-        }
-
-        public double FontSize
-        {
-            get => (double)GetValue(FontSizeProperty);
-            set => SetValue(FontSizeProperty, value);
-        }
-
-        public FontFamily FontFamily
-        {
-            get => (FontFamily)GetValue(FontFamilyProperty);
-            set => SetValue(FontFamilyProperty, value);
-        }
-
-        public FontWeight FontWeight
-        {
-            get => (FontWeight)GetValue(FontWeightProperty);
-            set => SetValue(FontWeightProperty, value);
-        }
-
-        public FontStyle FontStyle
-        {
-            get => (FontStyle)GetValue(FontStyleProperty);
-            set => SetValue(FontStyleProperty, value);
-        }
-
-        public Brush Foreground
-        {
-            get => (Brush)GetValue(ForegroundProperty);
-            set => SetValue(ForegroundProperty, value);
-        }
-
-        public string Name { get; set; }
-
-        /// <summary>The element or text box that holds this one.</summary>
-        internal DependencyObject ParentNode { get; set; }
-
-        /// <summary>The RichTextBox this element is in, if any.</summary>
-        internal RichTextBox Owner
-        {
-            get
-            {
-                for (DependencyObject d = ParentNode; d != null; d = (d as TextElement)?.ParentNode)
-                    if (d is RichTextBox box)
-                        return box;
-                return null;
-            }
-        }
-
-        /// <summary>The formatting properties a text element carries (TextDecorations only on inlines).</summary>
-        internal static readonly DependencyProperty[] FormattingProperties =
-        {
-            FontSizeProperty, FontFamilyProperty, FontWeightProperty, FontStyleProperty, ForegroundProperty,
-        };
-
-        /// <summary>Copies this element's local formatting onto another element.</summary>
-        internal void CopyFormattingTo(TextElement target)
-        {
-            foreach (DependencyProperty dp in FormattingProperties)
-            {
-                object value = ReadLocalValue(dp);
-                if (value != DependencyProperty.UnsetValue)
-                    target.SetValue(dp, value);
-            }
-            if (this is Inline && target is Inline)
-            {
-                object value = ReadLocalValue(Inline.TextDecorationsProperty);
-                if (value != DependencyProperty.UnsetValue)
-                    target.SetValue(Inline.TextDecorationsProperty, value);
-            }
-        }
-
-        internal static void OnFormattingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((TextElement)d).Owner?.OnDocumentChanged();
-        }
-    }
-
-    public abstract class Inline : TextElement
-    {
-        public static readonly DependencyProperty TextDecorationsProperty =
-            DependencyProperty.Register("TextDecorations", typeof(TextDecorationCollection), typeof(Inline), new PropertyMetadata(null, OnFormattingChanged));
-
-        internal Inline()
-        {
-        }
-
-        public TextDecorationCollection TextDecorations
-        {
-            get => (TextDecorationCollection)GetValue(TextDecorationsProperty);
-            set => SetValue(TextDecorationsProperty, value);
-        }
-    }
-
-    [ContentProperty("Text")]
-    public sealed class Run : Inline
-    {
-        public static readonly DependencyProperty TextProperty =
-            DependencyProperty.Register("Text", typeof(string), typeof(Run), new PropertyMetadata(string.Empty, OnFormattingChanged));
-
-        public Run()
-        {
-        }
-
-        public string Text
-        {
-            get => (string)GetValue(TextProperty) ?? string.Empty;
-            set => SetValue(TextProperty, value ?? string.Empty);
-        }
-    }
-
-    public sealed class LineBreak : Inline
-    {
-        public LineBreak()
-        {
-        }
-    }
-
-    [ContentProperty("Inlines")]
-    public class Span : Inline
-    {
-        public Span()
-        {
-            Inlines = new InlineCollection(this);
-        }
-
-        public InlineCollection Inlines { get; }
-    }
-
-    public sealed class Bold : Span
-    {
-        public Bold()
-        {
-            FontWeight = FontWeights.Bold;
-        }
-    }
-
-    public sealed class Italic : Span
-    {
-        public Italic()
-        {
-            FontStyle = FontStyles.Italic;
-        }
-    }
-
-    public sealed class Underline : Span
-    {
-        public Underline()
-        {
-            TextDecorations = System.Windows.TextDecorations.Underline;
-        }
-    }
-
-    public abstract class Block : TextElement
-    {
-        public static readonly DependencyProperty TextAlignmentProperty =
-            DependencyProperty.Register("TextAlignment", typeof(TextAlignment), typeof(Block), new PropertyMetadata(TextAlignment.Left, OnFormattingChanged));
-
-        internal Block()
-        {
-        }
-
-        public TextAlignment TextAlignment
-        {
-            get => (TextAlignment)GetValue(TextAlignmentProperty);
-            set => SetValue(TextAlignmentProperty, value);
-        }
-    }
-
-    [ContentProperty("Inlines")]
-    public sealed class Paragraph : Block
-    {
-        public Paragraph()
-        {
-            Inlines = new InlineCollection(this);
-        }
-
-        public InlineCollection Inlines { get; }
-    }
-
-    /// <summary>The base of the text collections: adding sets the element's parent.</summary>
-    public abstract class TextElementCollection<T> : PresentationFrameworkCollection<T> where T : TextElement
-    {
-        readonly DependencyObject _owner;
-
-        internal TextElementCollection(DependencyObject owner)
-        {
-            _owner = owner;
-        }
-
-        internal override void OnItemAdded(T item)
-        {
-            if (item.ParentNode != null && item.ParentNode != _owner)
-                throw new InvalidOperationException("Element is already the child of another element.");
-            item.ParentNode = _owner;
+            _text = value ?? "";
             Changed();
         }
+    }
+}
 
-        internal override void OnItemRemoved(T item)
-        {
-            if (item.ParentNode == _owner)
-                item.ParentNode = null;
-            Changed();
-        }
+public sealed class LineBreak : Inline
+{
+}
 
-        void Changed()
+[ContentProperty("Inlines")]
+public class Span : Inline
+{
+    public Span() => Inlines = new InlineCollection(this);
+
+    public InlineCollection Inlines { get; }
+}
+
+public sealed class Bold : Span
+{
+    public Bold() => FontWeight = FontWeights.Bold;
+}
+
+public sealed class Italic : Span
+{
+    public Italic() => FontStyle = FontStyles.Italic;
+}
+
+public sealed class Underline : Span
+{
+    public Underline() => TextDecorations = System.Windows.TextDecorations.Underline;
+}
+
+public abstract class Block : TextElement
+{
+}
+
+[ContentProperty("Inlines")]
+public sealed class Paragraph : Block
+{
+    public Paragraph() => Inlines = new InlineCollection(this);
+
+    public InlineCollection Inlines { get; }
+}
+
+// Adding sets the element's parent; any change tells the RichTextBox.
+public abstract class TextElementCollection<T> : Collection<T> where T : TextElement
+{
+    readonly DependencyObject _owner;
+
+    internal TextElementCollection(DependencyObject owner) => _owner = owner;
+
+    protected override void InsertItem(int index, T item)
+    {
+        if (item.ParentNode != null)
+            throw new InvalidOperationException("Element is already the child of another element.");
+        base.InsertItem(index, item);
+        item.ParentNode = _owner;
+        Changed();
+    }
+
+    protected override void RemoveItem(int index)
+    {
+        this[index].ParentNode = null;
+        base.RemoveItem(index);
+        Changed();
+    }
+
+    protected override void SetItem(int index, T item)
+    {
+        RemoveItem(index);
+        InsertItem(index, item);
+    }
+
+    protected override void ClearItems()
+    {
+        foreach (T item in this)
+            item.ParentNode = null;
+        base.ClearItems();
+        Changed();
+    }
+
+    void Changed() => (_owner as RichTextBox ?? (_owner as TextElement)?.Box)?.OnDocumentChanged();
+}
+
+public sealed class InlineCollection : TextElementCollection<Inline>
+{
+    internal InlineCollection(DependencyObject owner) : base(owner)
+    {
+    }
+}
+
+public sealed class BlockCollection : TextElementCollection<Block>
+{
+    internal BlockCollection(DependencyObject owner) : base(owner)
+    {
+    }
+}
+
+// A place in a RichTextBox's content, counted in characters (a paragraph end or LineBreak counts one).
+public class TextPointer
+{
+    internal TextPointer(RichTextBox box, int offset)
+    {
+        Box = box;
+        Offset = offset;
+    }
+
+    internal RichTextBox Box { get; }
+    internal int Offset { get; }
+
+    public TextPointer GetPositionAtOffset(int offset, LogicalDirection direction) =>
+        Offset + offset is int target && target >= 0 && target <= new RichTextDocument(Box).Length ? new TextPointer(Box, target) : null;
+}
+
+public sealed class TextSelection
+{
+    readonly RichTextBox _box;
+    readonly Dictionary<DependencyProperty, object> _pending = new();
+    bool _whole = true;
+    int _start, _end;
+
+    internal TextSelection(RichTextBox box) => _box = box;
+
+    RichTextDocument Doc => new RichTextDocument(_box);
+    int Start => _whole ? 0 : Math.Min(_start, Doc.Length);
+    int End => _whole ? Doc.Length : Math.Min(_end, Doc.Length);
+
+    public string Text
+    {
+        get => Doc.GetText(Start, End);
+        set
         {
-            RichTextBox box = _owner as RichTextBox ?? (_owner as TextElement)?.Owner;
-            box?.OnDocumentChanged();
+            int start = Start;
+            Doc.Delete(start, End);
+            _start = _end = Doc.Insert(start, value ?? "", _pending);
+            _pending.Clear();
+            _box.RaiseSelectionChanged();
         }
     }
 
-    public sealed class InlineCollection : TextElementCollection<Inline>
+    public void Select(TextPointer anchorPosition, TextPointer movingPosition)
     {
-        internal InlineCollection(DependencyObject owner) : base(owner)
+        _whole = false;
+        _start = Math.Min(anchorPosition.Offset, movingPosition.Offset);
+        _end = Math.Max(anchorPosition.Offset, movingPosition.Offset);
+        _pending.Clear();
+        _box.RaiseSelectionChanged();
+    }
+
+    internal void SelectAll()
+    {
+        _whole = true;
+        _box.RaiseSelectionChanged();
+    }
+
+    public void ApplyPropertyValue(DependencyProperty formattingProperty, object value)
+    {
+        List<Run> runs = Start < End ? Doc.Runs(Start, End, true) : new List<Run>();
+        if (runs.Count == 0)
+            _pending[formattingProperty] = value;
+        runs.ForEach(r => r.SetValue(formattingProperty, value));
+    }
+
+    // The value every Run in the selection shows, or DependencyProperty.UnsetValue when they differ.
+    public object GetPropertyValue(DependencyProperty formattingProperty)
+    {
+        if (_pending.TryGetValue(formattingProperty, out object pending))
+            return pending;
+        RichTextDocument doc = Doc;
+        List<object> values = (Start < End ? doc.Runs(Start, End, false) : new List<Run> { doc.RunAt(Start) })
+            .Select(r => doc.Effective(r, formattingProperty)).Distinct().ToList();
+        return values.Count == 1 ? values[0] : DependencyProperty.UnsetValue;
+    }
+}
+
+// A RichTextBox's content seen as a line of characters, with the edits a selection makes.
+sealed class RichTextDocument
+{
+    readonly RichTextBox _box;
+
+    internal RichTextDocument(RichTextBox box) => _box = box;
+
+    // A Run or LineBreak and where it lies: [Start, Start + Length).
+    internal record Leaf(Inline Inline, InlineCollection Collection, Paragraph Paragraph, int Start, int Length)
+    {
+        internal int End => Start + Length;
+        internal Run Run => Inline as Run;
+    }
+
+    List<(Paragraph Paragraph, int Start, int End)> Paragraphs()
+    {
+        var list = new List<(Paragraph, int, int)>();
+        int offset = 0;
+        foreach (Paragraph p in _box.Blocks.OfType<Paragraph>())
         {
+            int length = p.Inlines.Sum(Size);
+            list.Add((p, offset, offset + length));
+            offset += length + 1;
+        }
+        return list;
+    }
+
+    static int Size(Inline inline) => inline is Run run ? run.Text.Length : inline is LineBreak ? 1 : inline is Span span ? span.Inlines.Sum(Size) : 0;
+
+    internal int Length => Math.Max(0, Paragraphs().Sum(p => p.End - p.Start + 1) - 1);
+
+    internal List<Leaf> Leaves()
+    {
+        var leaves = new List<Leaf>();
+        foreach (var p in Paragraphs())
+            Collect(p.Paragraph, p.Paragraph.Inlines, p.Start, leaves);
+        return leaves;
+    }
+
+    static int Collect(Paragraph paragraph, InlineCollection inlines, int offset, List<Leaf> leaves)
+    {
+        foreach (Inline inline in inlines.ToList())
+        {
+            if (inline is Span span)
+                offset = Collect(paragraph, span.Inlines, offset, leaves);
+            else
+            {
+                leaves.Add(new Leaf(inline, inlines, paragraph, offset, Size(inline)));
+                offset += Size(inline);
+            }
+        }
+        return offset;
+    }
+
+    internal string GetText(int start, int end)
+    {
+        var text = new StringBuilder();
+        var paragraphs = Paragraphs();
+        List<Leaf> leaves = Leaves();
+        for (int i = 0; i < paragraphs.Count; i++)
+        {
+            foreach (Leaf leaf in leaves.Where(l => l.Paragraph == paragraphs[i].Paragraph))
+            {
+                int from = Math.Max(start, leaf.Start), to = Math.Min(end, leaf.End);
+                if (from < to)
+                    text.Append(leaf.Run != null ? leaf.Run.Text.Substring(from - leaf.Start, to - from) : "\r\n");
+            }
+            if (i < paragraphs.Count - 1 && paragraphs[i].End >= start && paragraphs[i].End < end)
+                text.Append("\r\n");
+        }
+        return text.ToString();
+    }
+
+    // Splits the Run that holds offset inside it, so a Run ends there.
+    void SplitAt(int offset)
+    {
+        Leaf leaf = Leaves().FirstOrDefault(l => l.Run != null && l.Start < offset && offset < l.End);
+        if (leaf == null)
+            return;
+        var second = new Run();
+        leaf.Run.CopyFormattingTo(second);
+        second.Text = leaf.Run.Text.Substring(offset - leaf.Start);
+        leaf.Run.Text = leaf.Run.Text.Substring(0, offset - leaf.Start);
+        leaf.Collection.Insert(leaf.Collection.IndexOf(leaf.Run) + 1, second);
+    }
+
+    // The Runs in [start, end): wholly inside after splitting at both ends, or just touching it.
+    internal List<Run> Runs(int start, int end, bool split)
+    {
+        if (split)
+        {
+            SplitAt(start);
+            SplitAt(end);
+        }
+        return Leaves().Where(l => l.Run != null && (split ? l.Start >= start && l.End <= end && l.Length > 0 : l.Start < end && l.End > start)).Select(l => l.Run).ToList();
+    }
+
+    // The Run at a caret: the one ending there, else the one starting there.
+    internal Run RunAt(int offset)
+    {
+        List<Leaf> leaves = Leaves().Where(l => l.Run != null).ToList();
+        return (leaves.FirstOrDefault(l => l.Start < offset && l.End >= offset) ?? leaves.FirstOrDefault(l => l.Start == offset))?.Run;
+    }
+
+    // What a Run shows: its own value, else its spans' or paragraph's, else the box's.
+    internal object Effective(TextElement element, DependencyProperty dp)
+    {
+        for (DependencyObject d = element; d is TextElement e; d = e.ParentNode)
+            if (e.ReadLocalValue(dp) is var value && value != DependencyProperty.UnsetValue)
+                return value;
+        return dp == TextElement.FontSizeProperty ? _box.FontSize : dp == TextElement.FontFamilyProperty ? _box.FontFamily
+            : dp == TextElement.FontWeightProperty ? _box.FontWeight : dp == TextElement.FontStyleProperty ? _box.FontStyle
+            : dp == TextElement.ForegroundProperty ? _box.Foreground : null;
+    }
+
+    // Removes [start, end), joining the paragraphs whose end lies inside.
+    internal void Delete(int start, int end)
+    {
+        if (end <= start)
+            return;
+        var paragraphs = Paragraphs();
+        var joins = Enumerable.Range(0, Math.Max(0, paragraphs.Count - 1)).Where(i => paragraphs[i].End >= start && paragraphs[i].End < end).Reverse().ToList();
+        SplitAt(start);
+        SplitAt(end);
+        foreach (Leaf leaf in Leaves().Where(l => l.Start >= start && l.End <= end && l.Length > 0))
+            leaf.Collection.Remove(leaf.Inline);
+        foreach (int i in joins)
+        {
+            Paragraph second = paragraphs[i + 1].Paragraph;
+            foreach (Inline inline in second.Inlines.ToList())
+            {
+                second.Inlines.Remove(inline);
+                paragraphs[i].Paragraph.Inlines.Add(inline);
+            }
+            _box.Blocks.Remove(second);
         }
     }
 
-    public sealed class BlockCollection : TextElementCollection<Block>
+    // Inserts text at offset (a new line starts a new paragraph); returns the offset after it.
+    internal int Insert(int offset, string text, Dictionary<DependencyProperty, object> pending)
     {
-        internal BlockCollection(DependencyObject owner) : base(owner)
+        string[] lines = text.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
+        if (text.Length > 0 && !_box.Blocks.OfType<Paragraph>().Any())
+            _box.Blocks.Add(new Paragraph());
+        for (int i = 0; i < lines.Length; i++)
         {
+            if (i > 0)
+                SplitParagraph(offset++);
+            if (lines[i].Length > 0)
+                InsertLine(offset, lines[i], pending);
+            offset += lines[i].Length;
         }
+        return offset;
     }
 
-    /// <summary>
-    /// A position in a RichTextBox's content, counted in characters from its start (a paragraph
-    /// end and a LineBreak count one each).
-    /// </summary>
-    public class TextPointer
+    void InsertLine(int offset, string line, Dictionary<DependencyProperty, object> pending)
     {
-        internal TextPointer(RichTextBox owner, int offset, LogicalDirection direction)
+        Run at = RunAt(offset);
+        if (at != null && pending.Count == 0)
         {
-            Owner = owner;
-            Offset = offset;
-            LogicalDirection = direction;
+            // Typing into a Run keeps its formatting.
+            at.Text = at.Text.Insert(offset - Leaves().First(l => l.Inline == at).Start, line);
+            return;
         }
+        var run = new Run { Text = line };
+        at?.CopyFormattingTo(run);
+        foreach (var pair in pending)
+            run.SetValue(pair.Key, pair.Value);
+        SplitAt(offset);
+        List<Leaf> leaves = Leaves();
+        if (leaves.LastOrDefault(l => l.End == offset && l.Start < offset) is Leaf before)
+            before.Collection.Insert(before.Collection.IndexOf(before.Inline) + 1, run);
+        else if (leaves.FirstOrDefault(l => l.Start == offset) is Leaf after)
+            after.Collection.Insert(after.Collection.IndexOf(after.Inline), run);
+        else
+            Paragraphs().First(p => offset >= p.Start && offset <= p.End).Paragraph.Inlines.Add(run);
+    }
 
-        internal RichTextBox Owner { get; }
+    // Ends the paragraph holding offset there; the rest moves to a new paragraph after it.
+    void SplitParagraph(int offset)
+    {
+        var p = Paragraphs().First(r => offset >= r.Start && offset <= r.End);
+        var second = new Paragraph();
+        p.Paragraph.CopyFormattingTo(second);
+        foreach (Inline inline in TakeAfter(p.Paragraph.Inlines, offset - p.Start))
+            second.Inlines.Add(inline);
+        _box.Blocks.Insert(_box.Blocks.IndexOf(p.Paragraph) + 1, second);
+    }
 
-        internal int Offset { get; }
-
-        public LogicalDirection LogicalDirection { get; }
-
-        public bool IsAtInsertionPosition => true;
-
-        public int CompareTo(TextPointer position)
+    // Removes and returns what follows local offset k, splitting the Run or Span that holds it.
+    static List<Inline> TakeAfter(InlineCollection inlines, int k)
+    {
+        var result = new List<Inline>();
+        int position = 0;
+        foreach (Inline inline in inlines.ToList())
         {
-            if (position == null)
-                throw new ArgumentNullException(nameof(position));
-            return Offset.CompareTo(position.Offset);
+            int length = Size(inline);
+            if (position >= k)
+            {
+                inlines.Remove(inline);
+                result.Add(inline);
+            }
+            else if (position + length > k && inline is Run run)
+            {
+                var rest = new Run();
+                run.CopyFormattingTo(rest);
+                rest.Text = run.Text.Substring(k - position);
+                run.Text = run.Text.Substring(0, k - position);
+                result.Add(rest);
+            }
+            else if (position + length > k && inline is Span span)
+            {
+                var rest = (Span)Activator.CreateInstance(span.GetType());
+                span.CopyFormattingTo(rest);
+                foreach (Inline child in TakeAfter(span.Inlines, k - position))
+                    rest.Inlines.Add(child);
+                result.Add(rest);
+            }
+            position += length;
         }
-
-        public TextPointer GetPositionAtOffset(int offset, LogicalDirection direction)
-        {
-            int target = Offset + offset;
-            if (target < 0 || target > Owner.Document.Length)
-                return null;
-            return new TextPointer(Owner, target, direction);
-        }
-
-        public TextPointer GetNextInsertionPosition(LogicalDirection direction)
-        {
-            return GetPositionAtOffset(direction == LogicalDirection.Forward ? 1 : -1, direction);
-        }
+        return result;
     }
 }

@@ -1,123 +1,58 @@
-// Stand-in for Silverlight 4's System.Windows.Controls.Primitives.Popup and
-// System.Windows.Media.VisualTreeHelper. An open popup is a root of the live tree: opening it raises
-// Loaded in its child's subtree, and GetOpenPopups lists it until it closes.
-using System;
+// Stand-in for Silverlight 4's System.Windows.Controls.Primitives.Popup: an open popup is a root of
+// the live tree (opening it raises Loaded in its child's subtree) and is listed by
+// VisualTreeHelper.GetOpenPopups until it closes.
 using System.Collections.Generic;
-using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 
-namespace System.Windows.Controls.Primitives
+namespace System.Windows.Controls.Primitives;
+
+[ContentProperty("Child")]
+public sealed class Popup : FrameworkElement
 {
-    [ContentProperty("Child")]
-    public sealed class Popup : FrameworkElement
+    internal static readonly List<Popup> OpenPopups = new();
+
+    UIElement _child;
+    bool _isOpen;
+
+    // The child's parent is the popup; it is shown (live) while the popup is open.
+    public UIElement Child
     {
-        public static readonly DependencyProperty ChildProperty =
-            DependencyProperty.Register("Child", typeof(UIElement), typeof(Popup), null);
-        public static readonly DependencyProperty IsOpenProperty =
-            DependencyProperty.Register("IsOpen", typeof(bool), typeof(Popup), null);
-
-        internal static readonly List<Popup> OpenPopups = new List<Popup>();
-
-        public UIElement Child
+        get => _child;
+        set
         {
-            get => (UIElement)GetValue(ChildProperty);
-            set => SetValue(ChildProperty, value);
-        }
-
-        public bool IsOpen
-        {
-            get => (bool)GetValue(IsOpenProperty);
-            set => SetValue(IsOpenProperty, value);
-        }
-
-        internal override void OnPropertyChangedInternal(DependencyPropertyChangedEventArgs e)
-        {
-            base.OnPropertyChangedInternal(e);
-            if (e.Property == ChildProperty)
+            ClearParent(_child, this);
+            if (value?.ParentNode != null)
+                throw new InvalidOperationException("Element is already the child of another element.");
+            _child = value;
+            if (value != null)
             {
-                UIElement old = e.OldValue as UIElement;
-                if (old != null && old.ParentNode == this)
-                {
-                    old.ParentNode = null;
-                    old.LeaveLiveTree();
-                    old.OnParentChanged();
-                }
-                UIElement child = e.NewValue as UIElement;
-                if (child != null)
-                {
-                    if (child.ParentNode != null && child.ParentNode != this)
-                        throw new InvalidOperationException("Element is already the child of another element.");
-                    child.ParentNode = this;
-                    child.OnParentChanged();
-                    if (IsOpen)
-                        child.EnterLiveTree();
-                }
+                value.ParentNode = this;
+                value.OnParentChanged();
+                if (_isOpen)
+                    value.EnterLiveTree();
             }
-            else if (e.Property == IsOpenProperty)
-            {
-                if ((bool)e.NewValue)
-                {
-                    lock (OpenPopups)
-                        OpenPopups.Add(this);
-                    Child?.EnterLiveTree();
-                }
+        }
+    }
+
+    public bool IsOpen
+    {
+        get => _isOpen;
+        set
+        {
+            if (_isOpen == value)
+                return;
+            _isOpen = value;
+            lock (OpenPopups)
+                if (value)
+                    OpenPopups.Add(this);
                 else
-                {
-                    lock (OpenPopups)
-                        OpenPopups.Remove(this);
-                    Child?.LeaveLiveTree();
-                }
-            }
-        }
-
-        internal override IEnumerable<UIElement> GetVisualChildren()
-        {
-            UIElement child = Child;
-            return child != null && IsOpen ? new[] { child } : Array.Empty<UIElement>();
-        }
-
-        internal override IEnumerable<UIElement> GetLogicalChildren()
-        {
-            UIElement child = Child;
-            return child != null && IsOpen ? new[] { child } : Array.Empty<UIElement>();
+                    OpenPopups.Remove(this);
+            if (value)
+                _child?.EnterLiveTree();
+            else
+                _child?.LeaveLiveTree();
         }
     }
-}
 
-namespace System.Windows.Media
-{
-    public static class VisualTreeHelper
-    {
-        public static DependencyObject GetParent(DependencyObject reference)
-        {
-            if (reference == null)
-                throw new ArgumentNullException(nameof(reference));
-            return (reference as UIElement)?.ParentNode;
-        }
-
-        public static int GetChildrenCount(DependencyObject reference)
-        {
-            if (reference == null)
-                throw new ArgumentNullException(nameof(reference));
-            UIElement element = reference as UIElement;
-            return element == null ? 0 : new List<UIElement>(element.GetVisualChildren()).Count;
-        }
-
-        public static DependencyObject GetChild(DependencyObject reference, int childIndex)
-        {
-            if (reference == null)
-                throw new ArgumentNullException(nameof(reference));
-            UIElement element = reference as UIElement;
-            var children = element == null ? new List<UIElement>() : new List<UIElement>(element.GetVisualChildren());
-            if (childIndex < 0 || childIndex >= children.Count)
-                throw new ArgumentOutOfRangeException(nameof(childIndex));
-            return children[childIndex];
-        }
-
-        public static IEnumerable<Popup> GetOpenPopups()
-        {
-            lock (Popup.OpenPopups)
-                return new List<Popup>(Popup.OpenPopups);
-        }
-    }
+    internal override IEnumerable<UIElement> GetVisualChildren() => _isOpen && _child != null ? new[] { _child } : Array.Empty<UIElement>();
 }

@@ -1,345 +1,193 @@
 // Stand-in for Silverlight 4's System.Windows.Style, SetterBase, Setter, SetterBaseCollection,
-// ResourceDictionary, FrameworkTemplate, ControlTemplate, DataTemplate and the SDK's
-// HierarchicalDataTemplate. Templates keep their XAML until they are instantiated (LoadContent,
-// or a Control applying its template); each instance gets its own namescope.
-using System;
+// ResourceDictionary, FrameworkTemplate, ControlTemplate, DataTemplate, the SDK's
+// HierarchicalDataTemplate, and VisualStateManager, VisualStateGroup, VisualState. Templates keep
+// their XAML until instantiated; each instance gets its own namescope.
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Markup;
 using System.Xml.Linq;
 
-namespace System.Windows
+namespace System.Windows;
+
+[ContentProperty("Setters")]
+public sealed class Style : DependencyObject
 {
-    [ContentProperty("Setters")]
-    public sealed class Style : DependencyObject
+    public Type TargetType { get; set; }
+    public SetterBaseCollection Setters { get; } = new();
+
+    internal IEnumerable<KeyValuePair<DependencyProperty, object>> GetValues(Type elementType) =>
+        Setters.OfType<Setter>().Select(s => s.Resolve(TargetType ?? elementType));
+}
+
+public abstract class SetterBase : DependencyObject
+{
+}
+
+public sealed class Setter : SetterBase
+{
+    object _value;
+    bool _converted;
+
+    public DependencyProperty Property { get; set; }
+    public object Value { get => _value; set { _value = value; _converted = false; } }
+
+    // As written in XAML ("Template", "Grid.Row"), with the element for its prefixes.
+    internal string PropertyName { get; set; }
+    internal XElement Context { get; set; }
+
+    // The property (against the style's TargetType) and the value, text converted once and then shared.
+    internal KeyValuePair<DependencyProperty, object> Resolve(Type targetType)
     {
-        public Style()
+        if (Property == null)
         {
-            Setters = new SetterBaseCollection();
+            int dot = PropertyName.LastIndexOf('.');
+            Property = dot > 0
+                ? DependencyProperty.Find(XamlLoader.ResolveTypeName(PropertyName.Substring(0, dot), Context), PropertyName.Substring(dot + 1))
+                : DependencyProperty.Find(targetType, PropertyName);
+            if (Property == null)
+                throw new XamlParseException("Setter property '" + PropertyName + "' not found on " + targetType + ".");
         }
+        if (!_converted && _value is string text)
+            _value = XamlConverter.Convert(text, Property.PropertyType, Context);
+        _converted = true;
+        return new KeyValuePair<DependencyProperty, object>(Property, _value);
+    }
+}
 
-        public Style(Type targetType)
-            : this()
-        {
-            TargetType = targetType;
-        }
+public sealed class SetterBaseCollection : PresentationFrameworkCollection<SetterBase>
+{
+}
 
-        public Type TargetType { get; set; }
-        public SetterBaseCollection Setters { get; }
+// Resources by key: x:Key, x:Name, or a Style's TargetType. A missing key reads as null.
+public class ResourceDictionary : DependencyObject
+{
+    readonly Dictionary<object, object> _items = new();
 
-        /// <summary>The property values this style gives an element of the given type.</summary>
-        internal IEnumerable<KeyValuePair<DependencyProperty, object>> GetValues(Type elementType)
-        {
-            foreach (SetterBase setterBase in Setters)
-            {
-                Setter setter = setterBase as Setter;
-                if (setter == null)
-                    continue;
-                DependencyProperty dp = setter.ResolveProperty(TargetType ?? elementType);
-                yield return new KeyValuePair<DependencyProperty, object>(dp, setter.ResolveValue(dp));
-            }
-        }
+    public object this[object key] { get => key != null && _items.TryGetValue(key, out object value) ? value : null; set => _items[key] = value; }
+    public int Count => _items.Count;
+
+    public void Add(object key, object value) => _items.Add(key, value);
+    public bool Contains(object key) => _items.ContainsKey(key);
+}
+
+// XAML kept for later: the element, the component that handles its events, the resource holders
+// in scope where it was written (nearest first).
+internal sealed record TemplateContent(XElement Element, object Component, object[] ResourceScopes);
+
+public abstract class FrameworkTemplate : DependencyObject
+{
+    internal TemplateContent Content { get; set; }
+
+    // A new tree, in its own namescope; templatedParent feeds {TemplateBinding}.
+    internal DependencyObject Instantiate(DependencyObject templatedParent, out NameScope scope)
+    {
+        scope = new NameScope();
+        return Content == null ? null : XamlLoader.LoadTemplate(Content, templatedParent, scope) as DependencyObject;
+    }
+}
+
+public sealed class ControlTemplate : FrameworkTemplate
+{
+    public Type TargetType { get; set; }
+}
+
+public class DataTemplate : FrameworkTemplate
+{
+    public DependencyObject LoadContent() => Instantiate(null, out _);
+}
+
+public class HierarchicalDataTemplate : DataTemplate
+{
+    public Binding ItemsSource { get; set; }
+    public DataTemplate ItemTemplate { get; set; }
+    public Style ItemContainerStyle { get; set; }
+}
+
+internal sealed class NameScope
+{
+    readonly Dictionary<string, object> _names = new();
+
+    internal void Register(string name, object value)
+    {
+        if (_names.TryGetValue(name, out object existing) && existing != value)
+            throw new ArgumentException("The name already exists in the tree: " + name + ".");
+        _names[name] = value;
     }
 
-    public abstract class SetterBase : DependencyObject
+    internal object Find(string name) => name != null && _names.TryGetValue(name, out object value) ? value : null;
+}
+
+// Default styles: an assembly's themes/Generic.xaml, keyed by the control's type.
+internal static class ThemeResources
+{
+    static readonly Dictionary<Assembly, ResourceDictionary> Themes = new();
+
+    internal static Style FindDefaultStyle(Type key)
     {
+        if (key == null)
+            return null;
+        ResourceDictionary theme;
+        lock (Themes)
+            if (!Themes.TryGetValue(key.Assembly, out theme))
+                Themes[key.Assembly] = theme = Load(key.Assembly);
+        return theme?[key] as Style;
     }
 
-    public sealed class Setter : SetterBase
+    static ResourceDictionary Load(Assembly assembly)
     {
-        object _value;
-        bool _valueResolved;
+        string name = assembly.GetManifestResourceNames().FirstOrDefault(n => n.Equals("themes/Generic.xaml", StringComparison.OrdinalIgnoreCase));
+        if (name == null)
+            return null;
+        using var reader = new StreamReader(assembly.GetManifestResourceStream(name));
+        return XamlLoader.Load(reader.ReadToEnd(), null, name) as ResourceDictionary;
+    }
+}
 
-        public Setter()
-        {
-        }
+[ContentProperty("Storyboard")]
+public sealed class VisualState : DependencyObject
+{
+    public string Name { get; internal set; }
+    public Media.Animation.Storyboard Storyboard { get; set; }
+}
 
-        public Setter(DependencyProperty property, object value)
-        {
-            Property = property;
-            Value = value;
-        }
+[ContentProperty("States")]
+public sealed class VisualStateGroup : DependencyObject
+{
+    public string Name { get; internal set; }
+    public IList States { get; } = new Collection<VisualState>();
+}
 
-        public DependencyProperty Property { get; set; }
+public class VisualStateManager : DependencyObject
+{
+    public static readonly DependencyProperty VisualStateGroupsProperty = DependencyProperty.Reg<VisualStateManager, IList>("VisualStateGroups");
 
-        public object Value
-        {
-            get => _value;
-            set
-            {
-                _value = value;
-                _valueResolved = false;
-            }
-        }
+    static readonly ConditionalWeakTable<Control, List<string>> States = new();
 
-        /// <summary>Property as written in XAML ("Template", "Grid.Row"), resolved against the style's TargetType.</summary>
-        internal string PropertyName { get; set; }
-
-        /// <summary>The XAML element, for prefixes in the property name and value.</summary>
-        internal XElement Context { get; set; }
-
-        internal DependencyProperty ResolveProperty(Type targetType)
-        {
-            if (Property != null)
-                return Property;
-            if (PropertyName == null)
-                throw new InvalidOperationException("Setter has no Property.");
-            DependencyProperty dp;
-            int dot = PropertyName.IndexOf('.');
-            if (dot > 0)
-            {
-                Type owner = XamlLoader.ResolveTypeName(PropertyName.Substring(0, dot), Context);
-                dp = DependencyProperty.Find(owner, PropertyName.Substring(dot + 1));
-            }
-            else
-            {
-                dp = targetType == null ? null : DependencyProperty.Find(targetType, PropertyName);
-            }
-            if (dp == null)
-                throw new XamlParseException("Setter property '" + PropertyName + "' was not found on " + targetType + ".");
-            Property = dp;
-            return dp;
-        }
-
-        /// <summary>Text values are converted to the property's type once; the object is then shared by all elements.</summary>
-        internal object ResolveValue(DependencyProperty dp)
-        {
-            if (!_valueResolved)
-            {
-                string text = _value as string;
-                if (text != null && dp.PropertyType != typeof(string) && dp.PropertyType != typeof(object))
-                    _value = XamlConverter.ConvertText(text, dp.PropertyType, Context);
-                _valueResolved = true;
-            }
-            return _value;
-        }
+    public static IList GetVisualStateGroups(FrameworkElement obj)
+    {
+        if (obj.GetValue(VisualStateGroupsProperty) is not IList groups)
+            obj.SetValue(VisualStateGroupsProperty, groups = new Collection<VisualStateGroup>());
+        return groups;
     }
 
-    public sealed class SetterBaseCollection : PresentationFrameworkCollection<SetterBase>
+    // Records the state; a state of that name in the control's template runs its storyboard.
+    public static bool GoToState(Control control, string stateName, bool useTransitions)
     {
+        States.GetOrCreateValue(control).Add(stateName);
+        var groups = control.TemplateRoot?.GetValue(VisualStateGroupsProperty) as IList;
+        foreach (VisualStateGroup group in groups ?? Array.Empty<VisualStateGroup>())
+            foreach (VisualState state in group.States)
+                if (state.Name == stateName)
+                    state.Storyboard?.Begin();
+        return true;
     }
 
-    /// <summary>Resources by key (x:Key, x:Name, or a Style's TargetType).</summary>
-    public class ResourceDictionary : DependencyObject, IDictionary<object, object>, IDictionary
-    {
-        readonly Dictionary<object, object> _items = new Dictionary<object, object>();
-        readonly List<object> _order = new List<object>();
-
-        /// <summary>Null when the key is missing.</summary>
-        public object this[object key]
-        {
-            get
-            {
-                object value;
-                return key != null && _items.TryGetValue(key, out value) ? value : null;
-            }
-            set
-            {
-                if (!_items.ContainsKey(key))
-                    _order.Add(key);
-                _items[key] = value;
-            }
-        }
-
-        public int Count => _items.Count;
-        public bool IsReadOnly => false;
-        public bool IsFixedSize => false;
-        public bool IsSynchronized => false;
-        public object SyncRoot => _items;
-        public ICollection<object> Keys => new List<object>(_order);
-        public ICollection<object> Values => _order.Select(k => _items[k]).ToList();
-        ICollection IDictionary.Keys => new List<object>(_order);
-        ICollection IDictionary.Values => _order.Select(k => _items[k]).ToList();
-
-        public void Add(object key, object value)
-        {
-            if (key == null)
-                throw new ArgumentNullException(nameof(key));
-            if (_items.ContainsKey(key))
-                throw new ArgumentException("An item with the same key has already been added: " + key);
-            _items.Add(key, value);
-            _order.Add(key);
-        }
-
-        public bool Contains(object key) => key != null && _items.ContainsKey(key);
-        public bool ContainsKey(object key) => Contains(key);
-
-        public bool Remove(object key)
-        {
-            _order.Remove(key);
-            return _items.Remove(key);
-        }
-
-        void IDictionary.Remove(object key) => Remove(key);
-
-        public bool TryGetValue(object key, out object value)
-        {
-            value = null;
-            return key != null && _items.TryGetValue(key, out value);
-        }
-
-        public void Clear()
-        {
-            _items.Clear();
-            _order.Clear();
-        }
-
-        public void Add(KeyValuePair<object, object> item) => Add(item.Key, item.Value);
-        public bool Contains(KeyValuePair<object, object> item) => Contains(item.Key) && Equals(_items[item.Key], item.Value);
-        public bool Remove(KeyValuePair<object, object> item) => Contains(item) && Remove(item.Key);
-
-        public void CopyTo(KeyValuePair<object, object>[] array, int arrayIndex)
-        {
-            foreach (KeyValuePair<object, object> pair in this)
-                array[arrayIndex++] = pair;
-        }
-
-        void ICollection.CopyTo(Array array, int index)
-        {
-            foreach (KeyValuePair<object, object> pair in this)
-                array.SetValue(new DictionaryEntry(pair.Key, pair.Value), index++);
-        }
-
-        public IEnumerator<KeyValuePair<object, object>> GetEnumerator()
-        {
-            foreach (object key in new List<object>(_order))
-                yield return new KeyValuePair<object, object>(key, _items[key]);
-        }
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        IDictionaryEnumerator IDictionary.GetEnumerator()
-        {
-            var copy = new Hashtable();
-            foreach (object key in _order)
-                copy[key] = _items[key];
-            return copy.GetEnumerator();
-        }
-    }
-
-    /// <summary>XAML kept for later: the element, the component whose methods handle its events, and the resources in scope where it was written.</summary>
-    internal sealed class TemplateContent
-    {
-        internal TemplateContent(XElement element, object component, object[] resourceScopes)
-        {
-            Element = element;
-            Component = component;
-            ResourceScopes = resourceScopes;
-        }
-
-        internal XElement Element { get; }
-        internal object Component { get; }
-        internal object[] ResourceScopes { get; }
-    }
-
-    public abstract class FrameworkTemplate : DependencyObject
-    {
-        internal TemplateContent Content { get; set; }
-
-        /// <summary>A new tree each call, in its own namescope; templatedParent feeds TemplateBinding.</summary>
-        internal DependencyObject Instantiate(DependencyObject templatedParent, out NameScope scope)
-        {
-            scope = new NameScope();
-            if (Content == null)
-                return null;
-            return XamlLoader.LoadTemplate(Content, templatedParent, scope) as DependencyObject;
-        }
-    }
-
-    public sealed class ControlTemplate : FrameworkTemplate
-    {
-        public Type TargetType { get; set; }
-    }
-
-    public class DataTemplate : FrameworkTemplate
-    {
-        public DependencyObject LoadContent()
-        {
-            NameScope scope;
-            return Instantiate(null, out scope);
-        }
-    }
-
-    /// <summary>SDK template for tree items: ItemsSource is a binding evaluated against each item.</summary>
-    public class HierarchicalDataTemplate : DataTemplate
-    {
-        public Binding ItemsSource { get; set; }
-        public DataTemplate ItemTemplate { get; set; }
-        public Style ItemContainerStyle { get; set; }
-    }
-
-    internal sealed class NameScope
-    {
-        readonly Dictionary<string, object> _names = new Dictionary<string, object>();
-
-        internal void Register(string name, object value)
-        {
-            object existing;
-            if (_names.TryGetValue(name, out existing) && !ReferenceEquals(existing, value))
-                throw new ArgumentException("The name already exists in the tree: " + name + ".");
-            _names[name] = value;
-        }
-
-        internal object Find(string name)
-        {
-            object value;
-            return name != null && _names.TryGetValue(name, out value) ? value : null;
-        }
-    }
-
-    /// <summary>Default styles from an assembly's themes/Generic.xaml, keyed by the control's DefaultStyleKey (its type).</summary>
-    internal static class ThemeResources
-    {
-        static readonly Dictionary<Assembly, ResourceDictionary> _themes = new Dictionary<Assembly, ResourceDictionary>();
-
-        internal static Style FindDefaultStyle(object key)
-        {
-            Type type = key as Type;
-            if (type == null)
-                return null;
-            ResourceDictionary theme;
-            lock (_themes)
-            {
-                if (!_themes.TryGetValue(type.Assembly, out theme))
-                {
-                    _themes[type.Assembly] = null;
-                    theme = Load(type.Assembly);
-                    _themes[type.Assembly] = theme;
-                }
-            }
-            return theme?[type] as Style;
-        }
-
-        static ResourceDictionary Load(Assembly assembly)
-        {
-            string name = assembly.GetManifestResourceNames()
-                .FirstOrDefault(n => n.Replace('\\', '/').Equals("themes/Generic.xaml", StringComparison.OrdinalIgnoreCase));
-            if (name == null)
-                return null;
-            using (Stream stream = assembly.GetManifestResourceStream(name))
-            using (var reader = new StreamReader(stream))
-                return XamlLoader.LoadDocument(reader.ReadToEnd(), null, "/" + assembly.GetName().Name + ";component/themes/Generic.xaml") as ResourceDictionary;
-        }
-    }
-
-    /// <summary>Run-time resource lookups (implicit styles).</summary>
-    internal static class ResourceLookup
-    {
-        internal static Style FindImplicitStyle(FrameworkElement element)
-        {
-            Type key = element.GetType();
-            for (DependencyObject d = element; d != null; d = (d as UIElement)?.ParentNode)
-            {
-                FrameworkElement fe = d as FrameworkElement;
-                if (fe != null && fe.HasResources && fe.Resources[key] is Style style)
-                    return style;
-            }
-            return Application.Current?.Resources?[key] as Style;
-        }
-    }
+    internal static IReadOnlyList<string> GetRecordedStates(Control control) => States.GetOrCreateValue(control);
 }

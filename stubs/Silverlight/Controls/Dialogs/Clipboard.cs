@@ -1,26 +1,13 @@
-// Stand-in for Silverlight 4's System.Windows.Clipboard: the text is kept in memory, in this
-// process only.
-namespace System.Windows
+// Stand-in for Silverlight 4's System.Windows.Clipboard: the text is kept in memory, in this process only.
+namespace System.Windows;
+
+public static class Clipboard
 {
-    public static class Clipboard
-    {
-        static string _text = string.Empty;
+    static string _text = "";
 
-        public static bool ContainsText()
-        {
-            return !string.IsNullOrEmpty(_text);
-        }
+    public static bool ContainsText() => _text.Length > 0;
 
-        public static string GetText()
-        {
-            return _text;
-        }
+    public static string GetText() => _text;
 
-        public static void SetText(string text)
-        {
-            if (text == null)
-                throw new ArgumentNullException("text");
-            _text = text;
-        }
-    }
+    public static void SetText(string text) => _text = text ?? throw new ArgumentNullException(nameof(text));
 }

@@ -1,596 +1,325 @@
-// Stand-in for Silverlight 4's System.Windows.Controls.ItemsControl, ItemCollection,
-// ItemContainerGenerator, ItemsPresenter and ItemsPanelTemplate, and the Silverlight Toolkit's
-// System.Windows.Controls.ItemsControlExtensions.GetContainers. An ItemsControl makes a container
-// per item at once (no virtualization, no layout): an item that is already a container is used as
-// it is; any other gets a container (ContentPresenter here, ListBoxItem, ComboBoxItem, TreeViewItem
-// in the subclasses) whose Content and DataContext are the item and whose ContentTemplate is the
-// ItemTemplate. The containers are children of the template's ItemsPresenter panel when there is
-// one, else of the ItemsControl itself.
-using System;
+// Stand-in for Silverlight 4's ItemsControl, ItemCollection, ItemContainerGenerator, ItemsPresenter and the
+// Toolkit's ItemsControlExtensions.GetContainers. Every item gets its container at once (an item that is a
+// container is used as it is; others get one holding the item as Content and DataContext, shown by the
+// ItemTemplate); containers are children of the template's ItemsPresenter (a StackPanel), else of the control.
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Windows.Markup;
 
-namespace System.Windows.Controls
+namespace System.Windows.Controls;
+
+[ContentProperty("Items")]
+public class ItemsControl : Control
 {
-    [ContentProperty("Items")]
-    public class ItemsControl : Control
+    public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ItemsControl),
+        new PropertyMetadata(null, (d, e) => ((ItemsControl)d).SourceChanged((INotifyCollectionChanged)e.OldValue, e.NewValue as IEnumerable)));
+
+    DataTemplate _itemTemplate;
+    ItemsPresenter _presenter;
+    bool _moving;
+
+    public ItemsControl()
     {
-        public static readonly DependencyProperty ItemsSourceProperty =
-            DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ItemsControl), new PropertyMetadata(null, OnItemsSourceChanged));
-        public static readonly DependencyProperty ItemTemplateProperty =
-            DependencyProperty.Register("ItemTemplate", typeof(DataTemplate), typeof(ItemsControl), new PropertyMetadata(null, OnItemTemplateChanged));
-        public static readonly DependencyProperty ItemsPanelProperty =
-            DependencyProperty.Register("ItemsPanel", typeof(ItemsPanelTemplate), typeof(ItemsControl), null);
-        public static readonly DependencyProperty DisplayMemberPathProperty =
-            DependencyProperty.Register("DisplayMemberPath", typeof(string), typeof(ItemsControl), new PropertyMetadata(string.Empty));
+        Items = new ItemCollection(this);
+        ItemContainerGenerator = new ItemContainerGenerator();
+    }
 
-        readonly ItemCollection _items;
-        readonly ItemContainerGenerator _generator;
-        INotifyCollectionChanged _observedSource;
-        ItemsPresenter _presenter;
+    public ItemCollection Items { get; }
+    public ItemContainerGenerator ItemContainerGenerator { get; }
+    public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+    public DataTemplate ItemTemplate { get => _itemTemplate; set { _itemTemplate = value; Regenerate(); } }
 
-        public ItemsControl()
+    // The style put on new containers (ItemContainerStyle of the subclasses that have one).
+    internal virtual Style ContainerStyle => null;
+
+    protected virtual DependencyObject GetContainerForItemOverride() => new ContentPresenter();
+
+    protected virtual bool IsItemItsOwnContainerOverride(object item) => item is UIElement;
+
+    protected virtual void PrepareContainerForItemOverride(DependencyObject element, object item)
+    {
+        if (element == item)
+            return;
+        if (element is ContentControl control)
         {
-            _items = new ItemCollection(this);
-            _generator = new ItemContainerGenerator(this);
+            control.DataContext = item;
+            control.Content = item;
+            control.ContentTemplate ??= ItemTemplate;
         }
-
-        public ItemCollection Items => _items;
-
-        public ItemContainerGenerator ItemContainerGenerator => _generator;
-
-        public IEnumerable ItemsSource
+        else if (element is ContentPresenter presenter)
         {
-            get => (IEnumerable)GetValue(ItemsSourceProperty);
-            set => SetValue(ItemsSourceProperty, value);
+            presenter.DataContext = item;
+            presenter.Content = item;
+            presenter.ContentTemplate = ItemTemplate;
         }
+    }
 
-        public DataTemplate ItemTemplate
+    protected virtual void ClearContainerForItemOverride(DependencyObject element, object item)
+    {
+    }
+
+    // Selector and TreeView keep their selection in step here.
+    internal virtual void OnItemsChangedInternal(object added)
+    {
+    }
+
+    internal virtual void OnContainerPrepared(DependencyObject container, object item)
+    {
+    }
+
+    public override void OnApplyTemplate()
+    {
+        base.OnApplyTemplate();
+        ConnectPresenter(FindPresenter(TemplateRoot));
+    }
+
+    ItemsPresenter FindPresenter(UIElement element) => element == null || element is ItemsControl && element != this ? null
+        : element is ItemsPresenter p && p.TemplatedParentInternal == this ? p
+        : element.GetTreeChildren().Where(c => ItemContainerGenerator.IndexFromContainer(c) < 0).Select(FindPresenter).FirstOrDefault(p => p != null);
+
+    internal void ConnectPresenter(ItemsPresenter presenter)
+    {
+        if (presenter == _presenter)
+            return;
+        var containers = ItemContainerGenerator.Elements;
+        containers.ForEach(Detach);
+        _presenter = presenter;
+        containers.ForEach(c => Attach(c, -1));
+    }
+
+    internal override IEnumerable<UIElement> GetNonTemplateChildren() => GetLogicalChildren();
+
+    internal override IEnumerable<UIElement> GetLogicalChildren() => _presenter == null ? ItemContainerGenerator.Elements : Array.Empty<UIElement>();
+
+    void Attach(UIElement container, int index)
+    {
+        if (container == null)
+            return;
+        if (_presenter == null)
+            SetParent(container, this);
+        else if (index < 0 || index > _presenter.Panel.Children.Count)
+            _presenter.Panel.Children.Add(container);
+        else
+            _presenter.Panel.Children.Insert(index, container);
+    }
+
+    void Detach(UIElement container)
+    {
+        if (container?.ParentNode is Panel panel && panel == _presenter?.Panel)
+            panel.Children.Remove(container);
+        else
+            ClearParent(container, this);
+    }
+
+    void SourceChanged(INotifyCollectionChanged old, IEnumerable source)
+    {
+        if (old == null && source != null && !Items.IsReadOnly && Items.Count > 0)
+            throw new InvalidOperationException("Items collection must be empty before using ItemsSource.");
+        if (old != null)
+            old.CollectionChanged -= SourceCollectionChanged;
+        if (source is INotifyCollectionChanged observed)
+            observed.CollectionChanged += SourceCollectionChanged;
+        Items.Reset(source);
+    }
+
+    void SourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+    {
+        var action = e.Action;
+        if (action == NotifyCollectionChangedAction.Reset || e.OldItems != null && e.OldStartingIndex < 0 || e.NewItems != null && e.NewStartingIndex < 0)
         {
-            get => (DataTemplate)GetValue(ItemTemplateProperty);
-            set => SetValue(ItemTemplateProperty, value);
+            Items.Reset(ItemsSource);
+            return;
         }
+        // A moved item stays selected: its removal is not told to the selection.
+        _moving = action == NotifyCollectionChangedAction.Move;
+        if (e.OldItems != null)
+            foreach (object _ in e.OldItems)
+                Items.RemoveFromSource(e.OldStartingIndex);
+        _moving = false;
+        if (e.NewItems != null)
+            for (int i = 0; i < e.NewItems.Count; i++)
+                Items.InsertFromSource(e.NewStartingIndex + i, e.NewItems[i]);
+    }
 
-        public ItemsPanelTemplate ItemsPanel
+    internal void ItemInserted(int index, object item)
+    {
+        DependencyObject container = IsItemItsOwnContainerOverride(item) ? item as DependencyObject : GetContainerForItemOverride();
+        ItemContainerGenerator.Insert(index, container, item);
+        if (container is FrameworkElement element && ContainerStyle != null && element.Style == null)
+            element.Style = ContainerStyle;
+        PrepareContainerForItemOverride(container, item);
+        Attach(container as UIElement, index);
+        OnContainerPrepared(container, item);
+        OnItemsChangedInternal(item);
+    }
+
+    internal void ItemRemoved(int index, object item)
+    {
+        DependencyObject container = ItemContainerGenerator.ContainerFromIndex(index);
+        ItemContainerGenerator.RemoveAt(index);
+        Detach(container as UIElement);
+        ClearContainerForItemOverride(container, item);
+        if (!_moving)
+            OnItemsChangedInternal(null);
+    }
+
+    // Makes every container again (ItemTemplate or ItemContainerStyle changed, or the items were reset).
+    internal void Regenerate()
+    {
+        for (int i = ItemContainerGenerator.Count - 1; i >= 0; i--)
         {
-            get => (ItemsPanelTemplate)GetValue(ItemsPanelProperty);
-            set => SetValue(ItemsPanelProperty, value);
-        }
-
-        public string DisplayMemberPath
-        {
-            get => (string)GetValue(DisplayMemberPathProperty);
-            set => SetValue(DisplayMemberPathProperty, value);
-        }
-
-        /// <summary>The ItemsControl that made (or holds) this container, or null.</summary>
-        public static ItemsControl ItemsControlFromItemContainer(DependencyObject container)
-        {
-            for (DependencyObject d = (container as UIElement)?.ParentNode; d != null; d = (d as UIElement)?.ParentNode)
-            {
-                ItemsControl owner = d as ItemsControl;
-                if (owner != null && owner._generator.IndexFromContainer(container) >= 0)
-                    return owner;
-            }
-            return null;
-        }
-
-        protected virtual DependencyObject GetContainerForItemOverride()
-        {
-            return new ContentPresenter();
-        }
-
-        protected virtual bool IsItemItsOwnContainerOverride(object item)
-        {
-            return item is UIElement;
-        }
-
-        /// <summary>Puts the item in its container: Content, DataContext, ContentTemplate, Style.</summary>
-        protected virtual void PrepareContainerForItemOverride(DependencyObject element, object item)
-        {
-            if (ReferenceEquals(element, item))
-                return;
-            ContentControl contentControl = element as ContentControl;
-            if (contentControl != null)
-            {
-                contentControl.DataContext = item;
-                contentControl.Content = item;
-                if (ItemTemplate != null && contentControl.ReadLocalValue(ContentControl.ContentTemplateProperty) == DependencyProperty.UnsetValue)
-                    contentControl.ContentTemplate = ItemTemplate;
-                return;
-            }
-            ContentPresenter presenter = element as ContentPresenter;
-            if (presenter != null)
-            {
-                presenter.DataContext = item;
-                presenter.Content = item;
-                if (ItemTemplate != null)
-                    presenter.ContentTemplate = ItemTemplate;
-            }
-        }
-
-        protected virtual void ClearContainerForItemOverride(DependencyObject element, object item)
-        {
-        }
-
-        protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e)
-        {
-        }
-
-        /// <summary>Finds the template's ItemsPresenter and moves the containers into its panel.</summary>
-        public override void OnApplyTemplate()
-        {
-            base.OnApplyTemplate();
-            ConnectPresenter(FindPresenter(TemplateRoot));
-        }
-
-        ItemsPresenter FindPresenter(UIElement element)
-        {
-            if (element == null)
-                return null;
-            ItemsPresenter presenter = element as ItemsPresenter;
-            if (presenter != null && presenter.TemplatedParentInternal == this)
-                return presenter;
-            // Containers are not searched: a presenter inside an item belongs to that item.
-            if (element is ItemsControl && element != this)
-                return null;
-            foreach (UIElement child in element.GetTreeChildren())
-            {
-                if (_generator.IndexFromContainer(child) >= 0)
-                    continue;
-                ItemsPresenter found = FindPresenter(child);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        internal void ConnectPresenter(ItemsPresenter presenter)
-        {
-            if (presenter == _presenter)
-                return;
-            var containers = _generator.Containers;
-            foreach (UIElement container in containers)
-                DetachContainer(container);
-            _presenter = presenter;
-            foreach (UIElement container in containers)
-                AttachContainer(container, -1);
-        }
-
-        internal Panel HostPanel => _presenter?.Panel;
-
-        internal override IEnumerable<UIElement> GetNonTemplateChildren()
-        {
-            return _presenter == null ? _generator.Containers : Array.Empty<UIElement>();
-        }
-
-        internal override IEnumerable<UIElement> GetLogicalChildren()
-        {
-            return _presenter == null ? _generator.Containers : Array.Empty<UIElement>();
-        }
-
-        void AttachContainer(UIElement container, int index)
-        {
-            if (container == null)
-                return;
-            Panel panel = HostPanel;
-            if (panel != null)
-            {
-                if (index < 0 || index > panel.Children.Count)
-                    panel.Children.Add(container);
-                else
-                    panel.Children.Insert(index, container);
-            }
-            else
-            {
-                SetParent(container, this);
-            }
-        }
-
-        void DetachContainer(UIElement container)
-        {
-            if (container == null)
-                return;
-            Panel panel = container.ParentNode as Panel;
-            if (panel != null && panel == HostPanel)
-                panel.Children.Remove(container);
-            else
-                ClearParent(container, this);
-        }
-
-        // ---- items ----
-
-        static void OnItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((ItemsControl)d).ItemsSourceChanged((IEnumerable)e.OldValue, (IEnumerable)e.NewValue);
-        }
-
-        void ItemsSourceChanged(IEnumerable oldSource, IEnumerable newSource)
-        {
-            if (newSource != null && oldSource == null && _items.Count > 0 && !_items.IsSourceBacked)
-                throw new InvalidOperationException("Items collection must be empty before using ItemsSource.");
-            if (_observedSource != null)
-            {
-                _observedSource.CollectionChanged -= OnSourceCollectionChanged;
-                _observedSource = null;
-            }
-            _observedSource = newSource as INotifyCollectionChanged;
-            if (_observedSource != null)
-                _observedSource.CollectionChanged += OnSourceCollectionChanged;
-            _items.ResetFromSource(newSource);
-        }
-
-        void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
-        {
-            _items.OnSourceChanged(ItemsSource, e);
-        }
-
-        static void OnItemTemplateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((ItemsControl)d).OnContainerSettingChanged();
-        }
-
-        /// <summary>The containers are made again when ItemTemplate or ItemContainerStyle changes.</summary>
-        internal void OnContainerSettingChanged()
-        {
-            if (_items.Count > 0)
-                RegenerateAll();
-        }
-
-        /// <summary>Metadata for the subclasses' ItemContainerStyle properties.</summary>
-        internal static PropertyMetadata ContainerStyleMetadata()
-        {
-            return new PropertyMetadata(null, (d, e) => ((ItemsControl)d).OnContainerSettingChanged());
-        }
-
-        /// <summary>Called by ItemCollection after its list changed.</summary>
-        internal void ItemsCollectionChanged(NotifyCollectionChangedEventArgs e)
-        {
-            switch (e.Action)
-            {
-                case NotifyCollectionChangedAction.Add:
-                    for (int i = 0; i < e.NewItems.Count; i++)
-                        InsertContainer(e.NewStartingIndex + i, e.NewItems[i]);
-                    break;
-                case NotifyCollectionChangedAction.Remove:
-                    for (int i = 0; i < e.OldItems.Count; i++)
-                        RemoveContainer(e.OldStartingIndex, e.OldItems[i]);
-                    break;
-                case NotifyCollectionChangedAction.Move when e.OldItems.Count == 1:
-                    MoveContainer(e.OldStartingIndex, e.NewStartingIndex);
-                    break;
-                default:
-                    RegenerateAll();
-                    break;
-            }
-            OnItemsChanged(e);
-            OnItemsChangedInternal(e);
-        }
-
-        /// <summary>Selector keeps its selection in step here (after the containers changed).</summary>
-        internal virtual void OnItemsChangedInternal(NotifyCollectionChangedEventArgs e)
-        {
-        }
-
-        void InsertContainer(int index, object item)
-        {
-            DependencyObject container;
-            if (IsItemItsOwnContainerOverride(item))
-                container = item as DependencyObject;
-            else
-                container = GetContainerForItemOverride();
-            _generator.Insert(index, container, item);
-            PrepareContainer(container, item);
-            AttachContainer(container as UIElement, index);
-            OnContainerPrepared(container, item);
-        }
-
-        void PrepareContainer(DependencyObject container, object item)
-        {
-            FrameworkElement element = container as FrameworkElement;
-            Style containerStyle = ItemContainerStyleInternal;
-            if (element != null && containerStyle != null && element.ReadLocalValue(StyleProperty) == DependencyProperty.UnsetValue)
-                element.Style = containerStyle;
-            PrepareContainerForItemOverride(container, item);
-        }
-
-        /// <summary>The style put on containers (Selector's and TreeView's ItemContainerStyle).</summary>
-        internal virtual Style ItemContainerStyleInternal => null;
-
-        /// <summary>Runs after a container was made and linked (Selector reads IsSelected here).</summary>
-        internal virtual void OnContainerPrepared(DependencyObject container, object item)
-        {
-        }
-
-        void RemoveContainer(int index, object item)
-        {
-            DependencyObject container = _generator.ContainerFromIndex(index);
-            _generator.RemoveAt(index);
-            DetachContainer(container as UIElement);
+            DependencyObject container = ItemContainerGenerator.ContainerFromIndex(i);
+            object item = ItemContainerGenerator.ItemFromIndex(i);
+            ItemContainerGenerator.RemoveAt(i);
+            Detach(container as UIElement);
             ClearContainerForItemOverride(container, item);
         }
-
-        void MoveContainer(int oldIndex, int newIndex)
+        for (int i = 0; i < Items.Count; i++)
         {
-            DependencyObject container = _generator.ContainerFromIndex(oldIndex);
-            object item = _generator.ItemFromIndex(oldIndex);
-            _generator.RemoveAt(oldIndex);
-            DetachContainer(container as UIElement);
-            _generator.Insert(newIndex, container, item);
-            AttachContainer(container as UIElement, newIndex);
+            DependencyObject container = IsItemItsOwnContainerOverride(Items[i]) ? Items[i] as DependencyObject : GetContainerForItemOverride();
+            ItemContainerGenerator.Insert(i, container, Items[i]);
+            if (container is FrameworkElement element && ContainerStyle != null && element.Style == null)
+                element.Style = ContainerStyle;
+            PrepareContainerForItemOverride(container, Items[i]);
+            Attach(container as UIElement, i);
+            OnContainerPrepared(container, Items[i]);
         }
+        OnItemsChangedInternal(null);
+    }
+}
 
-        /// <summary>Drops every container and makes them again from Items.</summary>
-        void RegenerateAll()
-        {
-            for (int i = _generator.Count - 1; i >= 0; i--)
-                RemoveContainer(i, _generator.ItemFromIndex(i));
-            for (int i = 0; i < _items.Count; i++)
-                InsertContainer(i, _items[i]);
-        }
+// The items: the control's own list, or a read-only copy of ItemsSource kept in step with it.
+public sealed class ItemCollection : Collection<object>
+{
+    readonly ItemsControl _owner;
+    bool _fromSource;
+
+    internal ItemCollection(ItemsControl owner) => _owner = owner;
+
+    public bool IsReadOnly { get; private set; }
+
+    protected override void InsertItem(int index, object item)
+    {
+        Writable();
+        base.InsertItem(index, item ?? throw new ArgumentNullException(nameof(item)));
+        _owner.ItemInserted(index, item);
     }
 
-    /// <summary>
-    /// The items of an ItemsControl: its own list, or a read-only mirror of ItemsSource.
-    /// </summary>
-    public sealed class ItemCollection : IList, INotifyCollectionChanged
+    protected override void RemoveItem(int index)
     {
-        readonly ItemsControl _owner;
-        readonly List<object> _list = new List<object>();
-
-        internal ItemCollection(ItemsControl owner)
-        {
-            _owner = owner;
-        }
-
-        public event NotifyCollectionChangedEventHandler CollectionChanged;
-
-        internal bool IsSourceBacked { get; private set; }
-
-        public int Count => _list.Count;
-        public bool IsReadOnly => IsSourceBacked;
-        public bool IsFixedSize => false;
-        public bool IsSynchronized => false;
-        public object SyncRoot => _list;
-
-        public object this[int index]
-        {
-            get => _list[index];
-            set
-            {
-                CheckWritable();
-                object old = _list[index];
-                _list[index] = value;
-                Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, old, index));
-            }
-        }
-
-        public int Add(object value)
-        {
-            Insert(_list.Count, value);
-            return _list.Count - 1;
-        }
-
-        public void Insert(int index, object value)
-        {
-            CheckWritable();
-            if (value == null)
-                throw new ArgumentNullException(nameof(value));
-            _list.Insert(index, value);
-            Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, value, index));
-        }
-
-        public void Remove(object value)
-        {
-            CheckWritable();
-            int index = _list.IndexOf(value);
-            if (index >= 0)
-                RemoveAt(index);
-        }
-
-        public void RemoveAt(int index)
-        {
-            CheckWritable();
-            object item = _list[index];
-            _list.RemoveAt(index);
-            Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
-        }
-
-        public void Clear()
-        {
-            CheckWritable();
-            _list.Clear();
-            Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-        }
-
-        public bool Contains(object value) => _list.Contains(value);
-        public int IndexOf(object value) => _list.IndexOf(value);
-        public void CopyTo(Array array, int index) => ((ICollection)_list).CopyTo(array, index);
-        public IEnumerator GetEnumerator() => new List<object>(_list).GetEnumerator();
-
-        void CheckWritable()
-        {
-            if (IsSourceBacked)
-                throw new InvalidOperationException("Operation not supported while ItemsSource is in use.");
-        }
-
-        void Raise(NotifyCollectionChangedEventArgs e)
-        {
-            _owner.ItemsCollectionChanged(e);
-            CollectionChanged?.Invoke(this, e);
-        }
-
-        internal void ResetFromSource(IEnumerable source)
-        {
-            IsSourceBacked = source != null;
-            _list.Clear();
-            if (source != null)
-                foreach (object item in source)
-                    _list.Add(item);
-            Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-        }
-
-        /// <summary>Applies a change of ItemsSource to the mirror, item by item where it can.</summary>
-        internal void OnSourceChanged(IEnumerable source, NotifyCollectionChangedEventArgs e)
-        {
-            switch (e.Action)
-            {
-                case NotifyCollectionChangedAction.Add when e.NewStartingIndex >= 0:
-                    for (int i = 0; i < e.NewItems.Count; i++)
-                    {
-                        _list.Insert(e.NewStartingIndex + i, e.NewItems[i]);
-                        Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems[i], e.NewStartingIndex + i));
-                    }
-                    break;
-                case NotifyCollectionChangedAction.Remove when e.OldStartingIndex >= 0:
-                    for (int i = 0; i < e.OldItems.Count; i++)
-                    {
-                        object item = _list[e.OldStartingIndex];
-                        _list.RemoveAt(e.OldStartingIndex);
-                        Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, e.OldStartingIndex));
-                    }
-                    break;
-                case NotifyCollectionChangedAction.Move when e.OldItems.Count == 1 && e.OldStartingIndex >= 0 && e.NewStartingIndex >= 0:
-                    {
-                        object item = _list[e.OldStartingIndex];
-                        _list.RemoveAt(e.OldStartingIndex);
-                        _list.Insert(e.NewStartingIndex, item);
-                        Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, item, e.NewStartingIndex, e.OldStartingIndex));
-                    }
-                    break;
-                default:
-                    ResetFromSource(source);
-                    break;
-            }
-        }
+        Writable();
+        object item = this[index];
+        base.RemoveItem(index);
+        _owner.ItemRemoved(index, item);
     }
 
-    /// <summary>Keeps the container of each item, in item order.</summary>
-    public sealed class ItemContainerGenerator
+    protected override void SetItem(int index, object item)
     {
-        readonly List<DependencyObject> _containers = new List<DependencyObject>();
-        readonly List<object> _items = new List<object>();
-
-        internal ItemContainerGenerator(ItemsControl owner)
-        {
-        }
-
-        internal int Count => _containers.Count;
-
-        internal List<UIElement> Containers
-        {
-            get
-            {
-                var list = new List<UIElement>();
-                foreach (DependencyObject container in _containers)
-                    if (container is UIElement element)
-                        list.Add(element);
-                return list;
-            }
-        }
-
-        internal void Insert(int index, DependencyObject container, object item)
-        {
-            _containers.Insert(index, container);
-            _items.Insert(index, item);
-        }
-
-        internal void RemoveAt(int index)
-        {
-            _containers.RemoveAt(index);
-            _items.RemoveAt(index);
-        }
-
-        internal object ItemFromIndex(int index) => index >= 0 && index < _items.Count ? _items[index] : null;
-
-        public DependencyObject ContainerFromIndex(int index)
-        {
-            return index >= 0 && index < _containers.Count ? _containers[index] : null;
-        }
-
-        public DependencyObject ContainerFromItem(object item)
-        {
-            int index = _items.IndexOf(item);
-            return index >= 0 ? _containers[index] : null;
-        }
-
-        public int IndexFromContainer(DependencyObject container)
-        {
-            for (int i = 0; i < _containers.Count; i++)
-                if (ReferenceEquals(_containers[i], container))
-                    return i;
-            return -1;
-        }
-
-        public object ItemFromContainer(DependencyObject container)
-        {
-            int index = IndexFromContainer(container);
-            return index >= 0 ? _items[index] : DependencyProperty.UnsetValue;
-        }
+        RemoveItem(index);
+        InsertItem(index, item);
     }
 
-    /// <summary>The template of the panel that holds an ItemsControl's containers.</summary>
-    public sealed class ItemsPanelTemplate : FrameworkTemplate
+    protected override void ClearItems()
     {
+        Writable();
+        base.ClearItems();
+        _owner.Regenerate();
     }
 
-    /// <summary>
-    /// Marks where an ItemsControl's template shows the items: it holds the items panel (the
-    /// ItemsPanel template's, or a StackPanel), whose children are the containers.
-    /// </summary>
-    public sealed class ItemsPresenter : FrameworkElement
+    void Writable()
     {
-        Panel _panel;
+        if (IsReadOnly && !_fromSource)
+            throw new InvalidOperationException("Operation not supported while ItemsSource is in use.");
+    }
 
-        internal Panel Panel
+    internal void InsertFromSource(int index, object item) => FromSource(() => InsertItem(index, item));
+
+    internal void RemoveFromSource(int index) => FromSource(() => RemoveItem(index));
+
+    internal void Reset(IEnumerable source)
+    {
+        IsReadOnly = source != null;
+        Items.Clear();
+        foreach (object item in source ?? Array.Empty<object>())
+            Items.Add(item);
+        _owner.Regenerate();
+    }
+
+    void FromSource(Action action)
+    {
+        _fromSource = true;
+        try
         {
-            get
-            {
-                if (_panel == null)
-                {
-                    ItemsControl owner = TemplatedParentInternal as ItemsControl;
-                    ItemsPanelTemplate template = owner?.ItemsPanel;
-                    NameScope scope;
-                    _panel = (template != null ? template.Instantiate(owner, out scope) as Panel : null) ?? new StackPanel();
-                    SetParent(_panel, this);
-                }
-                return _panel;
-            }
+            action();
         }
-
-        internal override IEnumerable<UIElement> GetVisualChildren()
+        finally
         {
-            return new UIElement[] { Panel };
-        }
-
-        internal override void OnEnteringLiveTree()
-        {
-            base.OnEnteringLiveTree();
-            (TemplatedParentInternal as ItemsControl)?.ConnectPresenter(this);
+            _fromSource = false;
         }
     }
 }
 
-namespace System.Windows.Controls
+// The container of each item, in item order.
+public sealed class ItemContainerGenerator
 {
-    /// <summary>Stand-in for the Silverlight Toolkit's ItemsControlExtensions (the part the code uses).</summary>
-    public static class ItemsControlExtensions
+    readonly List<DependencyObject> _containers = new();
+    readonly List<object> _items = new();
+
+    internal int Count => _containers.Count;
+    internal List<UIElement> Elements => _containers.OfType<UIElement>().ToList();
+
+    internal void Insert(int index, DependencyObject container, object item)
     {
-        /// <summary>The item containers of the control, in item order.</summary>
-        public static IEnumerable<DependencyObject> GetContainers(this ItemsControl control)
+        _containers.Insert(index, container);
+        _items.Insert(index, item);
+    }
+
+    internal void RemoveAt(int index)
+    {
+        _containers.RemoveAt(index);
+        _items.RemoveAt(index);
+    }
+
+    public DependencyObject ContainerFromItem(object item) => ContainerFromIndex(_items.IndexOf(item));
+
+    internal DependencyObject ContainerFromIndex(int index) => index >= 0 && index < _containers.Count ? _containers[index] : null;
+
+    internal object ItemFromIndex(int index) => index >= 0 && index < _items.Count ? _items[index] : null;
+
+    internal int IndexFromContainer(DependencyObject container) => _containers.FindIndex(c => ReferenceEquals(c, container));
+
+    internal object ItemFromContainer(DependencyObject container) => IndexFromContainer(container) is int i && i >= 0 ? _items[i] : DependencyProperty.UnsetValue;
+}
+
+// Where a template shows the items: a StackPanel holding the containers.
+public sealed class ItemsPresenter : FrameworkElement
+{
+    Panel _panel;
+
+    internal Panel Panel
+    {
+        get
         {
-            if (control == null)
-                throw new ArgumentNullException(nameof(control));
-            var list = new List<DependencyObject>();
-            for (int i = 0; i < control.Items.Count; i++)
-            {
-                DependencyObject container = control.ItemContainerGenerator.ContainerFromIndex(i);
-                if (container != null)
-                    list.Add(container);
-            }
-            return list;
+            if (_panel == null)
+                SetParent(_panel = new StackPanel(), this);
+            return _panel;
         }
     }
+
+    internal override IEnumerable<UIElement> GetVisualChildren() => new UIElement[] { Panel };
+
+    internal override void OnEnteringLiveTree()
+    {
+        base.OnEnteringLiveTree();
+        (TemplatedParentInternal as ItemsControl)?.ConnectPresenter(this);
+    }
+}
+
+public static class ItemsControlExtensions
+{
+    public static IEnumerable<DependencyObject> GetContainers(this ItemsControl control) =>
+        Enumerable.Range(0, control.ItemContainerGenerator.Count).Select(control.ItemContainerGenerator.ContainerFromIndex).Where(c => c != null).ToList();
 }

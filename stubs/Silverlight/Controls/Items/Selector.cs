@@ -1,16 +1,11 @@
-// Stand-in for Silverlight 4's System.Windows.Controls.Primitives.Selector and
-// System.Windows.Controls.ListBox, ListBoxItem, ComboBox, ComboBoxItem, SelectionMode,
-// SelectionChangedEventArgs/Handler. Selection works as in Silverlight: SelectedItem, SelectedIndex,
-// SelectedValue and (ListBox) SelectedItems stay in step with each other and with the containers'
-// IsSelected; every change raises SelectionChanged with the removed and added items; removing a
-// selected item from the items unselects it. A click on a container (RaiseMouseLeftButtonDown)
-// selects it as the mouse would. Nothing scrolls or drops down on screen.
-using System;
+// Stand-in for Silverlight 4's Primitives.Selector, ListBox, ListBoxItem, ComboBox, ComboBoxItem, SelectionMode and
+// SelectionChangedEventArgs/Handler. SelectedItem, SelectedIndex, SelectedValue, SelectedItems and the containers'
+// IsSelected stay in step; each change raises SelectionChanged with the removed and added items; an item leaving
+// the items leaves the selection; a click on a container (RaiseMouseLeftButtonDown) selects as the mouse does.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Reflection;
+using System.Linq;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
@@ -22,615 +17,186 @@ namespace System.Windows.Controls
     {
         public SelectionChangedEventArgs(IList removedItems, IList addedItems)
         {
-            if (removedItems == null)
-                throw new ArgumentNullException(nameof(removedItems));
-            if (addedItems == null)
-                throw new ArgumentNullException(nameof(addedItems));
             RemovedItems = removedItems;
             AddedItems = addedItems;
         }
 
         public IList AddedItems { get; }
-
         public IList RemovedItems { get; }
     }
 
     public enum SelectionMode
     {
-        Single = 0,
-        Multiple = 1,
-        Extended = 2,
-    }
-}
-
-namespace System.Windows.Controls.Primitives
-{
-    public abstract class Selector : ItemsControl
-    {
-        public static readonly DependencyProperty SelectedItemProperty =
-            DependencyProperty.Register("SelectedItem", typeof(object), typeof(Selector), new PropertyMetadata(null, OnSelectedItemChanged));
-        public static readonly DependencyProperty SelectedIndexProperty =
-            DependencyProperty.Register("SelectedIndex", typeof(int), typeof(Selector), new PropertyMetadata(-1, OnSelectedIndexChanged));
-        public static readonly DependencyProperty SelectedValueProperty =
-            DependencyProperty.Register("SelectedValue", typeof(object), typeof(Selector), new PropertyMetadata(null, OnSelectedValueChanged));
-        public static readonly DependencyProperty SelectedValuePathProperty =
-            DependencyProperty.Register("SelectedValuePath", typeof(string), typeof(Selector), new PropertyMetadata(string.Empty));
-
-        /// <summary>The selected items, in the order they were selected.</summary>
-        readonly List<object> _selection = new List<object>();
-        int _syncing;
-
-        internal Selector()
-        {
-        }
-
-        public object SelectedItem
-        {
-            get => GetValue(SelectedItemProperty);
-            set => SetValue(SelectedItemProperty, value);
-        }
-
-        public int SelectedIndex
-        {
-            get => (int)GetValue(SelectedIndexProperty);
-            set => SetValue(SelectedIndexProperty, value);
-        }
-
-        public object SelectedValue
-        {
-            get => GetValue(SelectedValueProperty);
-            set => SetValue(SelectedValueProperty, value);
-        }
-
-        public string SelectedValuePath
-        {
-            get => (string)GetValue(SelectedValuePathProperty);
-            set => SetValue(SelectedValuePathProperty, value);
-        }
-
-        public event SelectionChangedEventHandler SelectionChanged;
-
-        internal virtual bool AllowsMultiple => false;
-
-        internal IReadOnlyList<object> Selection => _selection;
-
-        protected virtual void OnSelectionChanged(SelectionChangedEventArgs e)
-        {
-            SelectionChanged?.Invoke(this, e);
-        }
-
-        // ---- the one place selection changes ----
-
-        /// <summary>Makes newSelection the selection; updates properties and containers, then raises SelectionChanged.</summary>
-        internal void ChangeSelection(IList<object> newSelection)
-        {
-            var removed = new List<object>();
-            var added = new List<object>();
-            foreach (object item in _selection)
-                if (!newSelection.Contains(item))
-                    removed.Add(item);
-            foreach (object item in newSelection)
-                if (!_selection.Contains(item) && !added.Contains(item))
-                    added.Add(item);
-            if (removed.Count == 0 && added.Count == 0)
-            {
-                SyncState();
-                return;
-            }
-            _selection.Clear();
-            foreach (object item in newSelection)
-                if (!_selection.Contains(item))
-                    _selection.Add(item);
-            SyncState();
-            OnSelectionChanged(new SelectionChangedEventArgs(removed, added) { OriginalSource = this });
-        }
-
-        /// <summary>Writes SelectedItem, SelectedIndex, SelectedValue and the containers' IsSelected from the selection.</summary>
-        internal void SyncState()
-        {
-            _syncing++;
-            try
-            {
-                object first = _selection.Count > 0 ? _selection[0] : null;
-                SetValue(SelectedItemProperty, first);
-                SetValue(SelectedIndexProperty, first == null ? -1 : Items.IndexOf(first));
-                SetValue(SelectedValueProperty, ValueOf(first));
-                for (int i = 0; i < Items.Count; i++)
-                {
-                    ISelectableContainer container = ItemContainerGenerator.ContainerFromIndex(i) as ISelectableContainer;
-                    if (container != null)
-                        container.SetSelectedFromOwner(_selection.Contains(Items[i]));
-                }
-                OnSelectionSynced();
-            }
-            finally
-            {
-                _syncing--;
-            }
-        }
-
-        /// <summary>ListBox copies the selection into SelectedItems here.</summary>
-        internal virtual void OnSelectionSynced()
-        {
-        }
-
-        internal bool IsSyncing => _syncing > 0;
-
-        object ValueOf(object item)
-        {
-            string path = SelectedValuePath;
-            if (item == null || string.IsNullOrEmpty(path))
-                return item;
-            object value = item;
-            foreach (string part in path.Split('.'))
-            {
-                if (value == null)
-                    return null;
-                PropertyInfo property = value.GetType().GetProperty(part);
-                value = property?.GetValue(value, null);
-            }
-            return value;
-        }
-
-        static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            Selector selector = (Selector)d;
-            if (selector.IsSyncing)
-                return;
-            object item = e.NewValue;
-            if (item == null)
-                selector.ChangeSelection(new List<object>());
-            else if (selector.Items.Contains(item))
-                selector.ChangeSelection(new List<object> { item });
-            else
-                selector.SyncState(); // not an item: the old selection stays
-        }
-
-        static void OnSelectedIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            Selector selector = (Selector)d;
-            if (selector.IsSyncing)
-                return;
-            int index = (int)e.NewValue;
-            if (index == -1)
-                selector.ChangeSelection(new List<object>());
-            else if (index >= 0 && index < selector.Items.Count)
-                selector.ChangeSelection(new List<object> { selector.Items[index] });
-            else
-                selector.SyncState();
-        }
-
-        static void OnSelectedValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            Selector selector = (Selector)d;
-            if (selector.IsSyncing)
-                return;
-            foreach (object item in selector.Items)
-            {
-                if (Equals(selector.ValueOf(item), e.NewValue))
-                {
-                    selector.ChangeSelection(new List<object> { item });
-                    return;
-                }
-            }
-            selector.ChangeSelection(new List<object>());
-        }
-
-        /// <summary>A container's IsSelected was changed by the code or a click.</summary>
-        internal void OnContainerSelectedChanged(DependencyObject container, bool isSelected)
-        {
-            if (IsSyncing)
-                return;
-            object item = ItemContainerGenerator.ItemFromContainer(container);
-            if (item == DependencyProperty.UnsetValue)
-                return;
-            var selection = new List<object>(_selection);
-            if (isSelected)
-            {
-                if (!AllowsMultiple)
-                    selection.Clear();
-                if (!selection.Contains(item))
-                    selection.Add(item);
-            }
-            else
-            {
-                selection.Remove(item);
-            }
-            ChangeSelection(selection);
-        }
-
-        /// <summary>A click on a container, as Silverlight handles it (Ctrl toggles, Shift extends in Extended mode).</summary>
-        internal virtual void OnContainerClicked(DependencyObject container)
-        {
-            object item = ItemContainerGenerator.ItemFromContainer(container);
-            if (item == DependencyProperty.UnsetValue)
-                return;
-            ChangeSelection(new List<object> { item });
-        }
-
-        internal override void OnContainerPrepared(DependencyObject container, object item)
-        {
-            ISelectableContainer selectable = container as ISelectableContainer;
-            if (selectable == null)
-                return;
-            selectable.Owner = this;
-            if (_selection.Contains(item))
-                selectable.SetSelectedFromOwner(true);
-        }
-
-        internal override void OnItemsChangedInternal(NotifyCollectionChangedEventArgs e)
-        {
-            // A container added with IsSelected already set (e.g. in XAML) becomes the selection.
-            object newlySelected = null;
-            if (e.Action == NotifyCollectionChangedAction.Add)
-            {
-                foreach (object item in e.NewItems)
-                    if (item is ISelectableContainer container && container.IsSelectedLocal)
-                        newlySelected = item;
-            }
-
-            var selection = new List<object>();
-            foreach (object item in _selection)
-                if (Items.Contains(item))
-                    selection.Add(item);
-            if (newlySelected != null)
-            {
-                if (!AllowsMultiple)
-                    selection.Clear();
-                if (!selection.Contains(newlySelected))
-                    selection.Add(newlySelected);
-            }
-            ChangeSelection(selection);
-        }
+        Single,
+        Multiple,
+        Extended,
     }
 
-    /// <summary>What a Selector needs of its containers (ListBoxItem, ComboBoxItem).</summary>
-    internal interface ISelectableContainer
-    {
-        Selector Owner { get; set; }
-
-        bool IsSelectedLocal { get; }
-
-        void SetSelectedFromOwner(bool isSelected);
-    }
-}
-
-namespace System.Windows.Controls
-{
     public class ListBox : Selector
     {
-        public static readonly DependencyProperty SelectionModeProperty =
-            DependencyProperty.Register("SelectionMode", typeof(SelectionMode), typeof(ListBox), new PropertyMetadata(SelectionMode.Single, OnSelectionModeChanged));
-        public static readonly DependencyProperty ItemContainerStyleProperty =
-            DependencyProperty.Register("ItemContainerStyle", typeof(Style), typeof(ListBox), ContainerStyleMetadata());
-
-        readonly SelectedItemCollection _selectedItems;
+        SelectionMode _mode;
         object _anchor;
 
         public ListBox()
         {
             DefaultStyleKey = typeof(ListBox);
-            _selectedItems = new SelectedItemCollection(this);
+            SelectedItems = new SelectedItemCollection(this);
         }
 
         public SelectionMode SelectionMode
         {
-            get => (SelectionMode)GetValue(SelectionModeProperty);
-            set => SetValue(SelectionModeProperty, value);
+            get => _mode;
+            set
+            {
+                _mode = value;
+                if (value == SelectionMode.Single && Selection.Count > 1)
+                    ChangeSelection(Selection.Take(1).ToList());
+            }
         }
 
-        public Style ItemContainerStyle
-        {
-            get => (Style)GetValue(ItemContainerStyleProperty);
-            set => SetValue(ItemContainerStyleProperty, value);
-        }
+        // A live list: changing it changes the selection.
+        public IList SelectedItems { get; }
 
-        /// <summary>The selected items; changing this list changes the selection.</summary>
-        public IList SelectedItems => _selectedItems;
+        internal override bool Multiple => _mode != SelectionMode.Single;
 
-        internal override Style ItemContainerStyleInternal => ItemContainerStyle;
-
-        internal override bool AllowsMultiple => SelectionMode != SelectionMode.Single;
-
-        /// <summary>No layout runs, so there is nothing to scroll; the item is only checked.</summary>
+        // No layout runs, so there is nothing to scroll.
         public void ScrollIntoView(object item)
         {
         }
 
-        protected override DependencyObject GetContainerForItemOverride()
-        {
-            return new ListBoxItem();
-        }
+        protected override DependencyObject GetContainerForItemOverride() => new ListBoxItem();
 
-        protected override bool IsItemItsOwnContainerOverride(object item)
-        {
-            return item is ListBoxItem;
-        }
+        protected override bool IsItemItsOwnContainerOverride(object item) => item is ListBoxItem;
 
-        static void OnSelectionModeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ListBox listBox = (ListBox)d;
-            if ((SelectionMode)e.NewValue == SelectionMode.Single && listBox.Selection.Count > 1)
-                listBox.ChangeSelection(new List<object> { listBox.Selection[0] });
-        }
+        internal override void OnSelectionSynced() => ((SelectedItemCollection)SelectedItems).Sync(Selection);
 
-        internal override void OnSelectionSynced()
+        internal override void OnContainerClicked(object item)
         {
-            _selectedItems.Sync(Selection);
-        }
-
-        internal override void OnContainerClicked(DependencyObject container)
-        {
-            object item = ItemContainerGenerator.ItemFromContainer(container);
-            if (item == DependencyProperty.UnsetValue)
-                return;
-            var selection = new List<object>(Selection);
-            ModifierKeys modifiers = Keyboard.Modifiers;
-            switch (SelectionMode)
+            var selection = Selection.ToList();
+            ModifierKeys keys = Keyboard.Modifiers;
+            if (_mode == SelectionMode.Extended && keys.HasFlag(ModifierKeys.Shift) && Items.Contains(_anchor))
             {
-                case SelectionMode.Multiple:
-                    if (!selection.Remove(item))
-                        selection.Add(item);
-                    _anchor = item;
-                    break;
-                case SelectionMode.Extended when (modifiers & ModifierKeys.Shift) != 0 && _anchor != null && Items.Contains(_anchor):
-                    {
-                        int from = Items.IndexOf(_anchor), to = Items.IndexOf(item);
-                        if ((modifiers & ModifierKeys.Control) == 0)
-                            selection.Clear();
-                        for (int i = Math.Min(from, to); i <= Math.Max(from, to); i++)
-                            if (!selection.Contains(Items[i]))
-                                selection.Add(Items[i]);
-                    }
-                    break;
-                case SelectionMode.Extended when (modifiers & ModifierKeys.Control) != 0:
-                    if (!selection.Remove(item))
-                        selection.Add(item);
-                    _anchor = item;
-                    break;
-                default:
+                int from = Items.IndexOf(_anchor), to = Items.IndexOf(item);
+                if (!keys.HasFlag(ModifierKeys.Control))
                     selection.Clear();
-                    selection.Add(item);
-                    _anchor = item;
-                    break;
+                selection.AddRange(Items.Skip(Math.Min(from, to)).Take(Math.Abs(to - from) + 1).Except(selection));
+            }
+            else
+            {
+                if (_mode == SelectionMode.Multiple || _mode == SelectionMode.Extended && keys.HasFlag(ModifierKeys.Control))
+                {
+                    if (!selection.Remove(item))
+                        selection.Add(item);
+                }
+                else
+                {
+                    selection = new List<object> { item };
+                }
+                _anchor = item;
             }
             ChangeSelection(selection);
         }
 
-        /// <summary>ListBox.SelectedItems: a live list whose changes select and unselect.</summary>
-        sealed class SelectedItemCollection : ObservableCollection<object>
+        sealed class SelectedItemCollection : Collection<object>
         {
             readonly ListBox _owner;
-            bool _syncing;
 
-            internal SelectedItemCollection(ListBox owner)
+            internal SelectedItemCollection(ListBox owner) => _owner = owner;
+
+            internal void Sync(IList<object> selection)
             {
-                _owner = owner;
+                Items.Clear();
+                foreach (object item in selection)
+                    Items.Add(item);
             }
 
-            internal void Sync(IReadOnlyList<object> selection)
-            {
-                _syncing = true;
-                try
-                {
-                    bool same = Count == selection.Count;
-                    for (int i = 0; same && i < Count; i++)
-                        same = ReferenceEquals(this[i], selection[i]) || Equals(this[i], selection[i]);
-                    if (same)
-                        return;
-                    Items.Clear();
-                    foreach (object item in selection)
-                        Items.Add(item);
-                    OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-                    OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Count"));
-                }
-                finally
-                {
-                    _syncing = false;
-                }
-            }
-
-            void Request(List<object> selection)
-            {
-                if (!_owner.AllowsMultiple && selection.Count > 1)
-                    selection.RemoveRange(0, selection.Count - 1);
-                _owner.ChangeSelection(selection);
-            }
+            void Request(List<object> selection) => _owner.ChangeSelection(_owner.Multiple ? selection : selection.TakeLast(1).ToList());
 
             protected override void InsertItem(int index, object item)
             {
-                if (_syncing)
-                {
-                    base.InsertItem(index, item);
-                    return;
-                }
-                if (!_owner.Items.Contains(item))
-                    return;
-                var selection = new List<object>(_owner.Selection);
-                if (!selection.Contains(item))
-                    selection.Add(item);
-                Request(selection);
+                if (_owner.Items.Contains(item))
+                    Request(_owner.Selection.Append(item).Distinct().ToList());
             }
 
-            protected override void RemoveItem(int index)
-            {
-                if (_syncing)
-                {
-                    base.RemoveItem(index);
-                    return;
-                }
-                var selection = new List<object>(_owner.Selection);
-                selection.Remove(this[index]);
-                Request(selection);
-            }
+            protected override void RemoveItem(int index) => Request(_owner.Selection.Where(i => !Equals(i, this[index])).ToList());
 
             protected override void SetItem(int index, object item)
             {
-                if (_syncing)
-                {
-                    base.SetItem(index, item);
-                    return;
-                }
-                var selection = new List<object>(_owner.Selection);
-                selection.Remove(this[index]);
-                if (_owner.Items.Contains(item) && !selection.Contains(item))
-                    selection.Add(item);
-                Request(selection);
+                RemoveItem(index);
+                InsertItem(index, item);
             }
 
-            protected override void ClearItems()
-            {
-                if (_syncing)
-                {
-                    base.ClearItems();
-                    return;
-                }
-                Request(new List<object>());
-            }
-
-            protected override void MoveItem(int oldIndex, int newIndex)
-            {
-                if (_syncing)
-                    base.MoveItem(oldIndex, newIndex);
-            }
+            protected override void ClearItems() => Request(new List<object>());
         }
     }
 
-    public class ListBoxItem : ContentControl, ISelectableContainer
+    public class ListBoxItem : ContentControl
     {
-        public static readonly DependencyProperty IsSelectedProperty =
-            DependencyProperty.Register("IsSelected", typeof(bool), typeof(ListBoxItem), new PropertyMetadata(false, OnIsSelectedChanged));
+        bool _selected;
 
-        Selector _owner;
-        bool _fromOwner;
-
-        public ListBoxItem()
-        {
-            DefaultStyleKey = typeof(ListBoxItem);
-        }
+        public ListBoxItem() => DefaultStyleKey = typeof(ListBoxItem);
 
         public bool IsSelected
         {
-            get => (bool)GetValue(IsSelectedProperty);
-            set => SetValue(IsSelectedProperty, value);
-        }
-
-        Selector ISelectableContainer.Owner
-        {
-            get => _owner;
-            set => _owner = value;
-        }
-
-        bool ISelectableContainer.IsSelectedLocal => IsSelected;
-
-        void ISelectableContainer.SetSelectedFromOwner(bool isSelected)
-        {
-            _fromOwner = true;
-            try
+            get => _selected;
+            set
             {
-                IsSelected = isSelected;
-            }
-            finally
-            {
-                _fromOwner = false;
+                if (_selected == value)
+                    return;
+                _selected = value;
+                Owner?.OnContainerSelected(this, value);
             }
         }
 
-        static void OnIsSelectedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ListBoxItem item = (ListBoxItem)d;
-            if (!item._fromOwner && item._owner != null)
-                item._owner.OnContainerSelectedChanged(item, (bool)e.NewValue);
-        }
+        internal Selector Owner { get; set; }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
-            base.OnMouseLeftButtonDown(e);
-            if (e.Handled || !IsEnabled || _owner == null)
+            if (e.Handled || !IsEnabled || Owner == null)
                 return;
             e.Handled = true;
-            _owner.OnContainerClicked(this);
             Focus();
+            object item = Owner.ItemContainerGenerator.ItemFromContainer(this);
+            if (item != DependencyProperty.UnsetValue)
+                Owner.OnContainerClicked(item);
         }
     }
 
     public class ComboBox : Selector
     {
-        public static readonly DependencyProperty IsDropDownOpenProperty =
-            DependencyProperty.Register("IsDropDownOpen", typeof(bool), typeof(ComboBox), new PropertyMetadata(false, OnIsDropDownOpenChanged));
-        public static readonly DependencyProperty ItemContainerStyleProperty =
-            DependencyProperty.Register("ItemContainerStyle", typeof(Style), typeof(ComboBox), ContainerStyleMetadata());
-        public static readonly DependencyProperty MaxDropDownHeightProperty =
-            DependencyProperty.Register("MaxDropDownHeight", typeof(double), typeof(ComboBox), new PropertyMetadata(double.PositiveInfinity));
+        bool _open;
 
-        public ComboBox()
-        {
-            DefaultStyleKey = typeof(ComboBox);
-        }
+        public ComboBox() => DefaultStyleKey = typeof(ComboBox);
 
         public bool IsDropDownOpen
         {
-            get => (bool)GetValue(IsDropDownOpenProperty);
-            set => SetValue(IsDropDownOpenProperty, value);
-        }
-
-        public Style ItemContainerStyle
-        {
-            get => (Style)GetValue(ItemContainerStyleProperty);
-            set => SetValue(ItemContainerStyleProperty, value);
-        }
-
-        public double MaxDropDownHeight
-        {
-            get => (double)GetValue(MaxDropDownHeightProperty);
-            set => SetValue(MaxDropDownHeightProperty, value);
+            get => _open;
+            set
+            {
+                if (_open == value)
+                    return;
+                _open = value;
+                (value ? DropDownOpened : DropDownClosed)?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         public event EventHandler DropDownOpened;
         public event EventHandler DropDownClosed;
 
-        internal override Style ItemContainerStyleInternal => ItemContainerStyle;
+        protected override DependencyObject GetContainerForItemOverride() => new ComboBoxItem();
 
-        protected virtual void OnDropDownOpened(EventArgs e)
-        {
-            DropDownOpened?.Invoke(this, e);
-        }
+        protected override bool IsItemItsOwnContainerOverride(object item) => item is ComboBoxItem;
 
-        protected virtual void OnDropDownClosed(EventArgs e)
+        // Choosing an item in the list closes it.
+        internal override void OnContainerClicked(object item)
         {
-            DropDownClosed?.Invoke(this, e);
-        }
-
-        static void OnIsDropDownOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ComboBox comboBox = (ComboBox)d;
-            if ((bool)e.NewValue)
-                comboBox.OnDropDownOpened(EventArgs.Empty);
-            else
-                comboBox.OnDropDownClosed(EventArgs.Empty);
-        }
-
-        protected override DependencyObject GetContainerForItemOverride()
-        {
-            return new ComboBoxItem();
-        }
-
-        protected override bool IsItemItsOwnContainerOverride(object item)
-        {
-            return item is ComboBoxItem;
-        }
-
-        /// <summary>Choosing an item closes the drop-down, as a click in the list does.</summary>
-        internal override void OnContainerClicked(DependencyObject container)
-        {
-            base.OnContainerClicked(container);
+            base.OnContainerClicked(item);
             IsDropDownOpen = false;
         }
 
-        /// <summary>A click on the box itself opens or closes the drop-down.</summary>
+        // A click on the box opens or closes the list.
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
-            base.OnMouseLeftButtonDown(e);
             if (e.Handled || !IsEnabled)
                 return;
             e.Handled = true;
@@ -640,9 +206,123 @@ namespace System.Windows.Controls
 
     public class ComboBoxItem : ListBoxItem
     {
-        public ComboBoxItem()
+        public ComboBoxItem() => DefaultStyleKey = typeof(ComboBoxItem);
+    }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public abstract class Selector : ItemsControl
+    {
+        readonly List<object> _selection = new();
+        bool _syncing;
+        object _selectedItem;
+        int _selectedIndex = -1;
+
+        internal Selector()
         {
-            DefaultStyleKey = typeof(ComboBoxItem);
+        }
+
+        public object SelectedItem
+        {
+            get => _selectedItem;
+            set
+            {
+                if (value == null || Items.Contains(value))
+                    ChangeSelection(value == null ? new List<object>() : new List<object> { value });
+            }
+        }
+
+        public int SelectedIndex
+        {
+            get => _selectedIndex;
+            set
+            {
+                if (value >= -1 && value < Items.Count)
+                    ChangeSelection(value < 0 ? new List<object>() : new List<object> { Items[value] });
+            }
+        }
+
+        // No SelectedValuePath is used, so the value is the item.
+        public object SelectedValue => _selectedItem;
+
+        public event SelectionChangedEventHandler SelectionChanged;
+
+        internal List<object> Selection => _selection;
+
+        internal virtual bool Multiple => false;
+
+        internal virtual void OnSelectionSynced()
+        {
+        }
+
+        // The one way the selection changes: properties and containers follow, then SelectionChanged.
+        internal void ChangeSelection(List<object> selection)
+        {
+            selection = selection.Distinct().ToList();
+            var removed = _selection.Except(selection).ToList();
+            var added = selection.Except(_selection).ToList();
+            _selection.Clear();
+            _selection.AddRange(selection);
+            Sync();
+            if (removed.Count > 0 || added.Count > 0)
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(removed, added) { OriginalSource = this });
+        }
+
+        void Sync()
+        {
+            _syncing = true;
+            try
+            {
+                _selectedItem = _selection.FirstOrDefault();
+                _selectedIndex = _selectedItem == null ? -1 : Items.IndexOf(_selectedItem);
+                for (int i = 0; i < Items.Count; i++)
+                    if (ItemContainerGenerator.ContainerFromIndex(i) is ListBoxItem container)
+                        container.IsSelected = _selection.Contains(Items[i]);
+                OnSelectionSynced();
+            }
+            finally
+            {
+                _syncing = false;
+            }
+        }
+
+        internal void OnContainerSelected(ListBoxItem container, bool selected)
+        {
+            object item = ItemContainerGenerator.ItemFromContainer(container);
+            if (_syncing || item == DependencyProperty.UnsetValue)
+                return;
+            var selection = Multiple || !selected ? _selection.ToList() : new List<object>();
+            if (selected)
+                selection.Add(item);
+            else
+                selection.Remove(item);
+            ChangeSelection(selection);
+        }
+
+        internal virtual void OnContainerClicked(object item) => ChangeSelection(new List<object> { item });
+
+        internal override void OnContainerPrepared(DependencyObject container, object item)
+        {
+            if (container is ListBoxItem listBoxItem)
+            {
+                listBoxItem.Owner = this;
+                if (_selection.Contains(item))
+                    listBoxItem.IsSelected = true;
+            }
+        }
+
+        // Items that left the items leave the selection; a container added already selected (in XAML) becomes it.
+        internal override void OnItemsChangedInternal(object added)
+        {
+            var selection = _selection.Where(Items.Contains).ToList();
+            if (added is ListBoxItem { IsSelected: true })
+            {
+                if (!Multiple)
+                    selection.Clear();
+                selection.Add(added);
+            }
+            ChangeSelection(selection);
         }
     }
 }

@@ -1,0 +1,13 @@
+// Stand-in for Silverlight 4's System.Windows.Media.Effects: Effect, DropShadowEffect (values only).
+namespace System.Windows.Media.Effects;
+
+public abstract class Effect : DependencyObject
+{
+}
+
+public sealed class DropShadowEffect : Effect
+{
+
+    public double BlurRadius { get; set; } = 5.0;
+    public Color Color { get; set; } = Colors.Black;
+}

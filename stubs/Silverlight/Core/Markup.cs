@@ -1,0 +1,22 @@
+// Stand-in for Silverlight 4's System.Windows.Markup: XamlReader, ContentPropertyAttribute,
+// XamlParseException. XamlReader.Load shares the XAML reader of Application.LoadComponent.
+namespace System.Windows.Markup;
+
+[AttributeUsage(AttributeTargets.Class)]
+public sealed class ContentPropertyAttribute : Attribute
+{
+    public ContentPropertyAttribute(string name) => Name = name;
+
+    public string Name { get; }
+}
+
+public class XamlParseException : Exception
+{
+    public XamlParseException(string message, Exception innerException = null) : base(message, innerException) { }
+}
+
+public static class XamlReader
+{
+    // Without code-behind: event attributes are refused.
+    public static object Load(string xaml) => XamlLoader.Load(xaml, null, null);
+}
