@@ -6,29 +6,21 @@ using System.Windows.Media;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Shows one card face's canvas for editing. A left click on one of the canvas's elements
-    /// selects it; a click on the bare canvas clears the selection.
-    /// </summary>
+    /// <summary>Shows a card face's canvas for editing; a left click selects the element under it (none on bare canvas).</summary>
     public class CardFaceDesigner : ContentControl
     {
         Canvas _canvas;
         FrameworkElement _selectedElement;
 
-        /// <summary>
-        /// Raised when SelectedElement changes.
-        /// </summary>
         public event EventHandler SelectedElementChanged;
 
         public CardFaceDesigner()
         {
-            // Also for clicks an element has handled itself, as a text box does.
+            // Also for clicks a text box has handled itself.
             AddHandler(UIElement.MouseLeftButtonDownEvent, new MouseButtonEventHandler(CardFaceDesigner_MouseLeftButtonDown), true);
         }
 
-        /// <summary>
-        /// The face's canvas being edited; null shows nothing.
-        /// </summary>
+        /// <summary>The face's canvas being edited; null shows nothing.</summary>
         public Canvas Canvas
         {
             get { return _canvas; }
@@ -36,16 +28,12 @@ namespace GradFlash
             {
                 if (_canvas == value)
                     return;
-
                 SelectedElement = null;
                 _canvas = value;
                 Content = _canvas;
             }
         }
 
-        /// <summary>
-        /// The selected element of the canvas, or null.
-        /// </summary>
         public FrameworkElement SelectedElement
         {
             get { return _selectedElement; }
@@ -53,7 +41,6 @@ namespace GradFlash
             {
                 if (_selectedElement == value)
                     return;
-
                 _selectedElement = value;
                 if (SelectedElementChanged != null)
                     SelectedElementChanged(this, EventArgs.Empty);
@@ -76,12 +63,10 @@ namespace GradFlash
         {
             if (_canvas == null)
                 return;
-
-            // The clicked element of the canvas is the canvas child the click's source lies in.
+            // The clicked element is the canvas child the click's source lies in.
             DependencyObject element = e.OriginalSource as DependencyObject;
             while (element != null && VisualTreeHelper.GetParent(element) != _canvas)
                 element = VisualTreeHelper.GetParent(element);
-
             SelectedElement = element as FrameworkElement;
         }
     }

@@ -4,10 +4,7 @@ using System.Windows.Media;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Picks a colour with red, green and blue sliders. SelectedColorChanging is raised with the
-    /// new colour before SelectedColor takes it, SelectedColorChanged after.
-    /// </summary>
+    /// <summary>Picks a colour with red, green and blue sliders; Changing is raised before SelectedColor takes the new colour, Changed after.</summary>
     public partial class ColorPicker : UserControl
     {
         Color _selectedColor = Colors.Black;
@@ -29,13 +26,10 @@ namespace GradFlash
             {
                 if (_selectedColor == value)
                     return;
-
                 if (SelectedColorChanging != null)
                     SelectedColorChanging(this, new SelectedColorEventArgs(value));
-
                 _selectedColor = value;
                 ShowColor();
-
                 if (SelectedColorChanged != null)
                     SelectedColorChanged(this, new SelectedColorEventArgs(value));
             }
@@ -43,11 +37,8 @@ namespace GradFlash
 
         void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            // The sliders follow SelectedColor while it is shown; only a user's move changes it.
-            if (_showingColor)
-                return;
-
-            SelectedColor = Color.FromArgb(_selectedColor.A, (byte)SliderRed.Value, (byte)SliderGreen.Value, (byte)SliderBlue.Value);
+            if (!_showingColor)
+                SelectedColor = Color.FromArgb(_selectedColor.A, (byte)SliderRed.Value, (byte)SliderGreen.Value, (byte)SliderBlue.Value);
         }
 
         void ShowColor()
@@ -57,9 +48,7 @@ namespace GradFlash
             SliderGreen.Value = _selectedColor.G;
             SliderBlue.Value = _selectedColor.B;
             _showingColor = false;
-
             ColorPreview.Fill = new SolidColorBrush(_selectedColor);
-            TxtColor.Text = _selectedColor.ToString();
         }
     }
 }

@@ -4,19 +4,13 @@ using System.Windows.Input;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Deletes cards through MainContent.DeleteCards, which asks first. The parameter is the list
-    /// of cards; without one the selected cards are taken.
-    /// </summary>
+    /// <summary>Deletes the given cards (else the selected ones) through MainContent.DeleteCards, which asks first.</summary>
     public class DeleteCardCommand : ICommand
     {
         IList _selectedCards;
 
         public event EventHandler CanExecuteChanged;
 
-        /// <summary>
-        /// The cards selected in the thumbnail list (MainContent.UpdateCardSelection keeps it).
-        /// </summary>
         public IList SelectedCards
         {
             get { return _selectedCards; }
@@ -36,10 +30,8 @@ namespace GradFlash
 
         public void Execute(object parameter)
         {
-            if (!CanExecute(parameter))
-                return;
-
-            App.Instance.MainContent.DeleteCards((parameter as IList) ?? _selectedCards);
+            if (CanExecute(parameter))
+                App.Instance.MainContent.DeleteCards((parameter as IList) ?? _selectedCards);
         }
     }
 }

@@ -7,10 +7,7 @@ using System.Windows.Media.Imaging;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// An image on a card face: the file stored under FileName (Media/name), or else the image
-    /// at the address Url.
-    /// </summary>
+    /// <summary>An image on a card face: the file stored as Media/FileName, else the image at Url.</summary>
     public class ImageAsset : ContentControl
     {
         public ImageAsset(string url, string name)
@@ -20,59 +17,34 @@ namespace GradFlash
             Content = new Image { Source = LoadSource(), Stretch = Stretch.Uniform };
         }
 
-        /// <summary>
-        /// The image's address, or null for an imported file.
-        /// </summary>
         public string Url { get; private set; }
 
-        /// <summary>
-        /// The name of the stored file, or null.
-        /// </summary>
+        /// <summary>The stored file's name, or null.</summary>
         public string FileName { get; private set; }
 
         ImageSource LoadSource()
         {
-            if (FileName != null)
-            {
-                Stream stream = OpenStoredFile();
-                if (stream != null)
-                {
-                    using (stream)
-                    {
-                        BitmapImage image = new BitmapImage();
-                        image.SetSource(stream);
-                        return image;
-                    }
-                }
-            }
-
-            if (!string.IsNullOrEmpty(Url))
-                return new BitmapImage(new Uri(Url, UriKind.RelativeOrAbsolute));
-
-            return null;
-        }
-
-        /// <summary>
-        /// Null when no file is stored under FileName (a linked image not loaded yet).
-        /// </summary>
-        Stream OpenStoredFile()
-        {
+            Stream stream = null;
             try
             {
-                return Storage.OpenDataFileForReading(FileName);
+                if (FileName != null)
+                    stream = Storage.OpenDataFileForReading(FileName);
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is IsolatedStorageException || e is ArgumentException)
             {
-                return null;
+                // Not stored (a linked image not loaded yet): the address is shown.
             }
-            catch (IsolatedStorageException)
+
+            if (stream != null)
             {
-                return null;
+                using (stream)
+                {
+                    BitmapImage image = new BitmapImage();
+                    image.SetSource(stream);
+                    return image;
+                }
             }
-            catch (ArgumentException)
-            {
-                return null;
-            }
+            return string.IsNullOrEmpty(Url) ? null : new BitmapImage(new Uri(Url, UriKind.RelativeOrAbsolute));
         }
     }
 }

@@ -5,17 +5,11 @@ using System.Windows.Controls;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// A pop-up list of choices shown at a point. Choosing one sets SelectedIndex, closes the
-    /// menu and raises Closed; a click outside closes it with SelectedIndex null.
-    /// </summary>
+    /// <summary>A pop-up list of choices: choosing one sets SelectedIndex, closes and raises Closed; a click outside closes with null.</summary>
     public class Menu : Dialog
     {
         public IEnumerable ItemsSource { get; set; }
 
-        /// <summary>
-        /// The index of the chosen item, or null when the menu closed without a choice.
-        /// </summary>
         public int? SelectedIndex { get; private set; }
 
         public event EventHandler Closed;
@@ -23,19 +17,16 @@ namespace GradFlash
         protected override FrameworkElement GetContent()
         {
             SelectedIndex = null;
-
-            ListBox listBox = new ListBox();
-            listBox.ItemsSource = ItemsSource;
+            ListBox listBox = new ListBox { ItemsSource = ItemsSource };
             listBox.SelectionChanged += ListBox_SelectionChanged;
             return listBox;
         }
 
         void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            int index = (sender as ListBox).SelectedIndex;
+            int index = ((ListBox)sender).SelectedIndex;
             if (index < 0)
                 return;
-
             SelectedIndex = index;
             CloseMenu();
         }

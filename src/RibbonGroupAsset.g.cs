@@ -3,7 +3,6 @@
 #pragma warning restore 1591
 namespace GradFlash {
     public partial class RibbonGroupAsset : System.Windows.Controls.UserControl {
-        internal GradFlash.GroupBox LayoutRoot;
         internal System.Windows.Controls.Button BtnRemoveAsset;
         private bool _contentLoaded;
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -14,7 +13,6 @@ namespace GradFlash {
             }
             _contentLoaded = true;
             global::System.Windows.Application.LoadComponent(this, new System.Uri("/GradFlashV1_1;component/RibbonGroupAsset.xaml", System.UriKind.Relative));
-            LayoutRoot = ((GradFlash.GroupBox)(this.FindName("LayoutRoot")));
             BtnRemoveAsset = ((System.Windows.Controls.Button)(this.FindName("BtnRemoveAsset")));
         }
     }

@@ -3,9 +3,7 @@ using System.Windows.Controls;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// Acts on the element selected on a card face; shown only while one is selected.
-    /// </summary>
+    /// <summary>Acts on the element selected on a card face; shown only while one is selected.</summary>
     public partial class RibbonGroupAsset : UserControl
     {
         CardFaceDesigner _designer;
@@ -25,11 +23,10 @@ namespace GradFlash
 
         private void BtnRemoveAsset_Click(object sender, RoutedEventArgs e)
         {
-            if (_designer == null || _element == null)
+            if (_element == null)
                 return;
-
             _designer.Remove(_element);
-            // The card is marked dirty so its face is saved without the element.
+            // Marked dirty so the face is saved without the element.
             App.Instance.MainContent.ThumbnailList.SelectedCard.IsDirty = true;
         }
     }

@@ -3,7 +3,6 @@
 #pragma warning restore 1591
 namespace GradFlash {
     public partial class RibbonGroupInsert : System.Windows.Controls.UserControl {
-        internal GradFlash.GroupBox LayoutRoot;
         internal System.Windows.Controls.Button BtnInsertTextBox;
         internal System.Windows.Controls.Button BtnInsertImageFromFile;
         internal System.Windows.Controls.Button BtnInsertImageFromUrl;
@@ -19,7 +18,6 @@ namespace GradFlash {
             }
             _contentLoaded = true;
             global::System.Windows.Application.LoadComponent(this, new System.Uri("/GradFlashV1_1;component/RibbonGroupInsert.xaml", System.UriKind.Relative));
-            LayoutRoot = ((GradFlash.GroupBox)(this.FindName("LayoutRoot")));
             BtnInsertTextBox = ((System.Windows.Controls.Button)(this.FindName("BtnInsertTextBox")));
             BtnInsertImageFromFile = ((System.Windows.Controls.Button)(this.FindName("BtnInsertImageFromFile")));
             BtnInsertImageFromUrl = ((System.Windows.Controls.Button)(this.FindName("BtnInsertImageFromUrl")));

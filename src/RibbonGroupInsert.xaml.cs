@@ -3,9 +3,7 @@ using System.Windows.Controls;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// The buttons that put a text box, an image or media on the card face being edited.
-    /// </summary>
+    /// <summary>Puts a text box, an image or media on the card face being edited.</summary>
     public partial class RibbonGroupInsert : UserControl
     {
         public RibbonGroupInsert()
@@ -13,44 +11,23 @@ namespace GradFlash
             InitializeComponent();
         }
 
-        /// <summary>
-        /// Tells what kind of element is selected on the face (nothing when none is).
-        /// </summary>
+        /// <summary>Tells what kind of element is selected on the face (nothing when none is).</summary>
         public void OnSelectedElementChanged(FrameworkElement element)
         {
-            if (element is RichTextBox)
-                TxtSelectedElement.Text = "Text selected";
-            else if (element is ImageAsset)
-                TxtSelectedElement.Text = "Image selected";
-            else if (element is MediaPlayer)
-                TxtSelectedElement.Text = "Media selected";
-            else
-                TxtSelectedElement.Text = string.Empty;
+            TxtSelectedElement.Text = element is RichTextBox ? "Text selected"
+                : element is ImageAsset ? "Image selected"
+                : element is MediaPlayer ? "Media selected"
+                : string.Empty;
         }
 
-        private void BtnInsertTextBox_Click(object sender, RoutedEventArgs e)
-        {
-            App.Instance.MainContent.OnInsertTextBox();
-        }
+        private void BtnInsertTextBox_Click(object sender, RoutedEventArgs e) { App.Instance.MainContent.OnInsertTextBox(); }
 
-        private void BtnInsertImageFromFile_Click(object sender, RoutedEventArgs e)
-        {
-            App.Instance.MainContent.OnInsertImageFromFile();
-        }
+        private void BtnInsertImageFromFile_Click(object sender, RoutedEventArgs e) { App.Instance.MainContent.OnInsertImageFromFile(); }
 
-        private void BtnInsertImageFromUrl_Click(object sender, RoutedEventArgs e)
-        {
-            App.Instance.MainContent.OnInsertImageFromUrl();
-        }
+        private void BtnInsertImageFromUrl_Click(object sender, RoutedEventArgs e) { App.Instance.MainContent.OnInsertImageFromUrl(); }
 
-        private void BtnInsertMediaFromFile_Click(object sender, RoutedEventArgs e)
-        {
-            App.Instance.MainContent.OnInsertMediaFromFile();
-        }
+        private void BtnInsertMediaFromFile_Click(object sender, RoutedEventArgs e) { App.Instance.MainContent.OnInsertMediaFromFile(); }
 
-        private void BtnInsertMediaFromUrl_Click(object sender, RoutedEventArgs e)
-        {
-            App.Instance.MainContent.OnInsertMediaFromUrl();
-        }
+        private void BtnInsertMediaFromUrl_Click(object sender, RoutedEventArgs e) { App.Instance.MainContent.OnInsertMediaFromUrl(); }
     }
 }

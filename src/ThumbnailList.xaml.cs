@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using System.Windows.Controls;
 
 namespace GradFlash
 {
-    /// <summary>
-    /// The cards of the loaded set, one thumbnail each; MainContent fills ListBoxCardThumbnails.
-    /// </summary>
+    /// <summary>The loaded set's cards, one thumbnail each (MainContent fills ListBoxCardThumbnails).</summary>
     public partial class ThumbnailList : UserControl
     {
         public ThumbnailList()
@@ -26,16 +23,13 @@ namespace GradFlash
             set { ListBoxCardThumbnails.SelectedItem = value; }
         }
 
-        /// <summary>
-        /// The selected cards; setting selects exactly the given cards.
-        /// </summary>
+        /// <summary>Setting selects exactly the given cards.</summary>
         public IList<Card> SelectedCards
         {
             get { return ListBoxCardThumbnails.SelectedItems.Cast<Card>().ToList(); }
             set
             {
-                // Detached while the selection is rebuilt, so its empty state in between does not
-                // make UpdateCardSelection pick a card of its own; it runs once afterwards.
+                // Detached so the empty selection in between does not make UpdateCardSelection pick a card; it runs once after.
                 ListBoxCardThumbnails.SelectionChanged -= ListBoxCardThumbnails_SelectionChanged;
                 ListBoxCardThumbnails.SelectedItems.Clear();
                 foreach (Card card in value)
@@ -45,10 +39,7 @@ namespace GradFlash
             }
         }
 
-        /// <summary>
-        /// Shows the cards' spaced-review values again after play has changed them: each
-        /// thumbnail's bindings are read anew from its card.
-        /// </summary>
+        /// <summary>Reads each thumbnail's bindings anew from its card, after play has changed the spaced values.</summary>
         public void UpdateSpacedCardStats()
         {
             foreach (ListBoxItem item in ItemsControlExtensions.GetContainers(ListBoxCardThumbnails))

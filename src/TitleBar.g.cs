@@ -4,7 +4,6 @@
 namespace GradFlash {
     public partial class TitleBar : System.Windows.Controls.UserControl {
         internal System.Windows.Controls.Grid LayoutRoot;
-        internal System.Windows.Controls.TextBlock TxtBlockTitle;
         internal System.Windows.Controls.StackPanel PanelLoadedCardSetPath;
         internal System.Windows.Controls.TextBlock TxtBlockTitlebarLabel;
         private bool _contentLoaded;
@@ -17,7 +16,6 @@ namespace GradFlash {
             _contentLoaded = true;
             global::System.Windows.Application.LoadComponent(this, new System.Uri("/GradFlashV1_1;component/TitleBar.xaml", System.UriKind.Relative));
             LayoutRoot = ((System.Windows.Controls.Grid)(this.FindName("LayoutRoot")));
-            TxtBlockTitle = ((System.Windows.Controls.TextBlock)(this.FindName("TxtBlockTitle")));
             PanelLoadedCardSetPath = ((System.Windows.Controls.StackPanel)(this.FindName("PanelLoadedCardSetPath")));
             TxtBlockTitlebarLabel = ((System.Windows.Controls.TextBlock)(this.FindName("TxtBlockTitlebarLabel")));
         }

@@ -3,7 +3,6 @@
 #pragma warning restore 1591
 namespace GradFlash {
     public partial class ToolBar : System.Windows.Controls.UserControl {
-        internal System.Windows.Controls.StackPanel LayoutRoot;
         internal System.Windows.Controls.Button BtnSettings;
         private bool _contentLoaded;
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -14,7 +13,6 @@ namespace GradFlash {
             }
             _contentLoaded = true;
             global::System.Windows.Application.LoadComponent(this, new System.Uri("/GradFlashV1_1;component/ToolBar.xaml", System.UriKind.Relative));
-            LayoutRoot = ((System.Windows.Controls.StackPanel)(this.FindName("LayoutRoot")));
             BtnSettings = ((System.Windows.Controls.Button)(this.FindName("BtnSettings")));
         }
     }
