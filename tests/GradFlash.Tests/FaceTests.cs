@@ -113,6 +113,17 @@ namespace GradFlash.Tests
         }
 
         [Fact]
+        public void FacesKeepTheirAspectWhenThePaneResizes()
+        {
+            var main = EditFirstCard(StartWithSets(new[] { "a" }));
+            main.CardFrontPane.Width = 800;
+            main.CardFrontPane.Height = 432;
+            var scale = (ScaleControl)VisualTreeHelper.GetChild(main.CardFrontPane, 0);
+            Assert.Equal(400 * 400 / 307.87, ((ScaleControl)scale).Width, 3);
+            Assert.Equal(400, ((ScaleControl)scale).Height, 3);
+        }
+
+        [Fact]
         public void PlaceholderPlayIconOpensPlayerPageForVideoService()
         {
             var placeholder = new MediaPlayerPlaceholder { Source = new Uri("http://vimeo.com/123") };
