@@ -15,8 +15,7 @@ namespace Telerik.Windows.Controls.DragDrop;
 
 public enum DragStatus
 {
-    None,
-    DragQuery,
+    DragQuery = 1,
     DragInProgress,
     DragComplete,
     DragCancel,
@@ -73,7 +72,7 @@ public class DragVisualCue : ContentControl
 
 public static class RadDragAndDropManager
 {
-    public static readonly DependencyProperty AllowDropProperty = DependencyProperty.RegisterAttached("AllowDrop", typeof(bool), typeof(RadDragAndDropManager), null);
+    public static readonly DependencyProperty AllowDropProperty = DependencyProperty.Reg<bool>();
 
     enum Kind
     {
@@ -89,13 +88,9 @@ public static class RadDragAndDropManager
     public static void SetAllowDrop(DependencyObject obj, bool value) => obj.SetValue(AllowDropProperty, value);
 
     public static void AddDragQueryHandler(DependencyObject target, DragDropQueryEventHandler handler) => List(target, Kind.DragQuery).Add(handler);
-    public static void RemoveDragQueryHandler(DependencyObject target, DragDropQueryEventHandler handler) => List(target, Kind.DragQuery).Remove(handler);
     public static void AddDragInfoHandler(DependencyObject target, DragDropEventHandler handler) => List(target, Kind.DragInfo).Add(handler);
-    public static void RemoveDragInfoHandler(DependencyObject target, DragDropEventHandler handler) => List(target, Kind.DragInfo).Remove(handler);
     public static void AddDropQueryHandler(DependencyObject target, DragDropQueryEventHandler handler) => List(target, Kind.DropQuery).Add(handler);
-    public static void RemoveDropQueryHandler(DependencyObject target, DragDropQueryEventHandler handler) => List(target, Kind.DropQuery).Remove(handler);
     public static void AddDropInfoHandler(DependencyObject target, DragDropEventHandler handler) => List(target, Kind.DropInfo).Add(handler);
-    public static void RemoveDropInfoHandler(DependencyObject target, DragDropEventHandler handler) => List(target, Kind.DropInfo).Remove(handler);
 
     static List<Delegate> List(DependencyObject target, Kind kind)
     {

@@ -9,44 +9,27 @@ namespace Telerik.Windows.Controls;
 
 public enum WindowStartupLocation
 {
-    Manual,
-    CenterScreen,
-    CenterOwner,
+    CenterScreen = 1,
 }
 
 public class WindowClosedEventArgs : EventArgs
 {
-    public bool? DialogResult { get; set; }
 }
 
 public class RadWindow : HeaderedContentControl
 {
     Popup _popup;
 
-    public RadWindow() => DefaultStyleKey = typeof(RadWindow);
-
     public WindowStartupLocation WindowStartupLocation { get; set; }
     public bool? DialogResult { get; set; }
-    internal bool IsOpen => _popup?.IsOpen == true;
-    internal bool IsModal { get; private set; }
 
     public event EventHandler<WindowClosedEventArgs> Closed;
 
-    public void Show() => Open(false);
-
-    public void ShowDialog() => Open(true);
-
-    void Open(bool modal)
-    {
-        IsModal = modal;
-        (_popup ??= new Popup { Child = this }).IsOpen = true;
-    }
+    public void ShowDialog() => (_popup ??= new Popup { Child = this }).IsOpen = true;
 
     public void Close()
     {
-        if (!IsOpen)
-            return;
         _popup.IsOpen = false;
-        Closed?.Invoke(this, new WindowClosedEventArgs { DialogResult = DialogResult });
+        Closed?.Invoke(this, new WindowClosedEventArgs());
     }
 }

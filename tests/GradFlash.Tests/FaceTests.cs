@@ -50,6 +50,16 @@ namespace GradFlash.Tests
             main.cmbFontSizes.SelectedItem = 24.0;
             main.CBoxFonts.SelectedIndex = 2;
             Assert.Equal(FontWeights.Bold, rtb.Selection.GetPropertyValue(Inline.FontWeightProperty));
+            main.CBoxFontColors.SelectedIndex = 1;
+            Assert.Equal(Colors.Red, ((SolidColorBrush)rtb.Selection.GetPropertyValue(Inline.ForegroundProperty)).Color);
+
+            // The picker's custom colour window applies its colour when it closes.
+            Click(FindButton(main.ColorPicker, "CustomColourButton"));
+            var window = OpenWindow<ChildWindow>();
+            var custom = Color.FromArgb(255, 10, 20, 30);
+            ((ColorPicker)window.Content).SelectedColor = custom;
+            window.Close();
+            Assert.Equal(custom, ((SolidColorBrush)rtb.Selection.GetPropertyValue(Inline.ForegroundProperty)).Color);
 
             var saved = SavedFront(app).Children.OfType<RichTextBox>().Last();
             var run = saved.Blocks.OfType<Paragraph>().SelectMany(p => p.Inlines).OfType<Run>().Single();
@@ -58,6 +68,7 @@ namespace GradFlash.Tests
             Assert.Same(TextDecorations.Underline, run.TextDecorations);
             Assert.Equal(24.0, run.FontSize);
             Assert.Equal("Georgia", run.FontFamily.Source);
+            Assert.Equal(Color.FromArgb(255, 10, 20, 30), ((SolidColorBrush)run.Foreground).Color);
 
             // Selecting an element that is no text box hides the font group.
             main.DesignerFront.SelectedElement = null;

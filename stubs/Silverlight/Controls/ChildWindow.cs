@@ -1,6 +1,6 @@
 // Stand-in for the Silverlight 4 SDK's ChildWindow: Show() opens it in a Popup (Loaded runs in its tree;
 // VisualTreeHelper.GetOpenPopups and the internal OpenWindows hold it while open); a new DialogResult closes it;
-// Close() raises Closing (cancellable), then closes it and raises Closed through OnClosed. Nothing is drawn.
+// Close() raises Closing (no handler here cancels), then closes it and raises Closed through OnClosed. Nothing is drawn.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Controls.Primitives;
@@ -13,8 +13,6 @@ public class ChildWindow : ContentControl
 
     Popup _popup;
     bool? _result;
-
-    public ChildWindow() => DefaultStyleKey = typeof(ChildWindow);
 
     public object Title { get; set; }
 
@@ -45,18 +43,13 @@ public class ChildWindow : ContentControl
 
     public void Close()
     {
-        var e = new CancelEventArgs();
-        OnClosing(e);
-        if (e.Cancel)
-            _result = null;
-        else if (OpenWindows.Remove(this))
+        Closing?.Invoke(this, new CancelEventArgs());
+        if (OpenWindows.Remove(this))
         {
             _popup.IsOpen = false;
             OnClosed(EventArgs.Empty);
         }
     }
-
-    protected virtual void OnClosing(CancelEventArgs e) => Closing?.Invoke(this, e);
 
     protected virtual void OnClosed(EventArgs e) => Closed?.Invoke(this, e);
 }

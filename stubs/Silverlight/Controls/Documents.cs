@@ -1,8 +1,8 @@
 // Stand-in for Silverlight 4's rich text model: System.Windows.Documents TextElement, Inline, Run, LineBreak, Span,
-// Bold, Italic, Underline, Block, Paragraph, their collections, TextPointer, LogicalDirection and TextSelection.
-// Elements keep text and formatting (local values of the TextElement properties). A RichTextBox's selection covers
-// the whole content unless Select() narrows it; Text, ApplyPropertyValue and GetPropertyValue work on the Runs in
-// it (splitting a Run at its ends); a format applied to an empty selection goes to the text inserted next.
+// Bold, Italic, Underline, Block, Paragraph, their collections and TextSelection. Elements keep text and formatting
+// (local values of the TextElement properties). A RichTextBox's selection is its whole content (nothing here narrows
+// it); Text, ApplyPropertyValue and GetPropertyValue work on the Runs in it; a format applied to an empty selection
+// goes to the text inserted next.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -12,12 +12,6 @@ using System.Windows.Markup;
 using System.Windows.Media;
 
 namespace System.Windows.Documents;
-
-public enum LogicalDirection
-{
-    Backward,
-    Forward,
-}
 
 public abstract class TextElement : DependencyObject
 {
@@ -125,8 +119,6 @@ public abstract class TextElementCollection<T> : Collection<T> where T : TextEle
 
     protected override void InsertItem(int index, T item)
     {
-        if (item.ParentNode != null)
-            throw new InvalidOperationException("Element is already the child of another element.");
         base.InsertItem(index, item);
         item.ParentNode = _owner;
         Changed();
@@ -136,20 +128,6 @@ public abstract class TextElementCollection<T> : Collection<T> where T : TextEle
     {
         this[index].ParentNode = null;
         base.RemoveItem(index);
-        Changed();
-    }
-
-    protected override void SetItem(int index, T item)
-    {
-        RemoveItem(index);
-        InsertItem(index, item);
-    }
-
-    protected override void ClearItems()
-    {
-        foreach (T item in this)
-            item.ParentNode = null;
-        base.ClearItems();
         Changed();
     }
 
@@ -170,66 +148,30 @@ public sealed class BlockCollection : TextElementCollection<Block>
     }
 }
 
-// A place in a RichTextBox's content, counted in characters (a paragraph end or LineBreak counts one).
-public class TextPointer
-{
-    internal TextPointer(RichTextBox box, int offset)
-    {
-        Box = box;
-        Offset = offset;
-    }
-
-    internal RichTextBox Box { get; }
-    internal int Offset { get; }
-
-    public TextPointer GetPositionAtOffset(int offset, LogicalDirection direction) =>
-        Offset + offset is int target && target >= 0 && target <= new RichTextDocument(Box).Length ? new TextPointer(Box, target) : null;
-}
-
 public sealed class TextSelection
 {
     readonly RichTextBox _box;
     readonly Dictionary<DependencyProperty, object> _pending = new();
-    bool _whole = true;
-    int _start, _end;
 
     internal TextSelection(RichTextBox box) => _box = box;
 
     RichTextDocument Doc => new RichTextDocument(_box);
-    int Start => _whole ? 0 : Math.Min(_start, Doc.Length);
-    int End => _whole ? Doc.Length : Math.Min(_end, Doc.Length);
 
     public string Text
     {
-        get => Doc.GetText(Start, End);
+        get => Doc.GetText(0, Doc.Length);
         set
         {
-            int start = Start;
-            Doc.Delete(start, End);
-            _start = _end = Doc.Insert(start, value ?? "", _pending);
+            Doc.Clear();
+            Doc.Insert(value ?? "", _pending);
             _pending.Clear();
             _box.RaiseSelectionChanged();
         }
     }
 
-    public void Select(TextPointer anchorPosition, TextPointer movingPosition)
-    {
-        _whole = false;
-        _start = Math.Min(anchorPosition.Offset, movingPosition.Offset);
-        _end = Math.Max(anchorPosition.Offset, movingPosition.Offset);
-        _pending.Clear();
-        _box.RaiseSelectionChanged();
-    }
-
-    internal void SelectAll()
-    {
-        _whole = true;
-        _box.RaiseSelectionChanged();
-    }
-
     public void ApplyPropertyValue(DependencyProperty formattingProperty, object value)
     {
-        List<Run> runs = Start < End ? Doc.Runs(Start, End, true) : new List<Run>();
+        List<Run> runs = Doc.Runs(true);
         if (runs.Count == 0)
             _pending[formattingProperty] = value;
         runs.ForEach(r => r.SetValue(formattingProperty, value));
@@ -241,13 +183,14 @@ public sealed class TextSelection
         if (_pending.TryGetValue(formattingProperty, out object pending))
             return pending;
         RichTextDocument doc = Doc;
-        List<object> values = (Start < End ? doc.Runs(Start, End, false) : new List<Run> { doc.RunAt(Start) })
+        List<object> values = (doc.Length > 0 ? doc.Runs(false) : new List<Run> { doc.RunAt(0) })
             .Select(r => doc.Effective(r, formattingProperty)).Distinct().ToList();
         return values.Count == 1 ? values[0] : DependencyProperty.UnsetValue;
     }
 }
 
-// A RichTextBox's content seen as a line of characters, with the edits a selection makes.
+// A RichTextBox's content seen as a line of characters (a paragraph end or LineBreak counts one), with the edits
+// the selection makes.
 sealed class RichTextDocument
 {
     readonly RichTextBox _box;
@@ -320,28 +263,11 @@ sealed class RichTextDocument
         return text.ToString();
     }
 
-    // Splits the Run that holds offset inside it, so a Run ends there.
-    void SplitAt(int offset)
+    // The Runs with text (with split: not the empty ones at the ends).
+    internal List<Run> Runs(bool split)
     {
-        Leaf leaf = Leaves().FirstOrDefault(l => l.Run != null && l.Start < offset && offset < l.End);
-        if (leaf == null)
-            return;
-        var second = new Run();
-        leaf.Run.CopyFormattingTo(second);
-        second.Text = leaf.Run.Text.Substring(offset - leaf.Start);
-        leaf.Run.Text = leaf.Run.Text.Substring(0, offset - leaf.Start);
-        leaf.Collection.Insert(leaf.Collection.IndexOf(leaf.Run) + 1, second);
-    }
-
-    // The Runs in [start, end): wholly inside after splitting at both ends, or just touching it.
-    internal List<Run> Runs(int start, int end, bool split)
-    {
-        if (split)
-        {
-            SplitAt(start);
-            SplitAt(end);
-        }
-        return Leaves().Where(l => l.Run != null && (split ? l.Start >= start && l.End <= end && l.Length > 0 : l.Start < end && l.End > start)).Select(l => l.Run).ToList();
+        int length = Length;
+        return Leaves().Where(l => l.Run != null && (split ? l.Length > 0 : l.Start < length && l.End > 0)).Select(l => l.Run).ToList();
     }
 
     // The Run at a caret: the one ending there, else the one starting there.
@@ -362,35 +288,30 @@ sealed class RichTextDocument
             : dp == TextElement.ForegroundProperty ? _box.Foreground : null;
     }
 
-    // Removes [start, end), joining the paragraphs whose end lies inside.
-    internal void Delete(int start, int end)
+    // Removes the text, joining the paragraphs into the first (empty Runs and Spans stay).
+    internal void Clear()
     {
-        if (end <= start)
-            return;
-        var paragraphs = Paragraphs();
-        var joins = Enumerable.Range(0, Math.Max(0, paragraphs.Count - 1)).Where(i => paragraphs[i].End >= start && paragraphs[i].End < end).Reverse().ToList();
-        SplitAt(start);
-        SplitAt(end);
-        foreach (Leaf leaf in Leaves().Where(l => l.Start >= start && l.End <= end && l.Length > 0))
+        foreach (Leaf leaf in Leaves().Where(l => l.Length > 0))
             leaf.Collection.Remove(leaf.Inline);
-        foreach (int i in joins)
+        List<Paragraph> paragraphs = _box.Blocks.OfType<Paragraph>().ToList();
+        foreach (Paragraph second in paragraphs.Skip(1))
         {
-            Paragraph second = paragraphs[i + 1].Paragraph;
             foreach (Inline inline in second.Inlines.ToList())
             {
                 second.Inlines.Remove(inline);
-                paragraphs[i].Paragraph.Inlines.Add(inline);
+                paragraphs[0].Inlines.Add(inline);
             }
             _box.Blocks.Remove(second);
         }
     }
 
-    // Inserts text at offset (a new line starts a new paragraph); returns the offset after it.
-    internal int Insert(int offset, string text, Dictionary<DependencyProperty, object> pending)
+    // Inserts text into the cleared content (a new line starts a new paragraph).
+    internal void Insert(string text, Dictionary<DependencyProperty, object> pending)
     {
         string[] lines = text.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
         if (text.Length > 0 && !_box.Blocks.OfType<Paragraph>().Any())
             _box.Blocks.Add(new Paragraph());
+        int offset = 0;
         for (int i = 0; i < lines.Length; i++)
         {
             if (i > 0)
@@ -399,7 +320,6 @@ sealed class RichTextDocument
                 InsertLine(offset, lines[i], pending);
             offset += lines[i].Length;
         }
-        return offset;
     }
 
     void InsertLine(int offset, string line, Dictionary<DependencyProperty, object> pending)
@@ -415,7 +335,6 @@ sealed class RichTextDocument
         at?.CopyFormattingTo(run);
         foreach (var pair in pending)
             run.SetValue(pair.Key, pair.Value);
-        SplitAt(offset);
         List<Leaf> leaves = Leaves();
         if (leaves.LastOrDefault(l => l.End == offset && l.Start < offset) is Leaf before)
             before.Collection.Insert(before.Collection.IndexOf(before.Inline) + 1, run);
@@ -425,48 +344,23 @@ sealed class RichTextDocument
             Paragraphs().First(p => offset >= p.Start && offset <= p.End).Paragraph.Inlines.Add(run);
     }
 
-    // Ends the paragraph holding offset there; the rest moves to a new paragraph after it.
+    // Ends the paragraph holding offset (the end of the text inserted so far) there; what follows (empty Runs and
+    // Spans) moves to a new paragraph after it.
     void SplitParagraph(int offset)
     {
         var p = Paragraphs().First(r => offset >= r.Start && offset <= r.End);
         var second = new Paragraph();
         p.Paragraph.CopyFormattingTo(second);
-        foreach (Inline inline in TakeAfter(p.Paragraph.Inlines, offset - p.Start))
-            second.Inlines.Add(inline);
-        _box.Blocks.Insert(_box.Blocks.IndexOf(p.Paragraph) + 1, second);
-    }
-
-    // Removes and returns what follows local offset k, splitting the Run or Span that holds it.
-    static List<Inline> TakeAfter(InlineCollection inlines, int k)
-    {
-        var result = new List<Inline>();
         int position = 0;
-        foreach (Inline inline in inlines.ToList())
+        foreach (Inline inline in p.Paragraph.Inlines.ToList())
         {
-            int length = Size(inline);
-            if (position >= k)
+            if (position >= offset - p.Start)
             {
-                inlines.Remove(inline);
-                result.Add(inline);
+                p.Paragraph.Inlines.Remove(inline);
+                second.Inlines.Add(inline);
             }
-            else if (position + length > k && inline is Run run)
-            {
-                var rest = new Run();
-                run.CopyFormattingTo(rest);
-                rest.Text = run.Text.Substring(k - position);
-                run.Text = run.Text.Substring(0, k - position);
-                result.Add(rest);
-            }
-            else if (position + length > k && inline is Span span)
-            {
-                var rest = (Span)Activator.CreateInstance(span.GetType());
-                span.CopyFormattingTo(rest);
-                foreach (Inline child in TakeAfter(span.Inlines, k - position))
-                    rest.Inlines.Add(child);
-                result.Add(rest);
-            }
-            position += length;
+            position += Size(inline);
         }
-        return result;
+        _box.Blocks.Insert(_box.Blocks.IndexOf(p.Paragraph) + 1, second);
     }
 }

@@ -7,43 +7,36 @@ namespace System.Windows.Controls;
 
 public sealed class ScrollViewer : ContentControl
 {
-    public ScrollViewer() => DefaultStyleKey = typeof(ScrollViewer);
 }
 
 public sealed class GridSplitter : Control
 {
-    public GridSplitter() => DefaultStyleKey = typeof(GridSplitter);
 }
 
+// Nothing pops up, so the tip is not kept.
 public static class ToolTipService
 {
-    public static readonly DependencyProperty ToolTipProperty = DependencyProperty.Reg<DependencyObject, object>("ToolTip");
-
-    public static object GetToolTip(DependencyObject element) => element.GetValue(ToolTipProperty);
-
-    public static void SetToolTip(DependencyObject element, object value) => element.SetValue(ToolTipProperty, value);
+    public static void SetToolTip(DependencyObject element, object value)
+    {
+    }
 }
 
 // Header and HeaderTemplate are dependency properties: templates bind to them.
 public class HeaderedContentControl : ContentControl
 {
     public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(object), typeof(HeaderedContentControl),
-        new PropertyMetadata(null, (d, e) => ((HeaderedContentControl)d).UpdateHeader(e.OldValue, ((HeaderedContentControl)d).HeaderTemplate)));
+        new PropertyMetadata(null, (d, e) => ((HeaderedContentControl)d).UpdateHeader(e.OldValue)));
     public static readonly DependencyProperty HeaderTemplateProperty = DependencyProperty.Register("HeaderTemplate", typeof(DataTemplate), typeof(HeaderedContentControl),
-        new PropertyMetadata(null, (d, e) => ((HeaderedContentControl)d).UpdateHeader(((HeaderedContentControl)d).Header, (DataTemplate)e.OldValue)));
+        new PropertyMetadata(null, (d, e) => ((HeaderedContentControl)d).UpdateHeader(((HeaderedContentControl)d).Header)));
 
     readonly ContentHost _header;
 
-    public HeaderedContentControl()
-    {
-        DefaultStyleKey = typeof(HeaderedContentControl);
-        _header = new ContentHost(this);
-    }
+    public HeaderedContentControl() => _header = new ContentHost(this);
 
     public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
     public DataTemplate HeaderTemplate { get => (DataTemplate)GetValue(HeaderTemplateProperty); set => SetValue(HeaderTemplateProperty, value); }
 
-    void UpdateHeader(object oldHeader, DataTemplate oldTemplate) => _header.Update(oldHeader, Header, oldTemplate, HeaderTemplate);
+    void UpdateHeader(object oldHeader) => _header.Update(oldHeader, Header, HeaderTemplate);
 
     internal override IEnumerable<UIElement> GetLogicalChildren() => _header.Presented == null ? base.GetLogicalChildren() : new[] { _header.Presented }.Concat(base.GetLogicalChildren());
 }

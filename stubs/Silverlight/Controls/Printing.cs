@@ -20,9 +20,6 @@ public sealed class PrintPageEventArgs : EventArgs
 {
     public UIElement PageVisual { get; set; }
     public bool HasMorePages { get; set; }
-
-    // A letter page at 96 dpi less quarter-inch margins.
-    public Size PrintableArea => new Size(768, 1008);
 }
 
 public class PrintDocument : DependencyObject

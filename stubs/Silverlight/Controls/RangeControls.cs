@@ -11,8 +11,6 @@ namespace System.Windows.Controls.Primitives
         public double Minimum { get => _min; set { _min = value; _max = Math.Max(_max, value); Coerce(); } }
         public double Maximum { get => _max; set { _max = Math.Max(_min, value); Coerce(); } }
         public double Value { get => _value; set { _requested = value; Coerce(); } }
-        public double SmallChange { get; set; } = 0.1;
-        public double LargeChange { get; set; } = 1;
 
         public event RoutedPropertyChangedEventHandler<double> ValueChanged;
 
@@ -30,21 +28,12 @@ namespace System.Windows.Controls
 {
     public class ProgressBar : RangeBase
     {
-        public ProgressBar()
-        {
-            DefaultStyleKey = typeof(ProgressBar);
-            Maximum = 100;
-        }
+        public ProgressBar() => Maximum = 100;
 
         public bool IsIndeterminate { get; set; }
     }
 
     public class Slider : RangeBase
     {
-        public Slider()
-        {
-            DefaultStyleKey = typeof(Slider);
-            Maximum = 10;
-        }
     }
 }

@@ -6,7 +6,7 @@ namespace System.Windows.Shapes;
 
 public abstract class Shape : FrameworkElement
 {
-    public static readonly DependencyProperty FillProperty = DependencyProperty.Reg<Shape, Brush>("Fill");
+    public static readonly DependencyProperty FillProperty = DependencyProperty.Reg<Brush>();
 
     public Brush Fill { get => (Brush)GetValue(FillProperty); set => SetValue(FillProperty, value); }
     public Brush Stroke { get; set; }

@@ -8,7 +8,6 @@ namespace System.Windows
     public enum TextWrapping
     {
         Wrap = 1,
-        NoWrap = 2,
     }
 
     public sealed class TextDecorationCollection
@@ -29,21 +28,18 @@ namespace System.Windows.Controls
 {
     public enum ScrollBarVisibility
     {
-        Disabled,
-        Auto,
-        Hidden,
-        Visible,
+        Auto = 1,
     }
 
     [ContentProperty("Text")]
     public sealed class TextBlock : FrameworkElement
     {
-        public static readonly DependencyProperty TextProperty = DependencyProperty.Reg<TextBlock, string>("Text", "");
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Reg<string>("");
 
         public string Text { get => (string)GetValue(TextProperty) ?? ""; set => SetValue(TextProperty, value ?? ""); }
-        public TextWrapping TextWrapping { get; set; } = TextWrapping.NoWrap;
-        public double FontSize { get; set; } = 11;
-        public FontWeight FontWeight { get; set; } = FontWeights.Normal;
+        public TextWrapping TextWrapping { get; set; }
+        public double FontSize { get; set; }
+        public FontWeight FontWeight { get; set; }
     }
 
     public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
@@ -59,8 +55,6 @@ namespace System.Windows.Controls
     {
         string _text = "";
 
-        public TextBox() => DefaultStyleKey = typeof(TextBox);
-
         public string Text
         {
             get => _text;
@@ -69,27 +63,20 @@ namespace System.Windows.Controls
                 if (_text == (value ??= ""))
                     return;
                 _text = value;
-                SelectionStart = value.Length;
-                SelectionLength = 0;
                 TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this });
             }
         }
 
         public bool IsReadOnly { get; set; }
         public bool AcceptsReturn { get; set; }
-        public TextWrapping TextWrapping { get; set; } = TextWrapping.NoWrap;
-        public ScrollBarVisibility VerticalScrollBarVisibility { get; set; } = ScrollBarVisibility.Hidden;
-
-        // The selection SelectAll made (for tests).
-        internal int SelectionStart { get; private set; }
-        internal int SelectionLength { get; private set; }
+        public TextWrapping TextWrapping { get; set; }
+        public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
 
         public event TextChangedEventHandler TextChanged;
 
+        // Nothing shows a selection.
         public void SelectAll()
         {
-            SelectionStart = 0;
-            SelectionLength = _text.Length;
         }
     }
 
@@ -107,14 +94,12 @@ namespace System.Windows.Controls
     {
         public RichTextBox()
         {
-            DefaultStyleKey = typeof(RichTextBox);
             Blocks = new BlockCollection(this);
             Selection = new TextSelection(this);
         }
 
         public BlockCollection Blocks { get; }
         public TextSelection Selection { get; }
-        public TextPointer ContentStart => new TextPointer(this, 0);
         public bool IsReadOnly { get; set; }
         public ScrollBarVisibility VerticalScrollBarVisibility { get; set; } = ScrollBarVisibility.Auto;
 

@@ -1,15 +1,12 @@
 // Stand-in for Silverlight 4's System.Windows.Media.Animation: Timeline, TimelineCollection,
 // Storyboard (TargetName, TargetProperty), DoubleAnimation. No time passes: Begin sets each
-// animation's To (else From) on its target, found by name in the storyboard's XAML, and raises
-// Completed at once.
-using System.Linq;
+// animation's To on its target, found by name in the storyboard's XAML, and raises Completed at once.
 using System.Windows.Markup;
 
 namespace System.Windows.Media.Animation;
 
 public abstract class Timeline : DependencyObject
 {
-
     public Duration Duration { get; set; }
 
     public event EventHandler Completed;
@@ -23,7 +20,6 @@ public sealed class TimelineCollection : PresentationFrameworkCollection<Timelin
 
 public sealed class DoubleAnimation : Timeline
 {
-
     public double? From { get; set; }
     public double? To { get; set; }
 }
@@ -31,8 +27,8 @@ public sealed class DoubleAnimation : Timeline
 [ContentProperty("Children")]
 public sealed class Storyboard : Timeline
 {
-    public static readonly DependencyProperty TargetNameProperty = DependencyProperty.Reg<Storyboard, string>("TargetName");
-    public static readonly DependencyProperty TargetPropertyProperty = DependencyProperty.Reg<Storyboard, PropertyPath>("TargetProperty");
+    public static readonly DependencyProperty TargetNameProperty = DependencyProperty.Reg<string>();
+    public static readonly DependencyProperty TargetPropertyProperty = DependencyProperty.Reg<PropertyPath>();
 
     public TimelineCollection Children { get; } = new();
 
@@ -41,19 +37,11 @@ public sealed class Storyboard : Timeline
 
     public void Begin()
     {
-        foreach (DoubleAnimation animation in Children.OfType<DoubleAnimation>().ToList())
+        foreach (DoubleAnimation animation in Children)
         {
-            var name = (string)animation.GetValue(TargetNameProperty);
-            object target = (animation.MemberScope ?? MemberScope)?.Find(name) ?? throw new InvalidOperationException("Cannot resolve TargetName " + name + ".");
-            string[] path = ((PropertyPath)animation.GetValue(TargetPropertyProperty)).Names();
-            foreach (string step in path.SkipLast(1))
-                target = XamlLoader.FindProperty(target.GetType(), step).GetValue(target);
-            var property = XamlLoader.FindProperty(target.GetType(), path.Last()) ?? throw new InvalidOperationException("Cannot resolve TargetProperty " + path.Last() + ".");
-            if ((animation.To ?? animation.From) is double value)
-                property.SetValue(target, value);
+            object target = animation.MemberScope.Find((string)animation.GetValue(TargetNameProperty));
+            XamlLoader.FindProperty(target.GetType(), ((PropertyPath)animation.GetValue(TargetPropertyProperty)).Path).SetValue(target, animation.To);
         }
-        foreach (Timeline child in Children.ToList())
-            child.RaiseCompleted();
         RaiseCompleted();
     }
 }

@@ -2,15 +2,12 @@
 // Host, MainWindow, LoadComponent), StartupEventArgs, Window, WindowResizeEdge; and for the browser's
 // HTTP stack, which buffers a whole response before WebClient hands it over (so Length is known).
 // The host or a test makes the App and calls RaiseStartup() as the plug-in does; setting RootVisual
-// shows it (Loaded runs down its tree). The window only records Close and DragResize.
+// shows it (Loaded runs down its tree). The window only records DragResize (Close does nothing).
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows.Interop;
-using System.Windows.Markup;
 
 namespace System.Windows;
 
@@ -28,7 +25,7 @@ public class Application
     public Application() => Current = this;
 
     public static Application Current { get; private set; }
-    public ResourceDictionary Resources { get; set; } = new();
+    public ResourceDictionary Resources { get; } = new();
     public SilverlightHost Host { get; } = new();
     public Window MainWindow { get; } = new();
 
@@ -37,9 +34,8 @@ public class Application
         get => _rootVisual;
         set
         {
-            _rootVisual?.LeaveLiveTree();
             _rootVisual = value;
-            value?.EnterLiveTree();
+            value.EnterLiveTree();
         }
     }
 
@@ -47,17 +43,12 @@ public class Application
 
     internal void RaiseStartup() => Startup?.Invoke(this, new StartupEventArgs());
 
-    // "/Assembly;component/Path.xaml": the XAML embedded under that path fills the component.
+    // "/Assembly;component/Path.xaml": the XAML embedded under that path in the component's assembly fills it.
     public static void LoadComponent(object component, Uri resourceLocator)
     {
         string uri = resourceLocator.OriginalString;
-        int marker = uri.IndexOf(";component/", StringComparison.OrdinalIgnoreCase);
-        string assemblyName = uri.Substring(0, marker).TrimStart('/'), path = uri.Substring(marker + 11);
-        Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == assemblyName) ?? component.GetType().Assembly;
-        string name = assembly.GetManifestResourceNames().FirstOrDefault(n => n.Equals(path, StringComparison.OrdinalIgnoreCase))
-            ?? throw new XamlParseException("No XAML resource " + uri + ".");
-        using var reader = new StreamReader(assembly.GetManifestResourceStream(name));
-        XamlLoader.Load(reader.ReadToEnd(), component, uri);
+        using var reader = new StreamReader(component.GetType().Assembly.GetManifestResourceStream(uri.Substring(uri.IndexOf(";component/") + 11)));
+        XamlLoader.Load(reader.ReadToEnd(), component);
     }
 
 #pragma warning disable CA2255
@@ -80,16 +71,17 @@ public class Application
     }
 }
 
-public enum WindowResizeEdge { Left, Right, Top, TopLeft, TopRight, Bottom, BottomLeft, BottomRight }
+public enum WindowResizeEdge { BottomRight = 7 }
 
 public sealed class Window
 {
     internal Window() { }
 
-    internal bool CloseRequested { get; private set; }
     internal List<WindowResizeEdge> ResizeRequests { get; } = new();
 
-    public void Close() => CloseRequested = true;
+    public void Close()
+    {
+    }
 
     public void DragResize(WindowResizeEdge resizeEdge) => ResizeRequests.Add(resizeEdge);
 }

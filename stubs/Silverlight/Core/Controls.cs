@@ -12,14 +12,14 @@ namespace System.Windows.Controls;
 
 public abstract class Control : FrameworkElement
 {
-    public static readonly DependencyProperty TemplateProperty = DependencyProperty.Reg<Control, ControlTemplate>("Template");
-    public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Reg<Control, Brush>("Background");
-    public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Reg<Control, Brush>("BorderBrush");
-    public static readonly DependencyProperty BorderThicknessProperty = DependencyProperty.Reg<Control, Thickness>("BorderThickness");
-    public static readonly DependencyProperty PaddingProperty = DependencyProperty.Reg<Control, Thickness>("Padding");
+    public static readonly DependencyProperty TemplateProperty = DependencyProperty.Reg<ControlTemplate>();
+    public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Reg<Brush>();
+    public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Reg<Brush>();
+    public static readonly DependencyProperty BorderThicknessProperty = DependencyProperty.Reg<Thickness>();
+    public static readonly DependencyProperty PaddingProperty = DependencyProperty.Reg<Thickness>();
 
     ControlTemplate _applied;
-    bool _defaultStyleLooked, _entering;
+    bool _defaultStyleLooked;
 
     internal FrameworkElement TemplateRoot { get; private set; }
     internal NameScope TemplateNameScope { get; private set; }
@@ -30,7 +30,7 @@ public abstract class Control : FrameworkElement
     public Thickness BorderThickness { get => (Thickness)GetValue(BorderThicknessProperty); set => SetValue(BorderThicknessProperty, value); }
     public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
     public bool IsEnabled { get; set; } = true;
-    public bool IsTabStop { get; set; } = true;
+    public bool IsTabStop { get; set; }
     public Brush Foreground { get; set; } = new SolidColorBrush(Colors.Black);
     public double FontSize { get; set; } = 11;
     public FontFamily FontFamily { get; set; } = new FontFamily("Portable User Interface");
@@ -40,8 +40,8 @@ public abstract class Control : FrameworkElement
     public VerticalAlignment VerticalContentAlignment { get; set; }
     protected object DefaultStyleKey { get; set; }
 
-    // Takes focus when enabled, a tab stop, visible and shown.
-    public bool Focus() => IsEnabled && IsTabStop && Visibility == Visibility.Visible && IsLive;
+    // There is no keyboard focus to move.
+    public bool Focus() => true;
 
     public bool ApplyTemplate()
     {
@@ -53,47 +53,18 @@ public abstract class Control : FrameworkElement
         ControlTemplate template = Template;
         if (template == _applied)
             return false;
-        if (TemplateRoot != null)
-        {
-            FrameworkElement old = TemplateRoot;
-            TemplateRoot = null;
-            ClearParent(old, this);
-        }
         _applied = template;
-        NameScope scope = null;
-        TemplateRoot = template?.Instantiate(this, out scope) as FrameworkElement;
+        TemplateRoot = template.Instantiate(this, out NameScope scope) as FrameworkElement;
         TemplateNameScope = scope;
-        if (TemplateRoot == null)
-            return false;
         TemplateRoot.ParentNode = this;
         TemplateRoot.OnParentChanged();
         OnApplyTemplate();
-        if (IsLive && !_entering)
-            TemplateRoot.EnterLiveTree();
         return true;
     }
 
-    protected DependencyObject GetTemplateChild(string childName) => TemplateNameScope?.Find(childName) as DependencyObject;
+    protected DependencyObject GetTemplateChild(string childName) => TemplateNameScope.Find(childName) as DependencyObject;
 
-    internal override void OnEnteringLiveTree()
-    {
-        _entering = true;
-        try
-        {
-            ApplyTemplate();
-        }
-        finally
-        {
-            _entering = false;
-        }
-    }
-
-    internal override void OnPropertyChangedInternal(DependencyPropertyChangedEventArgs e)
-    {
-        base.OnPropertyChangedInternal(e);
-        if (e.Property == TemplateProperty && (IsLive || _applied != null))
-            ApplyTemplate();
-    }
+    internal override void OnEnteringLiveTree() => ApplyTemplate();
 
     internal override IEnumerable<UIElement> GetVisualChildren() => TemplateRoot != null ? new[] { TemplateRoot } : GetNonTemplateChildren();
 
@@ -102,18 +73,14 @@ public abstract class Control : FrameworkElement
 
     protected virtual void OnMouseLeftButtonDown(MouseButtonEventArgs e) { }
 
-    protected virtual void OnMouseLeftButtonUp(MouseButtonEventArgs e) { }
-
     internal override void OnMouseLeftButtonDownInternal(MouseButtonEventArgs e) => OnMouseLeftButtonDown(e);
-
-    internal override void OnMouseLeftButtonUpInternal(MouseButtonEventArgs e) => OnMouseLeftButtonUp(e);
 }
 
 [ContentProperty("Content")]
 public class ContentControl : Control
 {
-    public static readonly DependencyProperty ContentProperty = DependencyProperty.Reg<ContentControl, object>("Content");
-    public static readonly DependencyProperty ContentTemplateProperty = DependencyProperty.Reg<ContentControl, DataTemplate>("ContentTemplate");
+    public static readonly DependencyProperty ContentProperty = DependencyProperty.Reg<object>();
+    public static readonly DependencyProperty ContentTemplateProperty = DependencyProperty.Reg<DataTemplate>();
 
     readonly ContentHost _host;
 
@@ -129,9 +96,9 @@ public class ContentControl : Control
     {
         base.OnPropertyChangedInternal(e);
         if (e.Property == ContentProperty)
-            _host.Update(e.OldValue, Content, ContentTemplate, ContentTemplate);
+            _host.Update(e.OldValue, Content, ContentTemplate);
         else if (e.Property == ContentTemplateProperty)
-            _host.Update(Content, Content, (DataTemplate)e.OldValue, ContentTemplate);
+            _host.Update(Content, Content, ContentTemplate);
     }
 
     internal override IEnumerable<UIElement> GetNonTemplateChildren() => GetLogicalChildren();
@@ -139,87 +106,57 @@ public class ContentControl : Control
     internal override IEnumerable<UIElement> GetLogicalChildren() => _host.Presented != null ? new[] { _host.Presented } : Array.Empty<UIElement>();
 }
 
-// Shows an object for its owner: an element becomes the owner's child; anything else with a
-// template gets the template's tree (the owner's child) with the object as DataContext.
+// Shows an object for its owner: an element becomes the owner's child; anything else with a template
+// gets the template's tree (made once, the owner's child) with the object as DataContext.
 sealed class ContentHost
 {
     readonly FrameworkElement _owner;
-    UIElement _templated;
+    FrameworkElement _templated;
 
     internal ContentHost(FrameworkElement owner) => _owner = owner;
 
     internal UIElement Presented { get; private set; }
 
-    internal void Update(object oldContent, object newContent, DataTemplate oldTemplate, DataTemplate newTemplate)
+    internal void Update(object oldContent, object newContent, DataTemplate template)
     {
         if (!ReferenceEquals(oldContent, newContent) && oldContent is UIElement oldElement)
             UIElement.ClearParent(oldElement, _owner);
-        if (newContent is UIElement || newTemplate == null || _templated == null || oldTemplate != newTemplate)
+        if (newContent is UIElement || template == null)
         {
-            if (_templated != null)
-                UIElement.ClearParent(_templated, _owner);
-            _templated = null;
-        }
-        if (newContent is UIElement content)
-        {
-            UIElement.SetParent(content, _owner);
-            Presented = content;
+            UIElement.SetParent(Presented = newContent as UIElement, _owner);
             return;
         }
-        if (newTemplate != null && _templated == null)
+        if (_templated == null)
         {
-            _templated = newTemplate.LoadContent() as UIElement;
-            if (_templated is FrameworkElement fe)
-                fe.DataContext = newContent;
+            _templated = (FrameworkElement)template.LoadContent();
+            _templated.DataContext = newContent;
             UIElement.SetParent(_templated, _owner);
         }
-        else if (_templated is FrameworkElement fe)
-            fe.DataContext = newContent;
+        else
+            _templated.DataContext = newContent;
         Presented = _templated;
     }
 }
 
+// In a ContentControl's template ({TemplateBinding Content}) it shows that control's content, which stays
+// the control's child.
 [ContentProperty("Content")]
 public class ContentPresenter : FrameworkElement
 {
-    public static readonly DependencyProperty ContentProperty = DependencyProperty.Reg<ContentPresenter, object>("Content");
-    public static readonly DependencyProperty ContentTemplateProperty = DependencyProperty.Reg<ContentPresenter, DataTemplate>("ContentTemplate");
-
-    readonly ContentHost _host;
-    bool _own;
-
-    public ContentPresenter() => _host = new ContentHost(this);
+    public static readonly DependencyProperty ContentProperty = DependencyProperty.Reg<object>();
+    public static readonly DependencyProperty ContentTemplateProperty = DependencyProperty.Reg<DataTemplate>();
 
     public object Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
     public DataTemplate ContentTemplate { get => (DataTemplate)GetValue(ContentTemplateProperty); set => SetValue(ContentTemplateProperty, value); }
 
-    // {TemplateBinding Content} in a ContentControl's template shows that control's content, which
-    // stays the control's child; a presenter without Content there shows it too.
-    internal override void OnPropertyChangedInternal(DependencyPropertyChangedEventArgs e)
-    {
-        base.OnPropertyChangedInternal(e);
-        if (e.Property != ContentProperty && e.Property != ContentTemplateProperty)
-            return;
-        object oldContent = e.Property == ContentProperty ? e.OldValue : Content;
-        var oldTemplate = e.Property == ContentTemplateProperty ? (DataTemplate)e.OldValue : ContentTemplate;
-        bool showsOwner = TemplatedParentInternal is ContentControl owner && Equals(Content, owner.Content);
-        _host.Update(_own ? oldContent : null, showsOwner ? null : Content, oldTemplate, showsOwner ? null : ContentTemplate);
-        _own = !showsOwner;
-    }
-
-    internal override IEnumerable<UIElement> GetVisualChildren()
-    {
-        UIElement shown = _own ? _host.Presented : (TemplatedParentInternal as ContentControl)?.PresentedContent;
-        return shown != null ? new[] { shown } : Array.Empty<UIElement>();
-    }
+    internal override IEnumerable<UIElement> GetVisualChildren() =>
+        (TemplatedParentInternal as ContentControl)?.PresentedContent is UIElement shown ? new[] { shown } : Array.Empty<UIElement>();
 }
 
 [ContentProperty("Content")]
 public class UserControl : Control
 {
     UIElement _content;
-
-    public UserControl() => IsTabStop = false;
 
     public UIElement Content
     {
@@ -237,7 +174,7 @@ public class UserControl : Control
     internal override IEnumerable<UIElement> GetLogicalChildren() => Content != null ? new[] { Content } : Array.Empty<UIElement>();
 }
 
-public enum Orientation { Vertical, Horizontal }
+public enum Orientation { Horizontal = 1 }
 
 public sealed class UIElementCollection : PresentationFrameworkCollection<UIElement>
 {
@@ -253,12 +190,10 @@ public sealed class UIElementCollection : PresentationFrameworkCollection<UIElem
 [ContentProperty("Children")]
 public abstract class Panel : FrameworkElement
 {
-    public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Reg<Panel, Brush>("Background");
-
     protected Panel() => Children = new UIElementCollection(this);
 
     public UIElementCollection Children { get; }
-    public Brush Background { get => (Brush)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
+    public Brush Background { get; set; }
 
     internal override IEnumerable<UIElement> GetVisualChildren() => new List<UIElement>(Children);
 }
@@ -281,20 +216,16 @@ public sealed class ColumnDefinitionCollection : PresentationFrameworkCollection
 {
 }
 
+// No layout runs, so the cells of the children are not kept.
 public class Grid : Panel
 {
-    public static readonly DependencyProperty RowProperty = DependencyProperty.Reg<Grid, int>("Row");
-    public static readonly DependencyProperty ColumnProperty = DependencyProperty.Reg<Grid, int>("Column");
-    public static readonly DependencyProperty RowSpanProperty = DependencyProperty.Reg<Grid, int>("RowSpan", 1);
-    public static readonly DependencyProperty ColumnSpanProperty = DependencyProperty.Reg<Grid, int>("ColumnSpan", 1);
-
     public RowDefinitionCollection RowDefinitions { get; } = new();
     public ColumnDefinitionCollection ColumnDefinitions { get; } = new();
 
-    public static void SetRow(FrameworkElement element, int value) => element.SetValue(RowProperty, value);
-    public static void SetColumn(FrameworkElement element, int value) => element.SetValue(ColumnProperty, value);
-    public static void SetRowSpan(FrameworkElement element, int value) => element.SetValue(RowSpanProperty, value);
-    public static void SetColumnSpan(FrameworkElement element, int value) => element.SetValue(ColumnSpanProperty, value);
+    public static void SetRow(FrameworkElement element, int value) { }
+    public static void SetColumn(FrameworkElement element, int value) { }
+    public static void SetRowSpan(FrameworkElement element, int value) { }
+    public static void SetColumnSpan(FrameworkElement element, int value) { }
 }
 
 public class StackPanel : Panel
@@ -304,8 +235,8 @@ public class StackPanel : Panel
 
 public class Canvas : Panel
 {
-    public static readonly DependencyProperty LeftProperty = DependencyProperty.Reg<Canvas, double>("Left");
-    public static readonly DependencyProperty TopProperty = DependencyProperty.Reg<Canvas, double>("Top");
+    public static readonly DependencyProperty LeftProperty = DependencyProperty.Reg<double>();
+    public static readonly DependencyProperty TopProperty = DependencyProperty.Reg<double>();
 
     public static double GetLeft(UIElement element) => (double)element.GetValue(LeftProperty);
     public static void SetLeft(UIElement element, double length) => element.SetValue(LeftProperty, length);
@@ -316,13 +247,12 @@ public class Canvas : Panel
 [ContentProperty("Child")]
 public sealed class Border : FrameworkElement
 {
-    public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Reg<Border, Brush>("Background");
-    public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Reg<Border, Brush>("BorderBrush");
-    public static readonly DependencyProperty BorderThicknessProperty = DependencyProperty.Reg<Border, Thickness>("BorderThickness");
+    public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Reg<Brush>();
+    public static readonly DependencyProperty BorderThicknessProperty = DependencyProperty.Reg<Thickness>();
 
     UIElement _child;
 
-    public Brush Background { get => (Brush)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
+    public Brush Background { get; set; }
     public Brush BorderBrush { get => (Brush)GetValue(BorderBrushProperty); set => SetValue(BorderBrushProperty, value); }
     public Thickness BorderThickness { get => (Thickness)GetValue(BorderThicknessProperty); set => SetValue(BorderThicknessProperty, value); }
     public CornerRadius CornerRadius { get; set; }

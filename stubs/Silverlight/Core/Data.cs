@@ -1,13 +1,10 @@
-// Stand-in for Silverlight 4's System.Windows.Data: Binding, BindingMode, IValueConverter,
-// BindingExpressionBase, BindingExpression. A binding reads its (dotted) path from the target's
-// DataContext through a converter, and follows INotifyPropertyChanged and DataContext changes.
-using System.Collections.Generic;
+// Stand-in for Silverlight 4's System.Windows.Data: Binding, IValueConverter, BindingExpressionBase,
+// BindingExpression. A binding reads its property (or, without a path, the whole) of the target's
+// DataContext, and follows INotifyPropertyChanged and DataContext changes.
 using System.ComponentModel;
 using System.Globalization;
 
 namespace System.Windows.Data;
-
-public enum BindingMode { OneWay = 1, OneTime = 2, TwoWay = 3 }
 
 public interface IValueConverter
 {
@@ -21,9 +18,7 @@ public class Binding
 
     public Binding(string path) => Path = new PropertyPath(path);
 
-    public PropertyPath Path { get; set; }
-    public BindingMode Mode { get; set; } = BindingMode.OneWay;
-    public IValueConverter Converter { get; set; }
+    public PropertyPath Path { get; }
 }
 
 public abstract class BindingExpressionBase
@@ -38,7 +33,7 @@ public sealed class BindingExpression : BindingExpressionBase
     readonly FrameworkElement _target;
     readonly DependencyProperty _property;
     readonly Binding _binding;
-    readonly List<Action> _unsubscribe = new();
+    Action _unsubscribe;
     bool _detached;
 
     internal BindingExpression(FrameworkElement target, DependencyProperty property, Binding binding)
@@ -58,8 +53,8 @@ public sealed class BindingExpression : BindingExpressionBase
 
     void Unsubscribe()
     {
-        _unsubscribe.ForEach(a => a());
-        _unsubscribe.Clear();
+        _unsubscribe?.Invoke();
+        _unsubscribe = null;
     }
 
     internal void Refresh()
@@ -68,11 +63,10 @@ public sealed class BindingExpression : BindingExpressionBase
             return;
         Unsubscribe();
         object value = _target.DataContext;
-        foreach (string name in _binding.Path?.Names() ?? Array.Empty<string>())
+        if (_binding.Path != null && value != null)
         {
-            if (value == null)
-                break;
-            if (value is INotifyPropertyChanged source && _binding.Mode != BindingMode.OneTime)
+            string name = _binding.Path.Path;
+            if (value is INotifyPropertyChanged source)
             {
                 PropertyChangedEventHandler handler = (s, e) =>
                 {
@@ -80,12 +74,10 @@ public sealed class BindingExpression : BindingExpressionBase
                         Refresh();
                 };
                 source.PropertyChanged += handler;
-                _unsubscribe.Add(() => source.PropertyChanged -= handler);
+                _unsubscribe = () => source.PropertyChanged -= handler;
             }
             value = XamlLoader.FindProperty(value.GetType(), name)?.GetValue(value);
         }
-        if (_binding.Converter != null)
-            value = _binding.Converter.Convert(value, _property.PropertyType, null, CultureInfo.CurrentCulture);
         _target.SetValueFromBinding(_property, XamlConverter.Coerce(value, _property.PropertyType));
     }
 }

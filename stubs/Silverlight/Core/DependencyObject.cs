@@ -14,8 +14,6 @@ public delegate void PropertyChangedCallback(DependencyObject d, DependencyPrope
 
 public class PropertyMetadata
 {
-    public PropertyMetadata(object defaultValue) => DefaultValue = defaultValue;
-
     public PropertyMetadata(object defaultValue, PropertyChangedCallback propertyChangedCallback)
     {
         DefaultValue = defaultValue;
@@ -30,28 +28,19 @@ public sealed class DependencyProperty
 {
     public static readonly object UnsetValue = new object();
 
-    DependencyProperty(string name, Type type, Type owner, PropertyMetadata metadata)
+    DependencyProperty(Type type, object defaultValue, PropertyChangedCallback callback)
     {
-        Name = name;
         PropertyType = type;
-        OwnerType = owner;
-        Callback = metadata?.Callback;
-        DefaultValue = metadata?.DefaultValue
-            ?? (type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null);
+        DefaultValue = defaultValue ?? (type.IsValueType ? Activator.CreateInstance(type) : null);
+        Callback = callback;
     }
 
     public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata) =>
-        new DependencyProperty(name, propertyType, ownerType, typeMetadata);
+        new DependencyProperty(propertyType, typeMetadata?.DefaultValue, typeMetadata?.Callback);
 
-    public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata) =>
-        new DependencyProperty(name, propertyType, ownerType, defaultMetadata);
+    internal static DependencyProperty Reg<T>(object defaultValue = null) => new DependencyProperty(typeof(T), defaultValue, null);
 
-    internal static DependencyProperty Reg<TOwner, T>(string name, object defaultValue = null) =>
-        new DependencyProperty(name, typeof(T), typeof(TOwner), new PropertyMetadata(defaultValue));
-
-    internal string Name { get; }
     internal Type PropertyType { get; }
-    internal Type OwnerType { get; }
     internal object DefaultValue { get; }
     internal PropertyChangedCallback Callback { get; }
 
@@ -63,8 +52,6 @@ public sealed class DependencyProperty
                 return dp;
         return null;
     }
-
-    public override string ToString() => OwnerType.Name + "." + Name;
 }
 
 public sealed class DependencyPropertyChangedEventArgs : EventArgs
@@ -111,30 +98,18 @@ public abstract class DependencyObject
 
     public void SetValue(DependencyProperty dp, object value)
     {
-        if (value == null ? dp.PropertyType.IsValueType && Nullable.GetUnderlyingType(dp.PropertyType) == null : !dp.PropertyType.IsInstanceOfType(value))
-            throw new ArgumentException("Value '" + value + "' does not fit " + dp + " (" + dp.PropertyType.Name + ").");
         DropBinding(dp);
-        Set(_local, dp, value, true);
+        Set(_local, dp, value);
     }
 
-    public void ClearValue(DependencyProperty dp)
-    {
-        DropBinding(dp);
-        Set(_local, dp, null, false);
-    }
+    internal void SetValueFromBinding(DependencyProperty dp, object value) => Set(_local, dp, value);
 
-    internal void SetValueFromBinding(DependencyProperty dp, object value) => Set(_local, dp, value, true);
+    internal void SetStyleValue(DependencyProperty dp, object value, bool theme) => Set(theme ? _theme ??= new() : _style ??= new(), dp, value);
 
-    internal void SetStyleValue(DependencyProperty dp, object value, bool set, bool theme) =>
-        Set(theme ? _theme ??= new() : _style ??= new(), dp, value, set);
-
-    void Set(Dictionary<DependencyProperty, object> layer, DependencyProperty dp, object value, bool set)
+    void Set(Dictionary<DependencyProperty, object> layer, DependencyProperty dp, object value)
     {
         object old = GetValue(dp);
-        if (set)
-            layer[dp] = value;
-        else
-            layer.Remove(dp);
+        layer[dp] = value;
         object now = GetValue(dp);
         if (old == null || now == null ? old == now : old.GetType().IsValueType || old is string ? old.Equals(now) : ReferenceEquals(old, now))
             return;
@@ -163,7 +138,7 @@ public abstract class DependencyObject
     internal BindingExpressionBase[] BindingExpressions => _bindings?.Values.ToArray() ?? Array.Empty<BindingExpressionBase>();
 }
 
-// A list that tells its owner of each item added or removed; an item the owner refuses is not kept.
+// A list that tells its owner of each item added or removed.
 public abstract class PresentationFrameworkCollection<T> : Collection<T>
 {
     internal virtual void OnItemAdded(T item)
@@ -176,18 +151,8 @@ public abstract class PresentationFrameworkCollection<T> : Collection<T>
 
     protected override void InsertItem(int index, T item)
     {
-        if (item == null)
-            throw new ArgumentNullException(nameof(item));
         base.InsertItem(index, item);
-        try
-        {
-            OnItemAdded(item);
-        }
-        catch
-        {
-            base.RemoveItem(index);
-            throw;
-        }
+        OnItemAdded(item);
     }
 
     protected override void RemoveItem(int index)
@@ -195,19 +160,5 @@ public abstract class PresentationFrameworkCollection<T> : Collection<T>
         T item = this[index];
         base.RemoveItem(index);
         OnItemRemoved(item);
-    }
-
-    protected override void SetItem(int index, T item)
-    {
-        RemoveItem(index);
-        InsertItem(index, item);
-    }
-
-    protected override void ClearItems()
-    {
-        var old = this.ToList();
-        base.ClearItems();
-        foreach (T item in old)
-            OnItemRemoved(item);
     }
 }

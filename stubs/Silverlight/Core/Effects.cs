@@ -7,7 +7,6 @@ public abstract class Effect : DependencyObject
 
 public sealed class DropShadowEffect : Effect
 {
-
-    public double BlurRadius { get; set; } = 5.0;
-    public Color Color { get; set; } = Colors.Black;
+    public double BlurRadius { get; set; }
+    public Color Color { get; set; }
 }

@@ -20,14 +20,9 @@ public class RoutedEventArgs : EventArgs
 
 public sealed class SizeChangedEventArgs : RoutedEventArgs
 {
-    internal SizeChangedEventArgs(Size previousSize, Size newSize)
-    {
-        PreviousSize = previousSize;
-        NewSize = newSize;
-    }
+    internal SizeChangedEventArgs(Size newSize) => NewSize = newSize;
 
     public Size NewSize { get; }
-    public Size PreviousSize { get; }
 }
 
 public class RoutedPropertyChangedEventArgs<T> : RoutedEventArgs

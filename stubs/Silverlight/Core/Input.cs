@@ -1,20 +1,12 @@
-// Stand-in for Silverlight 4's System.Windows.Input: Key, ModifierKeys, Keyboard, KeyEventArgs,
-// MouseButtonEventArgs, Cursor, Cursors. No device is read: the host and tests raise
+// Stand-in for Silverlight 4's System.Windows.Input: Key, KeyEventArgs, MouseButtonEventArgs,
+// Cursor, Cursors. No device is read: the host and tests raise
 // input through UIElement's internal Raise* methods.
 namespace System.Windows.Input;
 
 public enum Key
 {
-    None = 0, Enter = 3, Ctrl = 5, Escape = 8, Left = 14, Up = 15, Right = 16, Down = 17, Delete = 19,
+    Enter = 3, Ctrl = 5, Escape = 8, Left = 14, Up = 15, Right = 16, Down = 17, Delete = 19,
     C = 32, E = 34, F = 35, G = 36, M = 42, O = 44, W = 52,
-}
-
-[Flags]
-public enum ModifierKeys { None = 0, Alt = 1, Control = 2, Shift = 4 }
-
-public static class Keyboard
-{
-    public static ModifierKeys Modifiers { get; internal set; }
 }
 
 public delegate void KeyEventHandler(object sender, KeyEventArgs e);

@@ -1,5 +1,5 @@
 // Stand-in for Silverlight 4's System.Windows.Interop: SilverlightHost and its Content, the
-// plug-in's area (800 by 600 until the host sets another size).
+// plug-in's area (800 by 600; nothing resizes it).
 namespace System.Windows.Interop;
 
 public sealed class SilverlightHost
@@ -13,14 +13,8 @@ public sealed class Content
 {
     internal Content() { }
 
-    public double ActualWidth { get; private set; } = 800;
-    public double ActualHeight { get; private set; } = 600;
+    public double ActualWidth => 800;
+    public double ActualHeight => 600;
 
     public event EventHandler Resized;
-
-    internal void SetSize(double width, double height)
-    {
-        (ActualWidth, ActualHeight) = (width, height);
-        Resized?.Invoke(this, EventArgs.Empty);
-    }
 }

@@ -12,11 +12,11 @@ public sealed class ContentPropertyAttribute : Attribute
 
 public class XamlParseException : Exception
 {
-    public XamlParseException(string message, Exception innerException = null) : base(message, innerException) { }
+    public XamlParseException(string message) : base(message) { }
 }
 
 public static class XamlReader
 {
-    // Without code-behind: event attributes are refused.
-    public static object Load(string xaml) => XamlLoader.Load(xaml, null, null);
+    // Without code-behind.
+    public static object Load(string xaml) => XamlLoader.Load(xaml, null);
 }

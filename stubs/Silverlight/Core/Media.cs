@@ -20,7 +20,7 @@ public record struct Color
     public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
 }
 
-// The fifteen named colours Silverlight offers in code.
+// The fifteen named colours Silverlight offers in code (the code lists them all by reflection).
 public sealed class Colors
 {
     public static Color Black => Color.FromArgb(255, 0, 0, 0);
@@ -71,7 +71,7 @@ public sealed class LinearGradientBrush : Brush
 
     public GradientStopCollection GradientStops { get; } = new();
     public Point StartPoint { get; set; }
-    public Point EndPoint { get; set; } = new Point(1, 1);
+    public Point EndPoint { get; set; }
 }
 
 public class FontFamily
@@ -82,14 +82,13 @@ public class FontFamily
 
     public override bool Equals(object o) => o is FontFamily f && f.Source == Source;
     public override int GetHashCode() => Source?.GetHashCode() ?? 0;
-    public override string ToString() => Source;
 }
 
-public enum Stretch { None, Fill, Uniform, UniformToFill }
+public enum Stretch { Uniform = 2 }
 
 public abstract class GeneralTransform : DependencyObject
 {
-    public abstract Point Transform(Point point);
+    public virtual Point Transform(Point point) => point;
 }
 
 public abstract class Transform : GeneralTransform
@@ -105,10 +104,9 @@ public sealed class TranslateTransform : Transform
     public override Point Transform(Point point) => new Point(point.X + X, point.Y + Y);
 }
 
-// Named in XAML only; nothing sets its scale, so points map to themselves.
+// Named in XAML only; nothing sets its scale.
 public sealed class ScaleTransform : Transform
 {
-    public override Point Transform(Point point) => point;
 }
 
 public abstract class Projection : DependencyObject
@@ -131,7 +129,7 @@ public sealed class RectangleGeometry : Geometry
     public Rect Rect { get; set; }
 }
 
-public enum FillRule { EvenOdd, Nonzero }
+public enum FillRule { EvenOdd }
 
 public sealed class GeometryCollection : PresentationFrameworkCollection<Geometry>
 {
@@ -145,14 +143,9 @@ public sealed class GeometryGroup : Geometry
     public GeometryCollection Children { get; } = new();
 }
 
-// Path markup ("M 0,10 L 10,0 Z") is kept as written.
+// What XAML path markup ("M 0,10 L 10,0 Z") makes; the markup is not kept.
 public sealed class PathGeometry : Geometry
 {
-    readonly string _data;
-
-    internal PathGeometry(string data) => _data = data;
-
-    public override string ToString() => _data;
 }
 
 public abstract class ImageSource : DependencyObject

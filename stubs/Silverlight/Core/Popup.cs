@@ -14,23 +14,16 @@ public sealed class Popup : FrameworkElement
     UIElement _child;
     bool _isOpen;
 
-    // The child's parent is the popup; it is shown (live) while the popup is open.
+    // The child's parent is the popup; it is shown (live) while the popup is open (set before opening).
     public UIElement Child
     {
         get => _child;
         set
         {
             ClearParent(_child, this);
-            if (value?.ParentNode != null)
-                throw new InvalidOperationException("Element is already the child of another element.");
             _child = value;
-            if (value != null)
-            {
-                value.ParentNode = this;
-                value.OnParentChanged();
-                if (_isOpen)
-                    value.EnterLiveTree();
-            }
+            value.ParentNode = this;
+            value.OnParentChanged();
         }
     }
 

@@ -1,8 +1,6 @@
 // Stand-in for Silverlight 4's value types and enums in System.Windows: Point, Size, Rect, Thickness,
 // CornerRadius, GridLength, GridUnitType, Duration, Visibility, HorizontalAlignment,
 // VerticalAlignment, FontWeight(s), FontStyle(s), PropertyPath. Plain values; no layout uses them.
-using System.Linq;
-
 namespace System.Windows;
 
 public record struct Point(double X, double Y);
@@ -33,16 +31,7 @@ public record struct GridLength(double Value, GridUnitType GridUnitType)
     public static GridLength Auto => new GridLength(1.0, GridUnitType.Auto);
 }
 
-public readonly record struct Duration
-{
-    readonly TimeSpan? _timeSpan;
-
-    public Duration(TimeSpan timeSpan) => _timeSpan = timeSpan;
-
-    public static Duration Automatic => default;
-    public bool HasTimeSpan => _timeSpan.HasValue;
-    public TimeSpan TimeSpan => _timeSpan ?? throw new InvalidOperationException();
-}
+public readonly record struct Duration(TimeSpan TimeSpan);
 
 public enum Visibility { Visible, Collapsed }
 
@@ -53,8 +42,6 @@ public enum VerticalAlignment { Top, Center, Bottom, Stretch }
 public readonly record struct FontWeight
 {
     internal string Name { get; init; }
-
-    public override string ToString() => Name;
 }
 
 public static class FontWeights
@@ -66,8 +53,6 @@ public static class FontWeights
 public readonly record struct FontStyle
 {
     internal string Name { get; init; }
-
-    public override string ToString() => Name;
 }
 
 public static class FontStyles
@@ -80,11 +65,6 @@ public sealed class PropertyPath
 {
     public PropertyPath(string path, params object[] pathParameters) => Path = path;
 
+    // One property name.
     public string Path { get; }
-
-    // "A.B" or "(Owner.Prop)" -> the property names in order ("." or empty: none).
-    internal string[] Names() =>
-        Path.Trim() == "." ? Array.Empty<string>()
-        : Path.Split('.', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
-            .Where(s => !s.StartsWith("(")).Select(s => s.TrimEnd(')')).ToArray();
 }

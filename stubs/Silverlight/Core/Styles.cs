@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Markup;
@@ -22,8 +21,8 @@ public sealed class Style : DependencyObject
     public Type TargetType { get; set; }
     public SetterBaseCollection Setters { get; } = new();
 
-    internal IEnumerable<KeyValuePair<DependencyProperty, object>> GetValues(Type elementType) =>
-        Setters.OfType<Setter>().Select(s => s.Resolve(TargetType ?? elementType));
+    internal IEnumerable<KeyValuePair<DependencyProperty, object>> GetValues() =>
+        Setters.OfType<Setter>().Select(s => s.Resolve(TargetType));
 }
 
 public abstract class SetterBase : DependencyObject
@@ -38,24 +37,15 @@ public sealed class Setter : SetterBase
     public DependencyProperty Property { get; set; }
     public object Value { get => _value; set { _value = value; _converted = false; } }
 
-    // As written in XAML ("Template", "Grid.Row"), with the element for its prefixes.
+    // As written in XAML ("Template").
     internal string PropertyName { get; set; }
-    internal XElement Context { get; set; }
 
     // The property (against the style's TargetType) and the value, text converted once and then shared.
     internal KeyValuePair<DependencyProperty, object> Resolve(Type targetType)
     {
-        if (Property == null)
-        {
-            int dot = PropertyName.LastIndexOf('.');
-            Property = dot > 0
-                ? DependencyProperty.Find(XamlLoader.ResolveTypeName(PropertyName.Substring(0, dot), Context), PropertyName.Substring(dot + 1))
-                : DependencyProperty.Find(targetType, PropertyName);
-            if (Property == null)
-                throw new XamlParseException("Setter property '" + PropertyName + "' not found on " + targetType + ".");
-        }
+        Property ??= DependencyProperty.Find(targetType, PropertyName);
         if (!_converted && _value is string text)
-            _value = XamlConverter.Convert(text, Property.PropertyType, Context);
+            _value = XamlConverter.Convert(text, Property.PropertyType, null);
         _converted = true;
         return new KeyValuePair<DependencyProperty, object>(Property, _value);
     }
@@ -70,16 +60,13 @@ public class ResourceDictionary : DependencyObject
 {
     readonly Dictionary<object, object> _items = new();
 
-    public object this[object key] { get => key != null && _items.TryGetValue(key, out object value) ? value : null; set => _items[key] = value; }
-    public int Count => _items.Count;
+    public object this[object key] => _items.TryGetValue(key, out object value) ? value : null;
 
     public void Add(object key, object value) => _items.Add(key, value);
-    public bool Contains(object key) => _items.ContainsKey(key);
 }
 
-// XAML kept for later: the element, the component that handles its events, the resource holders
-// in scope where it was written (nearest first).
-internal sealed record TemplateContent(XElement Element, object Component, object[] ResourceScopes);
+// XAML kept for later: the element, and the component that handles its events.
+internal sealed record TemplateContent(XElement Element, object Component);
 
 public abstract class FrameworkTemplate : DependencyObject
 {
@@ -89,7 +76,7 @@ public abstract class FrameworkTemplate : DependencyObject
     internal DependencyObject Instantiate(DependencyObject templatedParent, out NameScope scope)
     {
         scope = new NameScope();
-        return Content == null ? null : XamlLoader.LoadTemplate(Content, templatedParent, scope) as DependencyObject;
+        return XamlLoader.LoadTemplate(Content, templatedParent, scope) as DependencyObject;
     }
 }
 
@@ -107,21 +94,15 @@ public class HierarchicalDataTemplate : DataTemplate
 {
     public Binding ItemsSource { get; set; }
     public DataTemplate ItemTemplate { get; set; }
-    public Style ItemContainerStyle { get; set; }
 }
 
 internal sealed class NameScope
 {
     readonly Dictionary<string, object> _names = new();
 
-    internal void Register(string name, object value)
-    {
-        if (_names.TryGetValue(name, out object existing) && existing != value)
-            throw new ArgumentException("The name already exists in the tree: " + name + ".");
-        _names[name] = value;
-    }
+    internal void Register(string name, object value) => _names[name] = value;
 
-    internal object Find(string name) => name != null && _names.TryGetValue(name, out object value) ? value : null;
+    internal object Find(string name) => _names.TryGetValue(name, out object value) ? value : null;
 }
 
 // Default styles: an assembly's themes/Generic.xaml, keyed by the control's type.
@@ -142,11 +123,11 @@ internal static class ThemeResources
 
     static ResourceDictionary Load(Assembly assembly)
     {
-        string name = assembly.GetManifestResourceNames().FirstOrDefault(n => n.Equals("themes/Generic.xaml", StringComparison.OrdinalIgnoreCase));
-        if (name == null)
+        Stream stream = assembly.GetManifestResourceStream("themes/Generic.xaml");
+        if (stream == null)
             return null;
-        using var reader = new StreamReader(assembly.GetManifestResourceStream(name));
-        return XamlLoader.Load(reader.ReadToEnd(), null, name) as ResourceDictionary;
+        using var reader = new StreamReader(stream);
+        return XamlLoader.Load(reader.ReadToEnd(), null) as ResourceDictionary;
     }
 }
 
@@ -166,9 +147,7 @@ public sealed class VisualStateGroup : DependencyObject
 
 public class VisualStateManager : DependencyObject
 {
-    public static readonly DependencyProperty VisualStateGroupsProperty = DependencyProperty.Reg<VisualStateManager, IList>("VisualStateGroups");
-
-    static readonly ConditionalWeakTable<Control, List<string>> States = new();
+    public static readonly DependencyProperty VisualStateGroupsProperty = DependencyProperty.Reg<IList>();
 
     public static IList GetVisualStateGroups(FrameworkElement obj)
     {
@@ -177,17 +156,14 @@ public class VisualStateManager : DependencyObject
         return groups;
     }
 
-    // Records the state; a state of that name in the control's template runs its storyboard.
+    // A state of that name in the control's template runs its storyboard.
     public static bool GoToState(Control control, string stateName, bool useTransitions)
     {
-        States.GetOrCreateValue(control).Add(stateName);
         var groups = control.TemplateRoot?.GetValue(VisualStateGroupsProperty) as IList;
         foreach (VisualStateGroup group in groups ?? Array.Empty<VisualStateGroup>())
             foreach (VisualState state in group.States)
                 if (state.Name == stateName)
-                    state.Storyboard?.Begin();
+                    state.Storyboard.Begin();
         return true;
     }
-
-    internal static IReadOnlyList<string> GetRecordedStates(Control control) => States.GetOrCreateValue(control);
 }

@@ -29,15 +29,13 @@ public class DispatcherTimer
     int _generation;
 
     public TimeSpan Interval { get; set; }
-    public bool IsEnabled { get; private set; }
 
     public event EventHandler Tick;
 
     public void Start()
     {
-        if (IsEnabled)
+        if (_timer != null)
             return;
-        IsEnabled = true;
         int generation = ++_generation;
         TimeSpan period = Interval > TimeSpan.Zero ? Interval : TimeSpan.FromMilliseconds(1);
         _timer = new Timer(_ => OnTick(generation), null, period, period);
@@ -45,7 +43,6 @@ public class DispatcherTimer
 
     public void Stop()
     {
-        IsEnabled = false;
         _generation++;
         _timer?.Dispose();
         _timer = null;
@@ -54,7 +51,7 @@ public class DispatcherTimer
     void OnTick(int generation)
     {
         lock (Dispatcher.Gate)
-            if (IsEnabled && generation == _generation)
+            if (generation == _generation)
                 Dispatcher.Current.BeginInvoke(() => Tick?.Invoke(this, EventArgs.Empty));
     }
 }

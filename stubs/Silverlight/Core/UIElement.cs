@@ -1,11 +1,9 @@
 // Stand-in for Silverlight 4's System.Windows.UIElement and FrameworkElement. Elements form a tree
 // and keep state; no layout: ActualWidth/ActualHeight are Width/Height, positions are sums of
-// Margin, Canvas.Left/Top and TranslateTransform. Hooks for the other stand-ins: Get*Children,
+// Margin and Canvas.Left/Top. Hooks for the other stand-ins: Get*Children,
 // SetParent/ClearParent, EnterLiveTree/LeaveLiveTree (Loaded, Unloaded), internal Raise* input.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
@@ -19,11 +17,12 @@ public abstract class UIElement : DependencyObject
     public static readonly RoutedEvent MouseLeftButtonDownEvent = new RoutedEvent();
 
     internal DependencyObject ParentNode;
-    List<(RoutedEvent Event, Delegate Handler, bool HandledToo)> _handlers;
+    // Added with AddHandler; MouseLeftButtonDownEvent is the one routed event.
+    List<(MouseButtonEventHandler Handler, bool HandledToo)> _handlers;
 
     public Visibility Visibility { get; set; }
-    public double Opacity { get; set; } = 1.0;
-    public bool IsHitTestVisible { get; set; } = true;
+    public double Opacity { get; set; }
+    public bool IsHitTestVisible { get; set; }
     public Transform RenderTransform { get; set; }
     public Projection Projection { get; set; }
     public Geometry Clip { get; set; }
@@ -38,12 +37,12 @@ public abstract class UIElement : DependencyObject
     public event DragEventHandler Drop;
 
     public void AddHandler(RoutedEvent routedEvent, Delegate handler, bool handledEventsToo) =>
-        (_handlers ??= new()).Add((routedEvent, handler, handledEventsToo));
+        (_handlers ??= new()).Add(((MouseButtonEventHandler)handler, handledEventsToo));
 
     public GeneralTransform TransformToVisual(UIElement visual)
     {
         Point from = OffsetFromRoot(), to = visual?.OffsetFromRoot() ?? new Point();
-        return new OffsetTransform(from.X - to.X, from.Y - to.Y);
+        return new TranslateTransform { X = from.X - to.X, Y = from.Y - to.Y };
     }
 
     internal Point OffsetFromRoot()
@@ -60,11 +59,6 @@ public abstract class UIElement : DependencyObject
             {
                 x += Canvas.GetLeft(e);
                 y += Canvas.GetTop(e);
-            }
-            if (e.RenderTransform is TranslateTransform t)
-            {
-                x += t.X;
-                y += t.Y;
             }
         }
         return new Point(x, y);
@@ -84,8 +78,6 @@ public abstract class UIElement : DependencyObject
     {
         if (child == null)
             return;
-        if (child.ParentNode != null && child.ParentNode != parent)
-            throw new InvalidOperationException("Element is already the child of another element.");
         child.ParentNode = parent;
         child.OnParentChanged();
         if ((parent as UIElement)?.IsLive == true)
@@ -136,11 +128,9 @@ public abstract class UIElement : DependencyObject
 
     internal virtual void OnMouseLeftButtonDownInternal(MouseButtonEventArgs e) { }
 
-    internal virtual void OnMouseLeftButtonUpInternal(MouseButtonEventArgs e) { }
-
-    // At each element, unless Handled: the class handler, then the event's handlers; handlers added
-    // with handledEventsToo run even when Handled.
-    void Route<T>(T args, Func<T, bool> handled, Action<UIElement, T> onEvent, RoutedEvent routed = null, Action<UIElement, T> onClass = null)
+    // At each element, unless Handled: the class handler, then the event's handlers; then any that go on
+    // (the handlers added with AddHandler, which with handledEventsToo run even when Handled).
+    void Route<T>(T args, Func<T, bool> handled, Action<UIElement, T> onEvent, Action<UIElement, T> onClass = null, Action<UIElement, T> always = null)
     {
         for (UIElement e = this; e != null; e = e.ParentNode as UIElement)
         {
@@ -148,20 +138,9 @@ public abstract class UIElement : DependencyObject
                 onClass?.Invoke(e, args);
             if (!handled(args))
                 onEvent(e, args);
-            foreach (var h in e._handlers?.ToArray() ?? Array.Empty<(RoutedEvent, Delegate, bool)>())
-                if (h.Event == routed && (h.HandledToo || !handled(args)))
-                    try
-                    {
-                        h.Handler.DynamicInvoke(e, args);
-                    }
-                    catch (TargetInvocationException x) when (x.InnerException != null)
-                    {
-                        ExceptionDispatchInfo.Capture(x.InnerException).Throw();
-                    }
+            always?.Invoke(e, args);
         }
     }
-
-    internal void RaiseKeyDown(Key key) => Route(new KeyEventArgs(key) { OriginalSource = this }, a => a.Handled, (e, a) => e.KeyDown?.Invoke(e, a));
 
     internal void RaiseKeyUp(Key key) => Route(new KeyEventArgs(key) { OriginalSource = this }, a => a.Handled, (e, a) => e.KeyUp?.Invoke(e, a));
 
@@ -173,10 +152,11 @@ public abstract class UIElement : DependencyObject
     }
 
     internal void RaiseMouseLeftButtonDown(Point position) =>
-        Route(MouseArgs(position), a => a.Handled, (e, a) => e.MouseLeftButtonDown?.Invoke(e, a), MouseLeftButtonDownEvent, (e, a) => e.OnMouseLeftButtonDownInternal(a));
+        Route(MouseArgs(position), a => a.Handled, (e, a) => e.MouseLeftButtonDown?.Invoke(e, a), (e, a) => e.OnMouseLeftButtonDownInternal(a),
+            (e, a) => e._handlers?.ToList().ForEach(h => { if (h.HandledToo || !a.Handled) h.Handler(e, a); }));
 
     internal void RaiseMouseLeftButtonUp(Point position) =>
-        Route(MouseArgs(position), a => a.Handled, (e, a) => e.MouseLeftButtonUp?.Invoke(e, a), null, (e, a) => e.OnMouseLeftButtonUpInternal(a));
+        Route(MouseArgs(position), a => a.Handled, (e, a) => e.MouseLeftButtonUp?.Invoke(e, a));
 
     internal void RaiseMouseRightButtonDown(Point position) => Route(MouseArgs(position), a => a.Handled, (e, a) => e.MouseRightButtonDown?.Invoke(e, a));
 
@@ -190,34 +170,29 @@ public abstract class UIElement : DependencyObject
 
 public abstract class FrameworkElement : UIElement
 {
-    public static readonly DependencyProperty WidthProperty = DependencyProperty.Reg<FrameworkElement, double>("Width", double.NaN);
-    public static readonly DependencyProperty HeightProperty = DependencyProperty.Reg<FrameworkElement, double>("Height", double.NaN);
-    public static readonly DependencyProperty MarginProperty = DependencyProperty.Reg<FrameworkElement, Thickness>("Margin");
-    public static readonly DependencyProperty DataContextProperty = DependencyProperty.Reg<FrameworkElement, object>("DataContext");
-    public static readonly DependencyProperty StyleProperty = DependencyProperty.Reg<FrameworkElement, Style>("Style");
+    public static readonly DependencyProperty MarginProperty = DependencyProperty.Reg<Thickness>();
+    public static readonly DependencyProperty DataContextProperty = DependencyProperty.Reg<object>();
 
-    ResourceDictionary _resources;
-    Style _style, _themeStyle;
+    double _width = double.NaN, _height = double.NaN;
+    Style _style;
 
     // The namescope this element roots: its own XAML (x:Class), a template instance's.
     internal NameScope OwnedNameScope { get; set; }
 
-    public double Width { get => (double)GetValue(WidthProperty); set => SetValue(WidthProperty, value); }
-    public double Height { get => (double)GetValue(HeightProperty); set => SetValue(HeightProperty, value); }
+    public double Width { get => _width; set => Resize(value, _height); }
+    public double Height { get => _height; set => Resize(_width, value); }
     public double ActualWidth => double.IsNaN(Width) ? 0.0 : Width;
     public double ActualHeight => double.IsNaN(Height) ? 0.0 : Height;
     public Thickness Margin { get => (Thickness)GetValue(MarginProperty); set => SetValue(MarginProperty, value); }
     public object DataContext { get => GetValue(DataContextProperty); set => SetValue(DataContextProperty, value); }
-    public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
+    public Style Style { get => _style; set => ApplyStyle(_style = value, false); }
     public double MinHeight { get; set; }
-    public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
-    public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
+    public HorizontalAlignment HorizontalAlignment { get; set; }
+    public VerticalAlignment VerticalAlignment { get; set; }
     public string Name { get; set; } = "";
     public object Tag { get; set; }
     public Cursor Cursor { get; set; }
-    public ResourceDictionary Resources { get => _resources ??= new ResourceDictionary(); set => _resources = value; }
-    internal bool HasResources => _resources != null;
-    public DependencyObject Parent => ParentNode;
+    public ResourceDictionary Resources { get; } = new();
 
     public event RoutedEventHandler Loaded;
     public event RoutedEventHandler Unloaded;
@@ -225,17 +200,8 @@ public abstract class FrameworkElement : UIElement
 
     public virtual void OnApplyTemplate() { }
 
-    // In the namescope the element roots, else the one it was loaded in, else its parents'.
-    public object FindName(string name)
-    {
-        for (DependencyObject d = this; d != null; d = (d as UIElement)?.ParentNode)
-        {
-            NameScope scope = (d as FrameworkElement)?.OwnedNameScope ?? d.MemberScope;
-            if (scope != null)
-                return scope.Find(name);
-        }
-        return null;
-    }
+    // In the namescope the element roots, else the one it was loaded in.
+    public object FindName(string name) => (OwnedNameScope ?? MemberScope)?.Find(name);
 
     public BindingExpression SetBinding(DependencyProperty dp, Binding binding)
     {
@@ -246,18 +212,7 @@ public abstract class FrameworkElement : UIElement
     }
 
     // DataContext comes down from the parent (a template's root takes its control's).
-    internal override object GetDefaultValue(DependencyProperty dp) => dp == DataContextProperty ? InheritanceParent?.DataContext : dp.DefaultValue;
-
-    FrameworkElement InheritanceParent
-    {
-        get
-        {
-            for (DependencyObject d = ParentNode; d != null; d = (d as UIElement)?.ParentNode)
-                if (d is FrameworkElement fe)
-                    return fe;
-            return null;
-        }
-    }
+    internal override object GetDefaultValue(DependencyProperty dp) => dp == DataContextProperty ? (ParentNode as FrameworkElement)?.DataContext : dp.DefaultValue;
 
     internal override void OnParentChanged()
     {
@@ -270,7 +225,7 @@ public abstract class FrameworkElement : UIElement
         foreach (BindingExpressionBase expression in BindingExpressions)
             expression.OnDataContextChanged();
         foreach (UIElement child in GetTreeChildren())
-            if (child is FrameworkElement fe && !fe.HasLocalValue(DataContextProperty) && fe.InheritanceParent == this)
+            if (child is FrameworkElement fe && !fe.HasLocalValue(DataContextProperty) && fe.ParentNode == this)
                 fe.NotifyDataContextChanged();
     }
 
@@ -278,49 +233,25 @@ public abstract class FrameworkElement : UIElement
     {
         if (e.Property == DataContextProperty)
             NotifyDataContextChanged();
-        else if (e.Property == StyleProperty)
-            ApplyStyle(Style, false);
-        else if (e.Property == WidthProperty || e.Property == HeightProperty)
-        {
-            double oldWidth = e.Property == WidthProperty ? (double)e.OldValue : Width;
-            double oldHeight = e.Property == HeightProperty ? (double)e.OldValue : Height;
-            var previous = new Size(double.IsNaN(oldWidth) ? 0 : oldWidth, double.IsNaN(oldHeight) ? 0 : oldHeight);
-            var now = new Size(ActualWidth, ActualHeight);
-            if (previous != now)
-                SizeChanged?.Invoke(this, new SizeChangedEventArgs(previous, now) { OriginalSource = this });
-        }
+    }
+
+    void Resize(double width, double height)
+    {
+        var previous = new Size(ActualWidth, ActualHeight);
+        (_width, _height) = (width, height);
+        var now = new Size(ActualWidth, ActualHeight);
+        if (previous != now)
+            SizeChanged?.Invoke(this, new SizeChangedEventArgs(now) { OriginalSource = this });
     }
 
     // A style's setters fill the style layer (theme: the default-style layer).
     internal void ApplyStyle(Style style, bool theme)
     {
-        Style old = theme ? _themeStyle : _style;
-        if (theme)
-            _themeStyle = style;
-        else
-            _style = style;
-        var values = style?.GetValues(GetType()).ToList() ?? new List<KeyValuePair<DependencyProperty, object>>();
-        foreach (var pair in old?.GetValues(GetType()) ?? Enumerable.Empty<KeyValuePair<DependencyProperty, object>>())
-            if (!values.Any(v => v.Key == pair.Key))
-                SetStyleValue(pair.Key, null, false, theme);
-        foreach (var pair in values)
-            SetStyleValue(pair.Key, pair.Value, true, theme);
+        foreach (var pair in style?.GetValues() ?? Enumerable.Empty<KeyValuePair<DependencyProperty, object>>())
+            SetStyleValue(pair.Key, pair.Value, theme);
     }
 
     internal override void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
 
     internal override void RaiseUnloaded() => Unloaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-}
-
-sealed class OffsetTransform : GeneralTransform
-{
-    readonly double _x, _y;
-
-    internal OffsetTransform(double x, double y)
-    {
-        _x = x;
-        _y = y;
-    }
-
-    public override Point Transform(Point point) => new Point(point.X + _x, point.Y + _y);
 }

@@ -5,9 +5,7 @@ public static class Clipboard
 {
     static string _text = "";
 
-    public static bool ContainsText() => _text.Length > 0;
-
     public static string GetText() => _text;
 
-    public static void SetText(string text) => _text = text ?? throw new ArgumentNullException(nameof(text));
+    public static void SetText(string text) => _text = text;
 }

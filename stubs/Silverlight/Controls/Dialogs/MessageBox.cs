@@ -10,7 +10,6 @@ public enum MessageBoxButton
 
 public enum MessageBoxResult
 {
-    None = 0,
     OK = 1,
     Cancel = 2,
 }

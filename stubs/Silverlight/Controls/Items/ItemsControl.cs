@@ -19,7 +19,6 @@ public class ItemsControl : Control
 
     DataTemplate _itemTemplate;
     ItemsPresenter _presenter;
-    bool _moving;
 
     public ItemsControl()
     {
@@ -35,7 +34,7 @@ public class ItemsControl : Control
     // The style put on new containers (ItemContainerStyle of the subclasses that have one).
     internal virtual Style ContainerStyle => null;
 
-    protected virtual DependencyObject GetContainerForItemOverride() => new ContentPresenter();
+    protected virtual DependencyObject GetContainerForItemOverride() => new ContentControl();
 
     protected virtual bool IsItemItsOwnContainerOverride(object item) => item is UIElement;
 
@@ -49,12 +48,6 @@ public class ItemsControl : Control
             control.Content = item;
             control.ContentTemplate ??= ItemTemplate;
         }
-        else if (element is ContentPresenter presenter)
-        {
-            presenter.DataContext = item;
-            presenter.Content = item;
-            presenter.ContentTemplate = ItemTemplate;
-        }
     }
 
     protected virtual void ClearContainerForItemOverride(DependencyObject element, object item)
@@ -63,10 +56,6 @@ public class ItemsControl : Control
 
     // Selector and TreeView keep their selection in step here.
     internal virtual void OnItemsChangedInternal(object added)
-    {
-    }
-
-    internal virtual void OnContainerPrepared(DependencyObject container, object item)
     {
     }
 
@@ -96,8 +85,6 @@ public class ItemsControl : Control
 
     void Attach(UIElement container, int index)
     {
-        if (container == null)
-            return;
         if (_presenter == null)
             SetParent(container, this);
         else if (index < 0 || index > _presenter.Panel.Children.Count)
@@ -116,8 +103,6 @@ public class ItemsControl : Control
 
     void SourceChanged(INotifyCollectionChanged old, IEnumerable source)
     {
-        if (old == null && source != null && !Items.IsReadOnly && Items.Count > 0)
-            throw new InvalidOperationException("Items collection must be empty before using ItemsSource.");
         if (old != null)
             old.CollectionChanged -= SourceCollectionChanged;
         if (source is INotifyCollectionChanged observed)
@@ -125,140 +110,90 @@ public class ItemsControl : Control
         Items.Reset(source);
     }
 
+    // The sources here only add and remove.
     void SourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        var action = e.Action;
-        if (action == NotifyCollectionChangedAction.Reset || e.OldItems != null && e.OldStartingIndex < 0 || e.NewItems != null && e.NewStartingIndex < 0)
-        {
-            Items.Reset(ItemsSource);
-            return;
-        }
-        // A moved item stays selected: its removal is not told to the selection.
-        _moving = action == NotifyCollectionChangedAction.Move;
         if (e.OldItems != null)
             foreach (object _ in e.OldItems)
-                Items.RemoveFromSource(e.OldStartingIndex);
-        _moving = false;
+                Items.RemoveAt(e.OldStartingIndex);
         if (e.NewItems != null)
             for (int i = 0; i < e.NewItems.Count; i++)
-                Items.InsertFromSource(e.NewStartingIndex + i, e.NewItems[i]);
+                Items.Insert(e.NewStartingIndex + i, e.NewItems[i]);
     }
 
     internal void ItemInserted(int index, object item)
     {
-        DependencyObject container = IsItemItsOwnContainerOverride(item) ? item as DependencyObject : GetContainerForItemOverride();
-        ItemContainerGenerator.Insert(index, container, item);
-        if (container is FrameworkElement element && ContainerStyle != null && element.Style == null)
-            element.Style = ContainerStyle;
-        PrepareContainerForItemOverride(container, item);
-        Attach(container as UIElement, index);
-        OnContainerPrepared(container, item);
+        AddContainer(index, item);
         OnItemsChangedInternal(item);
     }
 
     internal void ItemRemoved(int index, object item)
     {
-        DependencyObject container = ItemContainerGenerator.ContainerFromIndex(index);
-        ItemContainerGenerator.RemoveAt(index);
-        Detach(container as UIElement);
-        ClearContainerForItemOverride(container, item);
-        if (!_moving)
-            OnItemsChangedInternal(null);
+        RemoveContainer(index, item);
+        OnItemsChangedInternal(null);
     }
 
     // Makes every container again (ItemTemplate or ItemContainerStyle changed, or the items were reset).
     internal void Regenerate()
     {
         for (int i = ItemContainerGenerator.Count - 1; i >= 0; i--)
-        {
-            DependencyObject container = ItemContainerGenerator.ContainerFromIndex(i);
-            object item = ItemContainerGenerator.ItemFromIndex(i);
-            ItemContainerGenerator.RemoveAt(i);
-            Detach(container as UIElement);
-            ClearContainerForItemOverride(container, item);
-        }
+            RemoveContainer(i, ItemContainerGenerator.ItemFromIndex(i));
         for (int i = 0; i < Items.Count; i++)
-        {
-            DependencyObject container = IsItemItsOwnContainerOverride(Items[i]) ? Items[i] as DependencyObject : GetContainerForItemOverride();
-            ItemContainerGenerator.Insert(i, container, Items[i]);
-            if (container is FrameworkElement element && ContainerStyle != null && element.Style == null)
-                element.Style = ContainerStyle;
-            PrepareContainerForItemOverride(container, Items[i]);
-            Attach(container as UIElement, i);
-            OnContainerPrepared(container, Items[i]);
-        }
+            AddContainer(i, Items[i]);
         OnItemsChangedInternal(null);
+    }
+
+    void AddContainer(int index, object item)
+    {
+        DependencyObject container = IsItemItsOwnContainerOverride(item) ? item as DependencyObject : GetContainerForItemOverride();
+        ItemContainerGenerator.Insert(index, container, item);
+        if (container is FrameworkElement element && ContainerStyle != null && element.Style == null)
+            element.Style = ContainerStyle;
+        PrepareContainerForItemOverride(container, item);
+        Attach((UIElement)container, index);
+    }
+
+    void RemoveContainer(int index, object item)
+    {
+        DependencyObject container = ItemContainerGenerator.ContainerFromIndex(index);
+        ItemContainerGenerator.RemoveAt(index);
+        Detach((UIElement)container);
+        ClearContainerForItemOverride(container, item);
     }
 }
 
-// The items: the control's own list, or a read-only copy of ItemsSource kept in step with it.
+// The items: the control's own list, or a copy of ItemsSource kept in step with it.
 public sealed class ItemCollection : Collection<object>
 {
     readonly ItemsControl _owner;
-    bool _fromSource;
 
     internal ItemCollection(ItemsControl owner) => _owner = owner;
 
-    public bool IsReadOnly { get; private set; }
-
     protected override void InsertItem(int index, object item)
     {
-        Writable();
-        base.InsertItem(index, item ?? throw new ArgumentNullException(nameof(item)));
+        base.InsertItem(index, item);
         _owner.ItemInserted(index, item);
     }
 
     protected override void RemoveItem(int index)
     {
-        Writable();
         object item = this[index];
         base.RemoveItem(index);
         _owner.ItemRemoved(index, item);
     }
 
-    protected override void SetItem(int index, object item)
-    {
-        RemoveItem(index);
-        InsertItem(index, item);
-    }
-
     protected override void ClearItems()
     {
-        Writable();
         base.ClearItems();
         _owner.Regenerate();
     }
 
-    void Writable()
-    {
-        if (IsReadOnly && !_fromSource)
-            throw new InvalidOperationException("Operation not supported while ItemsSource is in use.");
-    }
-
-    internal void InsertFromSource(int index, object item) => FromSource(() => InsertItem(index, item));
-
-    internal void RemoveFromSource(int index) => FromSource(() => RemoveItem(index));
-
     internal void Reset(IEnumerable source)
     {
-        IsReadOnly = source != null;
         Items.Clear();
         foreach (object item in source ?? Array.Empty<object>())
             Items.Add(item);
         _owner.Regenerate();
-    }
-
-    void FromSource(Action action)
-    {
-        _fromSource = true;
-        try
-        {
-            action();
-        }
-        finally
-        {
-            _fromSource = false;
-        }
     }
 }
 
@@ -287,11 +222,11 @@ public sealed class ItemContainerGenerator
 
     internal DependencyObject ContainerFromIndex(int index) => index >= 0 && index < _containers.Count ? _containers[index] : null;
 
-    internal object ItemFromIndex(int index) => index >= 0 && index < _items.Count ? _items[index] : null;
+    internal object ItemFromIndex(int index) => _items[index];
 
     internal int IndexFromContainer(DependencyObject container) => _containers.FindIndex(c => ReferenceEquals(c, container));
 
-    internal object ItemFromContainer(DependencyObject container) => IndexFromContainer(container) is int i && i >= 0 ? _items[i] : DependencyProperty.UnsetValue;
+    internal object ItemFromContainer(DependencyObject container) => _items[IndexFromContainer(container)];
 }
 
 // Where a template shows the items: a StackPanel holding the containers.

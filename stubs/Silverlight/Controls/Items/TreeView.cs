@@ -23,25 +23,19 @@ public class HeaderedItemsControl : ItemsControl
         set
         {
             object old = _headerValue;
-            _header.Update(old, _headerValue = value, _headerTemplate, _headerTemplate);
+            _header.Update(old, _headerValue = value, _headerTemplate);
         }
     }
 
     public DataTemplate HeaderTemplate
     {
         get => _headerTemplate;
-        set
-        {
-            DataTemplate old = _headerTemplate;
-            _header.Update(_headerValue, _headerValue, old, _headerTemplate = value);
-        }
+        set => _header.Update(_headerValue, _headerValue, _headerTemplate = value);
     }
 
     public Style ItemContainerStyle { get => _containerStyle; set { _containerStyle = value; Regenerate(); } }
 
     internal override Style ContainerStyle => _containerStyle;
-
-    internal UIElement PresentedHeader => _header.Presented;
 
     internal override IEnumerable<UIElement> GetLogicalChildren() => _header.Presented == null ? base.GetLogicalChildren() : new[] { _header.Presented }.Concat(base.GetLogicalChildren());
 
@@ -49,15 +43,13 @@ public class HeaderedItemsControl : ItemsControl
     // children's template, container style and ItemsSource binding.
     internal static void Prepare(TreeViewItem container, object item, DataTemplate template, Style style)
     {
-        if (container == item)
-            return;
         var hierarchy = template as HierarchicalDataTemplate;
         container.DataContext = item;
         container.HeaderTemplate ??= template;
         container.Header = item;
         container.ItemTemplate ??= hierarchy?.ItemTemplate ?? template;
-        container.ItemContainerStyle ??= hierarchy?.ItemContainerStyle ?? style;
-        if (hierarchy?.ItemsSource != null && container.ItemsSource == null)
+        container.ItemContainerStyle ??= style;
+        if (hierarchy?.ItemsSource != null)
             container.SetBinding(ItemsSourceProperty, hierarchy.ItemsSource);
     }
 }
@@ -65,8 +57,6 @@ public class HeaderedItemsControl : ItemsControl
 public class TreeView : ItemsControl
 {
     Style _containerStyle;
-
-    public TreeView() => DefaultStyleKey = typeof(TreeView);
 
     public object SelectedItem { get; private set; }
 
@@ -123,11 +113,9 @@ public class TreeView : ItemsControl
 
 public class TreeViewItem : HeaderedItemsControl
 {
-    public static readonly DependencyProperty IsExpandedProperty = DependencyProperty.Reg<TreeViewItem, bool>("IsExpanded");
+    public static readonly DependencyProperty IsExpandedProperty = DependencyProperty.Reg<bool>();
 
     bool _selected;
-
-    public TreeViewItem() => DefaultStyleKey = typeof(TreeViewItem);
 
     public bool IsExpanded { get => (bool)GetValue(IsExpandedProperty); set => SetValue(IsExpandedProperty, value); }
 
@@ -146,7 +134,7 @@ public class TreeViewItem : HeaderedItemsControl
     internal TreeView Tree { get; set; }
     internal ItemsControl Owner { get; set; }
 
-    internal object Item => (Owner ?? Tree)?.ItemContainerGenerator.ItemFromContainer(this) is var item && item != DependencyProperty.UnsetValue ? item : this;
+    internal object Item => (Owner ?? Tree).ItemContainerGenerator.ItemFromContainer(this);
 
     internal bool InTree => (Owner ?? (ItemsControl)Tree)?.ItemContainerGenerator.IndexFromContainer(this) >= 0 && (Owner as TreeViewItem)?.InTree != false;
 
@@ -176,10 +164,7 @@ public class TreeViewItem : HeaderedItemsControl
 
     protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
     {
-        if (e.Handled || !IsEnabled)
-            return;
         e.Handled = true;
-        Focus();
         IsSelected = true;
     }
 }
