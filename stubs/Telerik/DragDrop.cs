@@ -1,5 +1,5 @@
 // Stand-in for Telerik RadControls for Silverlight's drag and drop: RadDragAndDropManager (attached AllowDrop; the
-// attached DragQuery/DragInfo/DropQuery/DropInfo events kept on the element by Add/Remove...Handler;
+// attached DragQuery/DragInfo/DropQuery/DropInfo events kept on the element by Add...Handler;
 // GenerateVisualCue), DragVisualCue, DragDropOptions, the event arguments and handlers, DragStatus. A drag needs a
 // mouse, so nothing starts one: the internal DoDragDrop tells of a drag from a source to a destination at a point
 // and runs the handlers in Telerik's order; each event bubbles from its element to the parents until Handled.

@@ -10,7 +10,7 @@ public abstract class Shape : FrameworkElement
 
     public Brush Fill { get => (Brush)GetValue(FillProperty); set => SetValue(FillProperty, value); }
     public Brush Stroke { get; set; }
-    public double StrokeThickness { get; set; } = 1;
+    public double StrokeThickness { get; set; }
 }
 
 public sealed class Rectangle : Shape

@@ -200,12 +200,12 @@ public abstract class Panel : FrameworkElement
 
 public sealed class RowDefinition : DependencyObject
 {
-    public GridLength Height { get; set; } = new GridLength(1.0, GridUnitType.Star);
+    public GridLength Height { get; set; }
 }
 
 public sealed class ColumnDefinition : DependencyObject
 {
-    public GridLength Width { get; set; } = new GridLength(1.0, GridUnitType.Star);
+    public GridLength Width { get; set; }
 }
 
 public sealed class RowDefinitionCollection : PresentationFrameworkCollection<RowDefinition>

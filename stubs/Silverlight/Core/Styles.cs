@@ -31,11 +31,8 @@ public abstract class SetterBase : DependencyObject
 
 public sealed class Setter : SetterBase
 {
-    object _value;
-    bool _converted;
-
     public DependencyProperty Property { get; set; }
-    public object Value { get => _value; set { _value = value; _converted = false; } }
+    public object Value { get; set; }
 
     // As written in XAML ("Template").
     internal string PropertyName { get; set; }
@@ -44,10 +41,9 @@ public sealed class Setter : SetterBase
     internal KeyValuePair<DependencyProperty, object> Resolve(Type targetType)
     {
         Property ??= DependencyProperty.Find(targetType, PropertyName);
-        if (!_converted && _value is string text)
-            _value = XamlConverter.Convert(text, Property.PropertyType, null);
-        _converted = true;
-        return new KeyValuePair<DependencyProperty, object>(Property, _value);
+        if (Value is string text)
+            Value = XamlConverter.Convert(text, Property.PropertyType, null);
+        return new KeyValuePair<DependencyProperty, object>(Property, Value);
     }
 }
 
@@ -141,7 +137,6 @@ public sealed class VisualState : DependencyObject
 [ContentProperty("States")]
 public sealed class VisualStateGroup : DependencyObject
 {
-    public string Name { get; internal set; }
     public IList States { get; } = new Collection<VisualState>();
 }
 

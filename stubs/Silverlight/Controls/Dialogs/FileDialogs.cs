@@ -28,16 +28,8 @@ public sealed class SaveFileDialog
     string _path;
 
     public string Filter { get; set; }
-    public string DefaultExt { get; set; }
 
-    // A name without an extension gets DefaultExt, as the real dialog gives it.
-    public bool? ShowDialog()
-    {
-        _path = OpenFileDialog.ReadPath("SaveFileDialog", Filter);
-        if (_path != null && !Path.HasExtension(_path) && !string.IsNullOrEmpty(DefaultExt))
-            _path += "." + DefaultExt.TrimStart('.');
-        return _path != null;
-    }
+    public bool? ShowDialog() => (_path = OpenFileDialog.ReadPath("SaveFileDialog", Filter)) != null;
 
-    public Stream OpenFile() => new FileStream(_path ?? throw new InvalidOperationException("No file was chosen."), FileMode.Create, FileAccess.ReadWrite);
+    public Stream OpenFile() => new FileStream(_path, FileMode.Create, FileAccess.ReadWrite);
 }

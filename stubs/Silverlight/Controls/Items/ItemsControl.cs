@@ -40,9 +40,7 @@ public class ItemsControl : Control
 
     protected virtual void PrepareContainerForItemOverride(DependencyObject element, object item)
     {
-        if (element == item)
-            return;
-        if (element is ContentControl control)
+        if (element != item && element is ContentControl control)
         {
             control.DataContext = item;
             control.Content = item;
@@ -87,7 +85,7 @@ public class ItemsControl : Control
     {
         if (_presenter == null)
             SetParent(container, this);
-        else if (index < 0 || index > _presenter.Panel.Children.Count)
+        else if (index < 0)
             _presenter.Panel.Children.Add(container);
         else
             _presenter.Panel.Children.Insert(index, container);
@@ -95,7 +93,7 @@ public class ItemsControl : Control
 
     void Detach(UIElement container)
     {
-        if (container?.ParentNode is Panel panel && panel == _presenter?.Panel)
+        if (container.ParentNode is Panel panel && panel == _presenter?.Panel)
             panel.Children.Remove(container);
         else
             ClearParent(container, this);
@@ -246,15 +244,10 @@ public sealed class ItemsPresenter : FrameworkElement
 
     internal override IEnumerable<UIElement> GetVisualChildren() => new UIElement[] { Panel };
 
-    internal override void OnEnteringLiveTree()
-    {
-        base.OnEnteringLiveTree();
-        (TemplatedParentInternal as ItemsControl)?.ConnectPresenter(this);
-    }
+    internal override void OnEnteringLiveTree() => (TemplatedParentInternal as ItemsControl)?.ConnectPresenter(this);
 }
 
 public static class ItemsControlExtensions
 {
-    public static IEnumerable<DependencyObject> GetContainers(this ItemsControl control) =>
-        Enumerable.Range(0, control.ItemContainerGenerator.Count).Select(control.ItemContainerGenerator.ContainerFromIndex).Where(c => c != null).ToList();
+    public static IEnumerable<DependencyObject> GetContainers(this ItemsControl control) => control.ItemContainerGenerator.Elements;
 }

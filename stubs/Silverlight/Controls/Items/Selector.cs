@@ -1,7 +1,7 @@
 // Stand-in for Silverlight 4's Primitives.Selector, ListBox, ListBoxItem, ComboBox, ComboBoxItem, SelectionMode and
 // SelectionChangedEventArgs/Handler. SelectedItem, SelectedIndex, SelectedValue, SelectedItems and the containers'
-// IsSelected stay in step; each change raises SelectionChanged with the removed and added items; an item leaving
-// the items leaves the selection; a click on a container (RaiseMouseLeftButtonDown) selects that item alone.
+// IsSelected stay in step; each change raises SelectionChanged with the added items; an item leaving the items
+// leaves the selection. Nothing clicks a container.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -43,8 +43,6 @@ namespace System.Windows.Controls
         }
 
         protected override DependencyObject GetContainerForItemOverride() => new ListBoxItem();
-
-        protected override bool IsItemItsOwnContainerOverride(object item) => item is ListBoxItem;
 
         internal override void OnSelectionSynced() => ((SelectedItemCollection)SelectedItems).Sync(Selection);
 
@@ -96,8 +94,6 @@ namespace System.Windows.Controls
         public event EventHandler DropDownClosed;
 
         protected override DependencyObject GetContainerForItemOverride() => new ComboBoxItem();
-
-        protected override bool IsItemItsOwnContainerOverride(object item) => item is ComboBoxItem;
     }
 
     public class ComboBoxItem : ListBoxItem

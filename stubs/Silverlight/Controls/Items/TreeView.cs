@@ -70,18 +70,14 @@ public class TreeView : ItemsControl
 
     protected override DependencyObject GetContainerForItemOverride() => new TreeViewItem();
 
-    protected override bool IsItemItsOwnContainerOverride(object item) => item is TreeViewItem;
-
     protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
     {
-        if (element is TreeViewItem container)
-        {
-            container.Tree = this;
-            HeaderedItemsControl.Prepare(container, item, ItemTemplate, _containerStyle);
-        }
+        var container = (TreeViewItem)element;
+        container.Tree = this;
+        HeaderedItemsControl.Prepare(container, item, ItemTemplate, _containerStyle);
     }
 
-    protected override void ClearContainerForItemOverride(DependencyObject element, object item) => (element as TreeViewItem)?.Unselect();
+    protected override void ClearContainerForItemOverride(DependencyObject element, object item) => ((TreeViewItem)element).Unselect();
 
     internal void OnItemSelected(TreeViewItem container, bool selected)
     {
@@ -146,19 +142,15 @@ public class TreeViewItem : HeaderedItemsControl
 
     protected override DependencyObject GetContainerForItemOverride() => new TreeViewItem();
 
-    protected override bool IsItemItsOwnContainerOverride(object item) => item is TreeViewItem;
-
     protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
     {
-        if (element is TreeViewItem container)
-        {
-            container.Tree = Tree;
-            container.Owner = this;
-            Prepare(container, item, ItemTemplate, ItemContainerStyle);
-        }
+        var container = (TreeViewItem)element;
+        container.Tree = Tree;
+        container.Owner = this;
+        Prepare(container, item, ItemTemplate, ItemContainerStyle);
     }
 
-    protected override void ClearContainerForItemOverride(DependencyObject element, object item) => (element as TreeViewItem)?.Unselect();
+    protected override void ClearContainerForItemOverride(DependencyObject element, object item) => ((TreeViewItem)element).Unselect();
 
     internal override void OnItemsChangedInternal(object added) => Tree?.OnItemsChangedInternal(null);
 
