@@ -70,8 +70,11 @@ namespace GradFlash.Tests
             Assert.Equal("Georgia", run.FontFamily.Source);
             Assert.Equal(Color.FromArgb(255, 10, 20, 30), ((SolidColorBrush)run.Foreground).Color);
 
-            // Selecting an element that is no text box hides the font group.
-            main.DesignerFront.SelectedElement = null;
+            // The asset group removes the selected element; with nothing selected the font group hides.
+            main = EditFirstCard(App.Instance);
+            main.DesignerFront.SelectedElement = (FrameworkElement)main.DesignerFront.Canvas.Children[1];
+            Click(main.RibbonGroupAsset.BtnRemoveAsset);
+            Assert.Single(main.DesignerFront.Canvas.Children);
             Assert.Equal(Visibility.Collapsed, main.GroupFont.Visibility);
         }
 
