@@ -9,21 +9,29 @@ namespace GradFlash.Tests
     public class PrintTests
     {
         [Fact]
-        public void SelectedSetsPrintSixCardsToPageWithTheirFaces()
+        public void SelectedSetsPrintSixCardsToPageEachInItsOwnRow()
         {
-            var app = StartWithSets(new[] { "1", "2", "3", "4", "5" }, new[] { "6", "7", "8", "9" });
+            var app = StartWithSets(new[] { "1", "2", "3", "4", "5" }, new[] { "6", "7", "8", "9", "10" });
             var browser = app.MainContent.StorageBrowser;
             SelectInTree(browser.CardGroups[0]);
             Click(browser.btnPrint);
 
             var pages = PrintDocument.PrintedPages.Cast<Print6>().ToList();
             Assert.Equal(2, pages.Count);
-            Assert.Equal("Printed 9 cards on 2 pages.", OpenWindow<PrintProgress>().StatusText.Text);
+            Assert.Equal("Printed 10 cards on 2 pages.", OpenWindow<PrintProgress>().StatusText.Text);
             Assert.Equal("1", FrontText(pages[0].card1front));
             Assert.Equal("6", FrontText(pages[0].card6front));
-            Assert.Equal("9", FrontText(pages[1].card3front));
-            Assert.NotNull(pages[1].card3back.Content);
-            Assert.Null(pages[1].card4front.Content);
+            Assert.Equal("10", FrontText(pages[1].card4front));
+            Assert.NotNull(pages[1].card4back.Content);
+            Assert.Null(pages[1].card5front.Content);
+
+            // Slot k's front and back share row k - 1, front in column 0 and back in column 1.
+            for (int k = 1; k <= 6; k++)
+                foreach (var (side, column) in new[] { ("front", 0), ("back", 1) })
+                {
+                    var slot = (ContentControl)pages[0].FindName("card" + k + side);
+                    Assert.Equal((k - 1, column), (Grid.GetRow(slot), Grid.GetColumn(slot)));
+                }
         }
 
         [Fact]
