@@ -36,6 +36,13 @@ namespace GradFlash
 
         public bool IsDirty { get; set; }
 
+        /// <summary>Marks the face and its card to be saved.</summary>
+        internal void MarkEdited()
+        {
+            IsDirty = true;
+            _card.IsDirty = true;
+        }
+
         public void Save()
         {
             if (_canvas != null)
@@ -45,7 +52,8 @@ namespace GradFlash
 
         Canvas BuildCanvas(XElement root, bool live)
         {
-            var canvas = new Canvas();
+            // The live canvas names its face, so a text box's edits mark the face it stands on.
+            var canvas = new Canvas { Tag = live ? this : null };
             foreach (var child in root.Elements().Select(element => ReadElement(element, live)).Where(child => child != null))
                 canvas.Children.Add(child);
             return canvas;
@@ -63,14 +71,7 @@ namespace GradFlash
                         e.Name = XName.Get(e.Name.LocalName, "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
                     var rtb = (RichTextBox)XamlReader.Load(xaml.ToString(SaveOptions.DisableFormatting));
                     if (live)
-                    {
-                        rtb.ContentChanged += delegate
-                        {
-                            IsDirty = true;
-                            _card.IsDirty = true;
-                        };
                         new RTBController(rtb);
-                    }
                     return rtb;
                 case "ImageAsset":
                     string url = (string)element.Attribute("Url"), name = (string)element.Attribute("Name");

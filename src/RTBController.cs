@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace GradFlash
 {
@@ -14,6 +15,8 @@ namespace GradFlash
         {
             _richTextBox = richTextBox;
             _richTextBox.MouseRightButtonDown += RichTextBox_MouseRightButtonDown;
+            // Read from the store or inserted, a box's edits mark the face whose live canvas holds it.
+            _richTextBox.ContentChanged += delegate { ((VisualTreeHelper.GetParent(_richTextBox) as Canvas)?.Tag as CardFace)?.MarkEdited(); };
         }
 
         void RichTextBox_MouseRightButtonDown(object sender, MouseButtonEventArgs e)

@@ -79,6 +79,35 @@ namespace GradFlash.Tests
         }
 
         [Fact]
+        public void EditsToAnInsertedTextBoxAreSavedAfterItsFirstSave()
+        {
+            var app = StartWithSets(new[] { "a" });
+            var main = EditFirstCard(app);
+            var boxes = new[] { (main.CardFrontPane, main.DesignerFront), (main.CardBackFacePane, main.DesignerBack) }.Select(face =>
+            {
+                face.Item1.RaiseMouseLeftButtonUp(new Point());
+                Click(main.RibbonGroupInsert.BtnInsertTextBox);
+                var rtb = (RichTextBox)face.Item2.SelectedElement;
+                rtb.Selection.Text = "alpha";
+                return rtb;
+            }).ToList();
+            app.Save(false);
+            foreach (var rtb in boxes)
+            {
+                rtb.Selection.Text = "beta";
+                rtb.Width = 320;
+            }
+            app.Save(false);
+
+            var card = Restart().MainContent.StorageBrowser.CardGroups[0].CardSets[0].Cards[0];
+            foreach (var face in new[] { card.FrontFace, card.BackFace })
+            {
+                var saved = face.GetCanvas().Children.OfType<RichTextBox>().Last();
+                Assert.Equal(("beta", 320.0), (saved.Selection.Text, saved.Width));
+            }
+        }
+
+        [Fact]
         public void ImagesAndMediaComeFromFilesAddressesAndDrops()
         {
             var app = StartWithSets(new[] { "a" });
