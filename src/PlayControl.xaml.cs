@@ -156,7 +156,7 @@ namespace GradFlash {
 
         /// <summary>
         /// Stops the countdown of the ProgressBar and the automatic flipping of the cards,
-        /// then rebuilds the play collection and the counters.
+        /// then rebuilds the play collection and the counters and shows the first card.
         /// </summary>
         private void StopFlipTimers() {
             ImgPlay.Source = new BitmapImage(new Uri("/Resources/Play.png", UriKind.RelativeOrAbsolute));
@@ -173,6 +173,7 @@ namespace GradFlash {
 
             ResetCounts();
             InitalizeSpecialViewToZero();
+            SetCardIndexTo(0);
         }
 
 
@@ -320,10 +321,10 @@ namespace GradFlash {
 
             PlayIndexCollection.AddRange(cardArray);
 
-            // Due cards were last seen before today and are due today or earlier. Cards missed
-            // today are left out here because their last view date is today; they were added in
-            // the missed group above.
-            temp = cardCollection.Where(c => c.LastViewed.HasValue && c.LastViewed.Value.Date < today && c.NextView.HasValue && c.NextView.Value.Date <= today);
+            // Due cards were last seen before today and are due today or earlier. Missed cards,
+            // whose two dates are equal, are left out here; they were added in the missed group
+            // above.
+            temp = cardCollection.Where(c => c.LastViewed.HasValue && c.LastViewed.Value.Date < today && c.NextView.HasValue && c.NextView.Value.Date <= today && c.LastViewed.Value.Date != c.NextView.Value.Date);
             cardArray = new int[temp.Count()];
             Num = 0;
             foreach(Card card in temp) {
@@ -361,7 +362,7 @@ namespace GradFlash {
             int numMissed = cardCollection.Where(c => c.LastViewed.HasValue && c.NextView.HasValue && c.LastViewed.Value.Date == c.NextView.Value.Date).Count();
             // These four filters mirror the groups that SetupForReviewMode builds. Keep them in
             // step, or the counters will not match the cards played.
-            int numReview = cardCollection.Where(c => c.LastViewed.HasValue && c.LastViewed.Value.Date < today && c.NextView.HasValue && c.NextView.Value.Date <= today).Count();
+            int numReview = cardCollection.Where(c => c.LastViewed.HasValue && c.LastViewed.Value.Date < today && c.NextView.HasValue && c.NextView.Value.Date <= today && c.LastViewed.Value.Date != c.NextView.Value.Date).Count();
             // Known cards have been viewed and are not due until after today.
             int numCorrect = cardCollection.Where(c => c.LastViewed.HasValue && c.LastViewed.Value.Date <= today && c.NextView.HasValue && c.NextView.Value.Date > today).Count();
 

@@ -174,5 +174,60 @@ namespace GradFlash.Tests
             Assert.Equal(Visibility.Collapsed, play.ProgressBarClock.Visibility);
             End(app, play);
         }
+
+        static PlayControl AutoPlayFiveCardsGrading(out CardSet set, int graded)
+        {
+            var app = StartWithSets(new[] { "a", "b", "c", "d", "e" });
+            set = app.MainContent.StorageBrowser.CardGroups[0].CardSets[0];
+            ShowSet(set);
+            var play = Play(app, app.MainContent.BtnPlay);
+            play.TxtAdvanceDelay.Text = "1";
+            Click(play.btnPlay);
+            for (int i = 0; i < graded; i++)
+                Click(play.BtnCorrect);
+            return play;
+        }
+
+        [Fact]
+        public void PauseAfterGradingInAutoPlayGradesTheCardOnScreen()
+        {
+            var play = AutoPlayFiveCardsGrading(out var set, 2);
+            Click(play.btnPlay);
+            var shown = ((Canvas)play.CardFaceCanvasContainer.Content).Children.OfType<RichTextBox>().First().Selection.Text;
+            Click(play.BtnCorrect);
+            Assert.Equal("Correct", set.Cards.Single(c => Text(c.FrontFace) == shown).Status);
+            End(App.Instance, play);
+        }
+
+        [Fact]
+        public void TypingADelayDuringAutoPlayKeepsPlaying()
+        {
+            var play = AutoPlayFiveCardsGrading(out _, 3);
+            lock (System.Windows.Threading.Dispatcher.Gate)
+                play.TxtAdvanceDelay.Text = "2";
+            Assert.True(SpinWait.SpinUntil(() => play.txtFrontBack.Text == "Back", 5000));
+            Assert.Equal(Visibility.Visible, play.ProgressBarClock.Visibility);
+            End(App.Instance, play);
+        }
+
+        [Fact]
+        public void CardFailedOnAnEarlierDayIsReviewedOnce()
+        {
+            var app = StartWithSets(new[] { "a", "b", "c", "d", "e" });
+            Settings.Instance.PlayMode = false;
+            ShowSet(app.MainContent.StorageBrowser.CardGroups[0].CardSets[0]);
+            var play = Play(app, app.MainContent.BtnPlay);
+            Click(play.BtnFail);
+            var failed = app.MainContent.StorageBrowser.CardGroups[0].CardSets[0].Cards[0];
+            failed.LastViewed = failed.NextView = DateTime.Now.Date.AddDays(-2);
+            End(app, play);
+
+            app = Restart();
+            Settings.Instance.PlayMode = false;
+            ShowSet(app.MainContent.StorageBrowser.CardGroups[0].CardSets[0]);
+            play = Play(app, app.MainContent.BtnPlay);
+            Assert.Equal("5", play.TxtCardCount.Text);
+            Assert.Equal(5, new[] { play.txtNew, play.txtMissed, play.txtReview, play.txtCorrect }.Sum(t => int.Parse(t.Text)));
+        }
     }
 }
