@@ -43,15 +43,19 @@ namespace GradFlash
             return card;
         }
 
-        public void RemoveCard(Card card)
+        /// <summary>Removes the card's entry at the index, else its first entry.</summary>
+        public void RemoveCard(Card card, int index = -1)
         {
-            if (!Cards.Remove(card))
+            if (index < 0)
+                index = Cards.IndexOf(card);
+            if (index < 0)
                 return;
+            Cards.RemoveAt(index);
             // While a drag inserts a card before its old entry is removed, the card is listed
             // twice; its element then follows the entry that stays.
-            int index = _cards.IndexOf(card);
-            if (index >= 0)
-                PlaceElement(card, index);
+            int staying = _cards.IndexOf(card);
+            if (staying >= 0)
+                PlaceElement(card, staying);
             else if (card.StorageElement.Parent == StorageElement)
                 card.StorageElement.Remove();
             Storage.IsDirty = true;

@@ -17,6 +17,7 @@ namespace GradFlash {
         internal System.Windows.Controls.GridSplitter GridSplitter;
         internal System.Windows.Controls.Grid CardEditPanel;
         internal System.Windows.Controls.Button BtnPlay;
+        internal System.Windows.Controls.Button BtnNewCard;
         internal System.Windows.Controls.Button BtnMoveCardUp;
         internal System.Windows.Controls.Button BtnMoveCardDown;
         internal System.Windows.Controls.Button BtnMoveCard;
@@ -65,6 +66,7 @@ namespace GradFlash {
             GridSplitter = ((System.Windows.Controls.GridSplitter)(this.FindName("GridSplitter")));
             CardEditPanel = ((System.Windows.Controls.Grid)(this.FindName("CardEditPanel")));
             BtnPlay = ((System.Windows.Controls.Button)(this.FindName("BtnPlay")));
+            BtnNewCard = ((System.Windows.Controls.Button)(this.FindName("BtnNewCard")));
             BtnMoveCardUp = ((System.Windows.Controls.Button)(this.FindName("BtnMoveCardUp")));
             BtnMoveCardDown = ((System.Windows.Controls.Button)(this.FindName("BtnMoveCardDown")));
             BtnMoveCard = ((System.Windows.Controls.Button)(this.FindName("BtnMoveCard")));

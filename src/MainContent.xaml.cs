@@ -139,6 +139,11 @@ namespace GradFlash
             }
         }
 
+        private void BtnNewCard_Click(object sender, RoutedEventArgs e)
+        {
+            AddCard();
+        }
+
         private void BtnMoveCardDown_Click(object sender, RoutedEventArgs e)
         {
             MoveCardsDown();
@@ -267,6 +272,7 @@ namespace GradFlash
                     {
                         (item.Content as Card).UpdateIndex();
                     }
+                    ThumbnailList.UpdateSpacedCardStats();
                 }
             );
         }
@@ -445,14 +451,15 @@ namespace GradFlash
             // Go to source's parent and remove the card
             if (e.Options.Status == DragStatus.DragComplete)
             {
-                // On completion the card is removed from the ItemsSource of the list it was
-                // dragged from. ListBoxCard_DropInfo has already inserted it at the destination,
-                // so the drag amounts to a move.
+                // On completion the card's old entry, the one the dragged container shows, is
+                // removed from the ItemsSource of the list it was dragged from.
+                // ListBoxCard_DropInfo has already inserted it at the destination, so the drag
+                // amounts to a move.
                 ItemsControl sourceItemsControl = ControlExtensions.FindItemsConrolParent(e.Options.Source);
                 IList source = sourceItemsControl.ItemsSource as IList;
                 DragDropOperation data = e.Options.Payload as DragDropOperation;
 
-                source.Remove(data.Payload);
+                source.RemoveAt(sourceItemsControl.ItemContainerGenerator.IndexFromContainer(e.Options.Source));
             }
         }
 
@@ -828,6 +835,8 @@ namespace GradFlash
                 Card_Collection.CollectionChanged += Card_Collection_CollectionChanged;
             }
 
+            // The thumbnails number their cards through the converter, so it gets the cards first.
+            (Resources[Utilities.Resources.StringCardThumbnailItemIndexConverter] as CardThumbnailItemIndexConverter).Cards = cards;
             ThumbnailList.ListBoxCardThumbnails.ItemsSource = Card_Collection;
 
             _ignoreCardSetChanged = false;
@@ -844,8 +853,6 @@ namespace GradFlash
                     ThumbnailList.ListBoxCardThumbnails.ScrollIntoView(ThumbnailList.ListBoxCardThumbnails.SelectedItem);
                 }
             );
-
-            (Resources[Utilities.Resources.StringCardThumbnailItemIndexConverter] as CardThumbnailItemIndexConverter).Cards = cards;
 
             CardSetPlaceholder.Visibility = (_cardSet != null) ? Visibility.Collapsed : Visibility.Visible;
             CardEditPanel.Visibility = (_cardSet != null) ? Visibility.Visible : Visibility.Collapsed;
@@ -870,7 +877,8 @@ namespace GradFlash
                     break;
 
                 case NotifyCollectionChangedAction.Remove:
-                    _cardSet.RemoveCard(e.OldItems[0] as Card);
+                    _cardSet.RemoveCard(e.OldItems[0] as Card, e.OldStartingIndex);
+                    UpdateCardIndex();
                     break;
             }
         }

@@ -39,14 +39,14 @@ namespace GradFlash
             }
         }
 
-        /// <summary>Reads each thumbnail's bindings anew from its card, after play has changed the spaced values.</summary>
+        /// <summary>Reads each thumbnail's bindings anew from its card: its number after the order changed, its spaced values after play.</summary>
         public void UpdateSpacedCardStats()
         {
             foreach (ListBoxItem item in ItemsControlExtensions.GetContainers(ListBoxCardThumbnails))
             {
-                object card = item.DataContext;
-                item.DataContext = null;
-                item.DataContext = card;
+                object card = item.Content;
+                item.Content = null;
+                item.Content = card;
             }
         }
     }

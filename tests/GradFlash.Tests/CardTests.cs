@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using System.Windows.Media;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.DragDrop;
 using Xunit;
@@ -13,6 +14,10 @@ namespace GradFlash.Tests
     public class CardTests
     {
         static string[] Fronts(CardSet set) => set.Cards.Select(c => Text(c.FrontFace)).ToArray();
+
+        /// <summary>The number each thumbnail shows, in list order.</summary>
+        static string[] Numbers(App app) => ItemsControlExtensions.GetContainers(app.MainContent.ThumbnailList.ListBoxCardThumbnails)
+            .Select(container => ((TextBlock)((Panel)((Border)VisualTreeHelper.GetChild(container, 0)).Child).Children[0]).Text).ToArray();
 
         static CardSet SavedSet(int index) => Restart().MainContent.StorageBrowser.CardGroups[0].CardSets[index];
 
@@ -34,14 +39,29 @@ namespace GradFlash.Tests
         }
 
         [Fact]
-        public void FortiethCardShowsTrialWindowInsteadOfAddingOne()
+        public void NewButtonShowsTrialWindowInsteadOfAddingAFortyFirstCard()
         {
             var app = StartWithSets(Enumerable.Range(1, 40).Select(i => "c" + i).ToArray());
             var set = app.MainContent.StorageBrowser.CardGroups[0].CardSets[0];
             ShowSet(set);
-            app.MainContent.AddCard();
+            Click(app.MainContent.BtnNewCard);
             Assert.NotNull(OpenWindow<TrialMode>());
             Assert.Equal(40, set.Cards.Count);
+        }
+
+        [Fact]
+        public void NewButtonAddsCardsWhileOneIsShownAndSelectsEach()
+        {
+            var app = StartWithSets(new[] { "a" });
+            var set = app.MainContent.StorageBrowser.CardGroups[0].CardSets[0];
+            ShowSet(set);
+            for (int count = 2; count <= 5; count++)
+            {
+                Click(app.MainContent.BtnNewCard);
+                Assert.Equal(count, set.Cards.Count);
+                Assert.Same(set.Cards.Last(), app.MainContent.ThumbnailList.SelectedCard);
+            }
+            Assert.Equal(new[] { "1", "2", "3", "4", "5" }, Numbers(app));
         }
 
         [Fact]
@@ -59,6 +79,7 @@ namespace GradFlash.Tests
             Answer("ok");
             app.MainContent.ThumbnailList.RaiseKeyUp(Key.Delete);
             Assert.Equal(new[] { "b" }, Fronts(set));
+            Assert.Equal(new[] { "1" }, Numbers(app));
             Assert.Same(set.Cards[0], app.MainContent.ThumbnailList.SelectedCard);
             app.Save(false);
             Assert.Equal(new[] { "b" }, Fronts(SavedSet(0)));
@@ -75,6 +96,7 @@ namespace GradFlash.Tests
             list.SelectedCards = new[] { set.Cards[2], set.Cards[3] };
             Click(app.MainContent.BtnMoveCardUp);
             Assert.Equal(new[] { "a", "c", "d", "b" }, Fronts(set));
+            Assert.Equal(new[] { "1", "2", "3", "4" }, Numbers(app));
             Click(app.MainContent.BtnMoveCardDown);
             Click(app.MainContent.BtnMoveCardDown);
             Assert.Equal(new[] { "a", "b", "c", "d" }, Fronts(set));
@@ -122,8 +144,16 @@ namespace GradFlash.Tests
             // Dropped on the lower half of the last thumbnail: the first card goes after it.
             RadDragAndDropManager.DoDragDrop(containers[0], containers[2], new Point(0, 120));
             Assert.Equal(new[] { "b", "c", "a" }, Fronts(set));
+            Assert.Equal(new[] { "1", "2", "3" }, Numbers(app));
+
+            // Dropped on the upper half of the first thumbnail: the last card goes before it.
+            containers = ItemsControlExtensions.GetContainers(app.MainContent.ThumbnailList.ListBoxCardThumbnails).Cast<ListBoxItem>().ToList();
+            containers[0].Height = 127; // the stand-in does no layout: the thumbnail's height as its border gives it
+            RadDragAndDropManager.DoDragDrop(containers[2], containers[0], new Point(0, 10));
+            Assert.Equal(new[] { "a", "b", "c" }, Fronts(set));
+            Assert.Equal(new[] { "1", "2", "3" }, Numbers(app));
             app.Save(false);
-            Assert.Equal(new[] { "b", "c", "a" }, Fronts(SavedSet(0)));
+            Assert.Equal(new[] { "a", "b", "c" }, Fronts(SavedSet(0)));
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Silverlight 4's System.Windows.Data: Binding, IValueConverter, BindingExpressionBase,
 // BindingExpression. A binding reads its property (or, without a path, the whole) of the target's
-// DataContext, and follows INotifyPropertyChanged and DataContext changes.
+// DataContext, passes it through its Converter if it has one, and follows INotifyPropertyChanged and
+// DataContext changes.
 using System.ComponentModel;
 using System.Globalization;
 
@@ -19,6 +20,8 @@ public class Binding
     public Binding(string path) => Path = new PropertyPath(path);
 
     public PropertyPath Path { get; }
+
+    public IValueConverter Converter { get; set; }
 }
 
 public abstract class BindingExpressionBase
@@ -78,6 +81,8 @@ public sealed class BindingExpression : BindingExpressionBase
             }
             value = XamlLoader.FindProperty(value.GetType(), name)?.GetValue(value);
         }
+        if (_binding.Converter != null)
+            value = _binding.Converter.Convert(value, _property.PropertyType, null, CultureInfo.CurrentCulture);
         _target.SetValueFromBinding(_property, XamlConverter.Coerce(value, _property.PropertyType));
     }
 }

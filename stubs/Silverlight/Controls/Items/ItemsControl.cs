@@ -222,7 +222,7 @@ public sealed class ItemContainerGenerator
 
     internal object ItemFromIndex(int index) => _items[index];
 
-    internal int IndexFromContainer(DependencyObject container) => _containers.FindIndex(c => ReferenceEquals(c, container));
+    public int IndexFromContainer(DependencyObject container) => _containers.FindIndex(c => ReferenceEquals(c, container));
 
     internal object ItemFromContainer(DependencyObject container) => _items[IndexFromContainer(container)];
 }
