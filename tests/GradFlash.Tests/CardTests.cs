@@ -139,21 +139,22 @@ namespace GradFlash.Tests
             var app = StartWithSets(new[] { "a", "b", "c" });
             var set = app.MainContent.StorageBrowser.CardGroups[0].CardSets[0];
             ShowSet(set);
-            var containers = ItemsControlExtensions.GetContainers(app.MainContent.ThumbnailList.ListBoxCardThumbnails).Cast<ListBoxItem>().ToList();
-
-            // Dropped on the lower half of the last thumbnail: the first card goes after it.
-            RadDragAndDropManager.DoDragDrop(containers[0], containers[2], new Point(0, 120));
-            Assert.Equal(new[] { "b", "c", "a" }, Fronts(set));
-            Assert.Equal(new[] { "1", "2", "3" }, Numbers(app));
+            var list = app.MainContent.ThumbnailList.ListBoxCardThumbnails;
+            var containers = ItemsControlExtensions.GetContainers(list).Cast<ListBoxItem>().ToList();
 
             // Dropped on the upper half of the first thumbnail: the last card goes before it.
-            containers = ItemsControlExtensions.GetContainers(app.MainContent.ThumbnailList.ListBoxCardThumbnails).Cast<ListBoxItem>().ToList();
             containers[0].Height = 127; // the stand-in does no layout: the thumbnail's height as its border gives it
             RadDragAndDropManager.DoDragDrop(containers[2], containers[0], new Point(0, 10));
-            Assert.Equal(new[] { "a", "b", "c" }, Fronts(set));
+            Assert.Equal(new[] { "c", "a", "b" }, Fronts(set));
+            Assert.Equal(new[] { "1", "2", "3" }, Numbers(app));
+
+            // Dropped on the lower half of the second thumbnail: the first card goes after it.
+            containers = ItemsControlExtensions.GetContainers(list).Cast<ListBoxItem>().ToList();
+            RadDragAndDropManager.DoDragDrop(containers[0], containers[1], new Point(0, 120));
+            Assert.Equal(new[] { "a", "c", "b" }, Fronts(set));
             Assert.Equal(new[] { "1", "2", "3" }, Numbers(app));
             app.Save(false);
-            Assert.Equal(new[] { "a", "b", "c" }, Fronts(SavedSet(0)));
+            Assert.Equal(new[] { "a", "c", "b" }, Fronts(SavedSet(0)));
         }
     }
 }
