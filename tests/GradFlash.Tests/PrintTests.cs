@@ -30,7 +30,7 @@ namespace GradFlash.Tests
                 foreach (var (side, column) in new[] { ("front", 0), ("back", 1) })
                 {
                     var slot = (ContentControl)pages[0].FindName("card" + k + side);
-                    Assert.Equal((k - 1, column), (Grid.GetRow(slot), Grid.GetColumn(slot)));
+                    Assert.Equal((k - 1, column), ((int)slot.GetValue(Grid.RowProperty), (int)slot.GetValue(Grid.ColumnProperty)));
                 }
         }
 

@@ -225,9 +225,7 @@ public class Grid : Panel
     public static readonly DependencyProperty RowProperty = DependencyProperty.Reg<int>();
     public static readonly DependencyProperty ColumnProperty = DependencyProperty.Reg<int>();
 
-    public static int GetRow(FrameworkElement element) => (int)element.GetValue(RowProperty);
     public static void SetRow(FrameworkElement element, int value) => element.SetValue(RowProperty, value);
-    public static int GetColumn(FrameworkElement element) => (int)element.GetValue(ColumnProperty);
     public static void SetColumn(FrameworkElement element, int value) => element.SetValue(ColumnProperty, value);
     public static void SetRowSpan(FrameworkElement element, int value) { }
     public static void SetColumnSpan(FrameworkElement element, int value) { }
