@@ -132,7 +132,7 @@ namespace GradFlash
 
         void ProgressChanged(object sender, ProgressChangedEventArgs e) {
             // Reports whose UserState is not a Progress value are ignored. The handler still has
-            // to clear the pending flag on every other path.
+            // to clear the pending flag on every path that a worker waits on.
             LinkedImagesWindow.Progress? progress = e.UserState as LinkedImagesWindow.Progress?;
             if (progress == null) {
                 return;
@@ -141,7 +141,9 @@ namespace GradFlash
                 case LinkedImagesWindow.Progress.AssetProgressChanged:
                     LoaderProgressBar2.Value = (double)e.ProgressPercentage;
                     LoaderProgressBar2.IsIndeterminate = false;
-                    break;
+                    // No worker waits on this report, so it leaves the pending flag to the report
+                    // that is awaited.
+                    return;
                 case LinkedImagesWindow.Progress.TotalProgressChanged:
                     totalAssetsDownloaded ++;
                     // Integer division truncates, so 1 of 3 assets shows 33. With zero assets the
@@ -162,7 +164,7 @@ namespace GradFlash
                     enoughSpaceOnDisk = storage.RequestFreeSpace(bytesToDownload);
                     break;
             }
-            // This must run for every case, or the worker would wait forever in
+            // This must run for every case the worker waits on, or it would wait forever in
             // ReportBothProgress.
             isProgressReportPending = false;
         }
@@ -216,8 +218,8 @@ namespace GradFlash
                         // The Name attribute holds an HTML-encoded address until the asset is
                         // stored locally.
                         string targetUri = HttpUtility.HtmlDecode(assetFileName.Value);
-                        // OpenReadCompleted removes itself each time it runs, so it is attached
-                        // again for every asset.
+                        // OpenReadCompleted removes both handlers each time it runs, so they are
+                        // attached again for every asset.
                         downloader.OpenReadCompleted += OpenReadCompleted;
                         downloader.DownloadProgressChanged += DownloadProgressChanged;
                         this.assetBeingDownloaded = asset;
@@ -254,6 +256,7 @@ namespace GradFlash
         void OpenReadCompleted(object sender, OpenReadCompletedEventArgs e) {
             WebClient client = sender as WebClient;
             client.OpenReadCompleted -= OpenReadCompleted;
+            client.DownloadProgressChanged -= DownloadProgressChanged;
             if (e.Error == null) {
                 Stream output = e.Result;
                 try {

@@ -698,6 +698,8 @@ namespace GradFlash
         private void ButtonConvert_Click(object sender, RoutedEventArgs e)
         {
             FileStream fileStream = BrowseForFile(Utilities.Resources.StringBrowseAllFileFilter);
+            if (fileStream != null)
+                fileStream.Dispose();
         }
 
         private void CardFrontPane_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -912,13 +914,13 @@ namespace GradFlash
             {
                 if (IsImageFile(file.Extension))
                 {
-                    stream = file.OpenRead();
-                    ImportImage(stream, designer);
+                    using (stream = file.OpenRead())
+                        ImportImage(stream, designer);
                 }
                 else if (IsMediaFile(file.Extension))
                 {
-                    stream = file.OpenRead();
-                    ImportMedia(stream, designer);
+                    using (stream = file.OpenRead())
+                        ImportMedia(stream, designer);
                 }
             }
         }
@@ -1163,6 +1165,7 @@ namespace GradFlash
                 return;
 
             ImportMedia(fileStream);
+            fileStream.Dispose();
         }
 
         /** Adds a video through a url **/

@@ -109,14 +109,14 @@ namespace GradFlash
         }
 
         /// <summary>
-        /// Builds Flash embed markup from everything after the first path match; markup is empty
-        /// and the result is false for any other host.
+        /// Builds Flash embed markup from the path after the host; markup is empty and the result
+        /// is false for any other host.
         /// </summary>
         public static bool GetVideoServicesPlayerHTML(Uri uri, out string html)
         {
             if (uri.Host.Contains("vimeo.com"))
             {
-                Regex regex = new Regex(@"[^/]+/(.+)", RegexOptions.IgnoreCase);
+                Regex regex = new Regex(@"//[^/]+/(.+)", RegexOptions.IgnoreCase);
                 MatchCollection matches = regex.Matches(uri.ToString());
                 if (matches.Count > 0 && matches[0].Groups.Count > 0)
                 {
@@ -164,7 +164,9 @@ namespace GradFlash
                 if (uri.IsAbsoluteUri && (uri.Scheme == "file" || uri.Scheme == "http"))
                 {
                     Uri newUri;
-                    if (ConvertInvalidYouTubeUri(uri, out newUri))
+                    // Addresses the player HTML is built for get the placeholder too, whose play icon
+                    // opens that HTML.
+                    if (ConvertInvalidYouTubeUri(uri, out newUri) || GetVideoServicesPlayerHTML(uri, out _))
                     {
                         MediaPlayerPlaceholder elementHolder = new MediaPlayerPlaceholder();
                         elementHolder.Source = uri;

@@ -24,6 +24,8 @@ namespace GradFlash
 
             PaneView view = parent as PaneView;
 
+            // Detached first, so a control loaded again keeps one handler on the pane.
+            view.SizeChanged -= new SizeChangedEventHandler(View_SizeChanged);
             view.SizeChanged += new SizeChangedEventHandler(View_SizeChanged);
             // 32 pixels of the pane's height are held back and not used for scaling.
             ScaleVisualTree(view.ActualWidth, view.ActualHeight - 32);

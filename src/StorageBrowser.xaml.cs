@@ -196,7 +196,7 @@ namespace GradFlash
 		{
 			if (SelectedCardGroup == null)
 			{
-				var lstCommands = new[] { "Add New Card Set" };
+				var lstCommands = new[] { Lang.CardGroup };
 				var popUp = new Menu { ItemsSource = lstCommands };
 				popUp.Closed += (s, e1) =>
 						{
@@ -213,7 +213,7 @@ namespace GradFlash
 			}
 			else
 			{
-				var lstCommands = new[] { Lang.CardSet, Lang.CardGroup };
+				var lstCommands = new[] { Lang.CardGroup, Lang.CardSet };
 				var popUp = new Menu { ItemsSource = lstCommands };
 				popUp.Closed += (s, e1) =>
 						{
@@ -372,8 +372,8 @@ namespace GradFlash
 						}
 						catch
 						{
-							// A read that throws is treated as an empty line.
-							line = string.Empty;
+							// A read that throws ends the back side.
+							line = null;
 						}
 					}
 					XElement backXml = XElement.Parse("<Root><RichTextBox VerticalScrollBarVisibility=\"Auto\"><Paragraph></Paragraph></RichTextBox></Root>");

@@ -169,10 +169,15 @@ namespace GradFlash.Tests
         [Fact]
         public void PlaceholderPlayIconOpensPlayerPageForVideoService()
         {
-            var placeholder = new MediaPlayerPlaceholder { Source = new Uri("http://vimeo.com/123") };
+            var main = EditFirstCard(StartWithSets(new[] { "a" }));
+            Click(main.RibbonGroupInsert.BtnInsertMediaFromUrl);
+            var prompt = OpenWindow<PromptWindow>();
+            prompt.TxtBox.Text = "http://vimeo.com/123";
+            Click(prompt.OKButton);
+            var placeholder = Assert.IsType<MediaPlayerPlaceholder>(((MediaPlayer)main.DesignerFront.SelectedElement).Content);
             placeholder.PlayIcon.RaiseMouseLeftButtonUp(new Point());
             var window = OpenWindow<ChildWindow>();
-            Assert.Contains("moogaloop.swf?clip_id=", ((WebBrowser)window.Content).DocumentString);
+            Assert.Contains("moogaloop.swf?clip_id=123&", ((WebBrowser)window.Content).DocumentString);
             window.Close();
         }
 

@@ -132,12 +132,12 @@ namespace GradFlash.Tests
             throw new MissingFieldException(name);
         }
 
-        /// <summary>Chooses an item of the open pop-up Menu (its list is the dialog's content).</summary>
-        public static void ChooseMenuItem(int index)
+        /// <summary>Chooses the item showing the text in the open pop-up Menu (its list is the dialog's content).</summary>
+        public static void ChooseMenuItem(string text)
         {
             var popup = Popup.OpenPopups.Last();
             var list = ((Grid)popup.Child).Children.OfType<ListBox>().Single();
-            list.SelectedIndex = index;
+            list.SelectedIndex = list.Items.IndexOf(text);
         }
 
         /// <summary>Selects a group or set in the storage tree as a click on it does.</summary>

@@ -18,15 +18,15 @@ namespace GradFlash.Tests
 
             // Nothing selected: the menu's one item makes a group, which becomes the selection.
             Click(browser.BtnNew);
-            ChooseMenuItem(0);
+            ChooseMenuItem(Lang.CardGroup);
             var group = Assert.Single(browser.CardGroups);
             Assert.Equal(Lang.UntitledCardSet, group.Name);
             Assert.Same(group, browser.TreeViewStorage.SelectedItem);
             Assert.True(group.IsSelected);
 
-            // A group selected: the second item makes a set under it.
+            // A group selected: the card set item makes a set under it.
             Click(browser.BtnNew);
-            ChooseMenuItem(1);
+            ChooseMenuItem(Lang.CardSet);
             var set = Assert.Single(group.CardSets);
             Assert.Same(set, browser.TreeViewStorage.SelectedItem);
             Assert.False(group.IsSelected);
@@ -71,7 +71,7 @@ namespace GradFlash.Tests
             WipeStore();
             var browser = Start().MainContent.StorageBrowser;
             Click(browser.BtnNew);
-            ChooseMenuItem(0);
+            ChooseMenuItem(Lang.CardGroup);
             Click(browser.BtnRename);
             Answer("ok");
             browser.TreeViewStorage.RaiseKeyUp(Key.Delete);
