@@ -38,7 +38,7 @@ namespace GradFlash
         public Card AddCard()
         {
             var card = new Card(XElement.Parse("<Card><Root><RichTextBox Width='200' Height='100' Canvas.Left='100' Canvas.Top='100' BorderThickness='0' Background='#00FFFFFF' VerticalScrollBarVisibility='Auto'><Paragraph><Run Text='Click here to add text'/></Paragraph></RichTextBox></Root><Root/></Card>"), this);
-            hq(card, Cards.Count, false);
+            InsertCard(card, Cards.Count, false);
             card.IsDirty = true;
             return card;
         }
@@ -63,7 +63,7 @@ namespace GradFlash
         }
 
         /// <summary>Inserts the card and its element at the index (else at the end); a moved card is made dirty.</summary>
-        public void hq(Card card, int index, bool move)
+        public void InsertCard(Card card, int index, bool move)
         {
             var cards = Cards;
             if (index < 0 || index > cards.Count)

@@ -9,7 +9,7 @@ namespace GradFlash
         /// <summary>
         /// The nearest items control above the element (for a list item, its list), or null.
         /// </summary>
-        public static ItemsControl FindItemsConrolParent(this DependencyObject element)
+        public static ItemsControl FindItemsControlParent(this DependencyObject element)
         {
             DependencyObject parent = VisualTreeHelper.GetParent(element);
             while (parent != null && !(parent is ItemsControl))

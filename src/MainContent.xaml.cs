@@ -89,13 +89,12 @@ namespace GradFlash
                 return;
             }
 
-            Card tempCard = null;
-            tempCard = _cardSet.AddCard();
+            Card card = _cardSet.AddCard();
             // _cardSet.AddCard has already put the card in the set, so the handler is detached
             // here. If it were left attached, Card_Collection_CollectionChanged would hand the
             // same card to _cardSet a second time.
             Card_Collection.CollectionChanged -= Card_Collection_CollectionChanged;
-            Card_Collection.Add(tempCard);
+            Card_Collection.Add(card);
             Card_Collection.CollectionChanged += Card_Collection_CollectionChanged;
 
             // This is deferred so the ListBox can generate a container for the new card before it
@@ -104,13 +103,13 @@ namespace GradFlash
             (
                 () =>
                 {
-                    ThumbnailList.ListBoxCardThumbnails.SelectedItem = tempCard;
-                    ThumbnailList.ListBoxCardThumbnails.ScrollIntoView(tempCard);
+                    ThumbnailList.ListBoxCardThumbnails.SelectedItem = card;
+                    ThumbnailList.ListBoxCardThumbnails.ScrollIntoView(card);
                 }
             );
         }
 
-        public void DeleteCards(System.Collections.IList cards)
+        public void DeleteCards(IList cards)
         {
             if (MessageBox.Show("Delete " + cards.Count + " card(s)?", "Delete Card", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
@@ -234,13 +233,13 @@ namespace GradFlash
         /// </summary>
         private void SortCards(Card[] aCards, bool aReverse)
         {
-            Boolean flag;
+            bool swapped;
             Card lastCard;
 
             // Sort cards by index.
             do
             {
-                flag = false;
+                swapped = false;
                 for (int inner = 0; inner < aCards.Count() - 1; inner++)
                 {
                     if (aCards[inner].Index > aCards[inner + 1].Index)
@@ -248,11 +247,11 @@ namespace GradFlash
                         lastCard = aCards[inner];
                         aCards[inner] = aCards[inner + 1];
                         aCards[inner + 1] = lastCard;
-                        flag = true;
+                        swapped = true;
                     }
                 }
             }
-            while (flag);
+            while (swapped);
 
             if (aReverse)
                 Array.Reverse(aCards);
@@ -268,7 +267,7 @@ namespace GradFlash
             (
                 () =>
                 {
-                    foreach (ListBoxItem item in System.Windows.Controls.ItemsControlExtensions.GetContainers(ThumbnailList.ListBoxCardThumbnails))
+                    foreach (ListBoxItem item in ItemsControlExtensions.GetContainers(ThumbnailList.ListBoxCardThumbnails))
                     {
                         (item.Content as Card).UpdateIndex();
                     }
@@ -455,9 +454,8 @@ namespace GradFlash
                 // removed from the ItemsSource of the list it was dragged from.
                 // ListBoxCard_DropInfo has already inserted it at the destination, so the drag
                 // amounts to a move.
-                ItemsControl sourceItemsControl = ControlExtensions.FindItemsConrolParent(e.Options.Source);
+                ItemsControl sourceItemsControl = ControlExtensions.FindItemsControlParent(e.Options.Source);
                 IList source = sourceItemsControl.ItemsSource as IList;
-                DragDropOperation data = e.Options.Payload as DragDropOperation;
 
                 source.RemoveAt(sourceItemsControl.ItemContainerGenerator.IndexFromContainer(e.Options.Source));
             }
@@ -477,9 +475,6 @@ namespace GradFlash
 
             if (e.Options.Status == DragStatus.DropDestinationQuery && destination is ListBoxItem && data != null)
             {
-                // The return value of this call is not used.
-                ControlExtensions.FindItemsConrolParent(destination);
-
                 // Dropping an item onto itself is ignored.
                 if (e.Options.Source == e.Options.Destination)
                     return;
@@ -533,7 +528,7 @@ namespace GradFlash
             // Show the indicator next to the item under the mouse
             if (e.Options.Status == DragStatus.DropPossible && destination is ListBoxItem)
             {
-                ListBox tmpList = ControlExtensions.FindItemsConrolParent(destination) as ListBox;
+                ListBox tmpList = ControlExtensions.FindItemsControlParent(destination) as ListBox;
                 VisualStateManager.GoToState(tmpList, VisualStates.StateVisible, false);
                 // The indicator is looked up by name inside the list template's first visual
                 // child, so that template must contain an element named DropPositionIndicator.
@@ -580,14 +575,14 @@ namespace GradFlash
                 // When the destination is an item rather than the list, the indicator's owner is
                 // found through the item's parent ItemsControl.
                 if (tmpList == null)
-                    tmpList = ControlExtensions.FindItemsConrolParent(e.Options.Destination) as ListBox;
+                    tmpList = ControlExtensions.FindItemsControlParent(e.Options.Destination) as ListBox;
                 VisualStateManager.GoToState(tmpList, VisualStates.StateHidden, false);
             }
 
             // Insert the card before or after the item it was dropped on
             if (e.Options.Status == DragStatus.DropComplete && destination is ListBoxItem)
             {
-                ListBox listBox = ControlExtensions.FindItemsConrolParent(e.Options.Destination) as ListBox;
+                ListBox listBox = ControlExtensions.FindItemsControlParent(e.Options.Destination) as ListBox;
                 IList itemsSource = listBox.ItemsSource as IList;
                 int index = itemsSource.IndexOf(e.Options.Destination.DataContext);
                 DragDropOperation data = e.Options.Payload as DragDropOperation;
@@ -619,7 +614,7 @@ namespace GradFlash
         {
             RadWindow radWnd = new RadWindow() { Width = 400, Height = 600 };
             radWnd.Closed += MoveCardWindow_Closed;
-            radWnd.WindowStartupLocation = Telerik.Windows.Controls.WindowStartupLocation.CenterScreen;
+            radWnd.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
             Grid grid = new Grid();
             radWnd.Content = grid;
@@ -628,8 +623,8 @@ namespace GradFlash
 
             TreeView tv = new TreeView();
             tv.ItemsSource = StorageBrowser.TreeViewStorage.ItemsSource;
-            tv.ItemContainerStyle = (Style)(Application.Current as App).Resources["StorageTreeViewItemStyle"];
-            tv.ItemTemplate = (DataTemplate)(Application.Current as App).Resources["StorageTreeViewItemTemplate"];
+            tv.ItemContainerStyle = (Style)Application.Current.Resources["StorageTreeViewItemStyle"];
+            tv.ItemTemplate = (DataTemplate)Application.Current.Resources["StorageTreeViewItemTemplate"];
             grid.Children.Add(tv);
 
             Button button = new Button();
@@ -671,7 +666,7 @@ namespace GradFlash
                 // detached to stop its Remove branch from running RemoveCard a second time.
                 Card_Collection.CollectionChanged -= Card_Collection_CollectionChanged;
                 Card_Collection.Remove(card);
-                targetCardSet.hq(card, targetCardSet.Cards.Count(), true);
+                targetCardSet.InsertCard(card, targetCardSet.Cards.Count(), true);
                 // The card's owning set is pointed at the target once it has been passed to the
                 // target set.
                 card.CardSet = targetCardSet;
@@ -872,7 +867,7 @@ namespace GradFlash
                 case NotifyCollectionChangedAction.Add:
 
                     // Insert the card into the loaded card set.
-                    _cardSet.hq(e.NewItems[0] as Card, e.NewStartingIndex, false);
+                    _cardSet.InsertCard(e.NewItems[0] as Card, e.NewStartingIndex, false);
                     // The indexes of the later cards shift after an insert, so the shown indexes
                     // are refreshed.
                     UpdateCardIndex();
@@ -927,7 +922,7 @@ namespace GradFlash
 
         bool IsMediaFile(string extension)
         {
-            // Extensions are compared without regard to case, so ".JPG" matches as well as ".jpg".
+            // Extensions are compared without regard to case, so ".WMV" matches as well as ".wmv".
             return extension.Equals(".wmv", StringComparison.InvariantCultureIgnoreCase)
                 || extension.Equals(".mp4", StringComparison.InvariantCultureIgnoreCase)
                 || extension.Equals(".mp3", StringComparison.InvariantCultureIgnoreCase);
@@ -1042,10 +1037,10 @@ namespace GradFlash
                 }
 
                 // Change font size
-                double? nullable = _selectedRichTextBox.Selection.GetPropertyValue(Inline.FontSizeProperty) as double?;
-                if (nullable.HasValue)
+                double? fontSize = _selectedRichTextBox.Selection.GetPropertyValue(Inline.FontSizeProperty) as double?;
+                if (fontSize.HasValue)
                 {
-                    cmbFontSizes.SelectedItem = nullable.Value;
+                    cmbFontSizes.SelectedItem = fontSize.Value;
                 }
 
                 // Change color of RichBoxText foreground
@@ -1086,7 +1081,7 @@ namespace GradFlash
         /// </summary>
         public void OnInsertTextBox()
         {
-            RichTextBox RTBox = new RichTextBox
+            RichTextBox richTextBox = new RichTextBox
             {
                 Width = 200,
                 Height = 100,
@@ -1097,9 +1092,9 @@ namespace GradFlash
 
             // The controller is not stored, so it stays alive only through whatever the
             // RichTextBox holds for it.
-            new RTBController(RTBox);
+            new RTBController(richTextBox);
 
-            AddCardFaceDesignerElement(RTBox);
+            AddCardFaceDesignerElement(richTextBox);
         }
 
         /// <summary>
@@ -1141,8 +1136,7 @@ namespace GradFlash
 
         private void ImportMedia(Stream fileStream, CardFaceDesigner designer = null)
         {
-            string id = null;
-            id = Guid.NewGuid().ToString();
+            string id = Guid.NewGuid().ToString();
             // The player is created with the storage id before the import. If the import fails, it
             // is discarded without being added.
             MediaPlayer media = new MediaPlayer(id)
@@ -1171,8 +1165,7 @@ namespace GradFlash
         /** Adds a video through a url **/
         public void OnInsertMediaFromUrl()
         {
-            PromptWindow prompt;
-            prompt = new PromptWindow()
+            PromptWindow prompt = new PromptWindow()
             {
                 Title = "Url:",
                 Question = Utilities.Resources.MediaURL_WMV,
@@ -1185,9 +1178,7 @@ namespace GradFlash
         private void OnImportMediaFromUrl(object sender, EventArgs e)
         {
             PromptWindow pw = sender as PromptWindow;
-            String link;
-
-            link = pw.Answer;
+            string link = pw.Answer;
 
             if (!string.IsNullOrWhiteSpace(link))
             {
@@ -1213,22 +1204,19 @@ namespace GradFlash
         public void OnInsertImageFromUrl()
         {
             // prompt for the URL
-            PromptWindow p;
-            p = new PromptWindow()
+            PromptWindow prompt = new PromptWindow()
             {
                 Title = "Url:",
                 Question = Utilities.Resources.MediaURL_PNG,
             };
-            p.Closed += OnImportImageFromUrl;
-            p.Show();
+            prompt.Closed += OnImportImageFromUrl;
+            prompt.Show();
         }
 
         void OnImportImageFromUrl(object sender, EventArgs e)
         {
             PromptWindow pw = sender as PromptWindow;
-            String link;
-
-            link = pw.Answer;
+            string link = pw.Answer;
 
             if (!string.IsNullOrWhiteSpace(link))
                 ImportImageAsset(link);
@@ -1343,12 +1331,11 @@ namespace GradFlash
         /// <summary>
         /// Open browse window and load the file into FileStream
         /// </summary>
-        public static FileStream BrowseForFile(string extension)
+        public static FileStream BrowseForFile(string filter)
         {
-            OpenFileDialog dialog;
-            dialog = new OpenFileDialog();
+            OpenFileDialog dialog = new OpenFileDialog();
             dialog.Multiselect = false;
-            dialog.Filter = extension;
+            dialog.Filter = filter;
 
             // ShowDialog returns bool?, so comparing with true treats both a cancel and null as no
             // file.
