@@ -79,7 +79,7 @@ namespace GradFlash
 			if (count <= 0)
 				return;
 
-			if (System.Windows.MessageBox.Show(Lang.DeleteCardSetSendToTrash, Lang.Delete, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+			if (MessageBox.Show(Lang.DeleteCardSetSendToTrash, Lang.Delete, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
 			{
 				while (count > 0)
 				{
@@ -111,14 +111,10 @@ namespace GradFlash
 
 		void NewCardGroup()
 		{
-			while (true)
-			{
-				var cardGroup = Storage.CreateCardGroup(Lang.UntitledCardSet);
-				_cardGroups.Add(cardGroup);
-				// The new group is selected so it can be renamed at once.
-				TreeViewStorage.SelectedItem = cardGroup;
-				break;
-			}
+			var cardGroup = Storage.CreateCardGroup(Lang.UntitledCardSet);
+			_cardGroups.Add(cardGroup);
+			// The new group is selected so it can be renamed at once.
+			TreeViewStorage.SelectedItem = cardGroup;
 		}
 
 		void NewCardSet()
@@ -126,13 +122,12 @@ namespace GradFlash
 			// Does nothing when neither a group nor a set is selected. A new set goes under the
 			// selected set's parent.
 			CardGroup cardGroup = SelectedCardGroup; 
-			while (cardGroup != null)
+			if (cardGroup != null)
 			{
 				var cardSet = cardGroup.AddCardSet();
 				cardSet.Name = Lang.UntitledCardSet;
 				// The set just added is the last in the collection, and it becomes the selection.
 				TreeViewStorage.SelectedItem = cardGroup.CardSets.Last();
-				break;
 			}
 		}
 
@@ -260,44 +255,36 @@ namespace GradFlash
 
 		private void BtnImport_Click(object sender, RoutedEventArgs e)
 		{
-			while(true)
+			// Ensure card set is selected.
+
+			var cardSet = TreeViewStorage.SelectedItem as CardSet;
+			if (cardSet == null)
 			{
-				// Ensure card set is selected.
+				MessageBox.Show(Lang.NoCardSetSelectedToImport, Lang.ErrorEllipsis, MessageBoxButton.OK);
+				return;
+			}
 
-				var cardSet = TreeViewStorage.SelectedItem as CardSet;
-				if (cardSet == null)
+			// Import from file path.
+
+			App.Instance.Save(false);
+			FileStream stream = MainContent.BrowseForFile(Lang.ImportFromTabFile);
+			try
+			{
+				// A null stream means no file was chosen, so nothing is imported.
+				if (stream != null)
 				{
-					MessageBox.Show(Lang.NoCardSetSelectedToImport, Lang.ErrorEllipsis, MessageBoxButton.OK);
-					break;
+					ImportTab(stream, cardSet);
+					MessageBox.Show(Lang.ImportCompleted, Lang.ImportCompleted, MessageBoxButton.OK);
+					// The main window is closed only after a successful import.
+					Application.Current.MainWindow.Close();
 				}
+			}
+			finally
+			{
 
-				// Import from file path.
-
-				App.Instance.Save(false);
-				FileStream stream = MainContent.BrowseForFile(Lang.ImportFromTabFile);
-				while (true)
-				{
-					try
-					{
-						// A null stream means no file was chosen, so nothing is imported.
-						if (stream != null)
-						{
-							ImportTab(stream, cardSet);
-							MessageBox.Show(Lang.ImportCompleted, Lang.ImportCompleted, MessageBoxButton.OK);
-							// The main window is closed only after a successful import.
-							Application.Current.MainWindow.Close();
-						}
-					}
-					finally
-					{
-
-						// The stream is disposed even when the import throws.
-						if (stream != null)
-							stream.Dispose();
-					}
-					break;
-				}
-				break;
+				// The stream is disposed even when the import throws.
+				if (stream != null)
+					stream.Dispose();
 			}
 
 		}
@@ -313,12 +300,11 @@ namespace GradFlash
 
 			// Open file stream as reader.
 
-			var reader = new System.IO.StreamReader(stream);
-			string line = string.Empty;
+			var reader = new StreamReader(stream);
 
 			// Parse stream reader for cards.
 
-			line = reader.ReadLine();
+			string line = reader.ReadLine();
 			while (true)
 			{
 				// Parse front side label. Only parse the card if it was found.
@@ -415,16 +401,12 @@ namespace GradFlash
 
 		void StorageBrowser_BackupRestore(object sender, RoutedEventArgs e)
 		{
-			while (true)
-			{
-				// The tree is emptied before the restore, and it is filled again only when the
-				// restore succeeds.
-				Unload();
-				var br = new BackupRestore();
-				br.Done += br_Backup_Restore_Done;
-				br.ImportIsolatedStorage();
-				break;
-			}
+			// The tree is emptied before the restore, and it is filled again only when the
+			// restore succeeds.
+			Unload();
+			var br = new BackupRestore();
+			br.Done += br_Backup_Restore_Done;
+			br.ImportIsolatedStorage();
 
 
 		}
@@ -435,11 +417,7 @@ namespace GradFlash
 			// Unsubscribes so the handler is not kept on this BackupRestore instance.
 			br.Done -= br_Backup_Restore_Done;
 			if (e.Success)
-				while(true)
-			{
 				Load();
-				break;
-			}
 		}
 
 		void StorageBrowser_BackupIsoStorage(object sender, RoutedEventArgs e)
@@ -460,57 +438,32 @@ namespace GradFlash
 
 		public void Load()
 		{
-			while (true)
-			{
-				// Replaces the collection with the loaded groups. Members that enumerate
-				// _cardGroups need Load to have run first.
-				_cardGroups = new ObservableCollection<CardGroup>(Storage.Load());
-				break;
-			}
-			while (true)
-			{
-				TreeViewStorage.ItemsSource = _cardGroups;
-				ModifiedItemsContainer.Items.Clear();
-				// The data now matches storage, so nothing is pending.
-				Storage.IsDirty = false;
-				break;
-			}
+			// Replaces the collection with the loaded groups. Members that enumerate
+			// _cardGroups need Load to have run first.
+			_cardGroups = new ObservableCollection<CardGroup>(Storage.Load());
+			TreeViewStorage.ItemsSource = _cardGroups;
+			ModifiedItemsContainer.Items.Clear();
+			// The data now matches storage, so nothing is pending.
+			Storage.IsDirty = false;
 		}
 
 		public void Unload()
 		{
-			while (true)
-			{
-				// Listeners are cleared before the tree loses its source, so no view keeps a card
-				// set from the old data.
-				RaiseSelectedCardSetChanged(null, false);
-				TreeViewStorage.ItemsSource = null;
-				break;
-			}
-			while (true)
-			{
-				// After this, members that enumerate _cardGroups throw until Load runs again.
-				_cardGroups = null;
-				ModifiedItemsContainer.Items.Clear();
-				break;
-			}
+			// Listeners are cleared before the tree loses its source, so no view keeps a card
+			// set from the old data.
+			RaiseSelectedCardSetChanged(null, false);
+			TreeViewStorage.ItemsSource = null;
+			// After this, members that enumerate _cardGroups throw until Load runs again.
+			_cardGroups = null;
+			ModifiedItemsContainer.Items.Clear();
 			Storage.IsDirty = false;
 		}
 
 		public void SelectSearchResult(SearchResult result)
 		{
-			while (true)
-			{
-				// The set is shown without moving to its first card, so the search result's card
-				// can be selected next.
-				RaiseSelectedCardSetChanged(result.CardSet, false);
-				break;
-			}
-			while (true)
-			{
-				App.Instance.MainContent.ThumbnailList.SelectedCard = result.Card;
-				break;
-			}
+			// The set is shown without moving to its first card, so the search result's card
+			// can be selected next.
+			RaiseSelectedCardSetChanged(result.CardSet, false);
 			App.Instance.MainContent.ThumbnailList.SelectedCard = result.Card;
 		}
 
