@@ -16,7 +16,7 @@ namespace GradFlash
         /// Rating chosen by the learner: -1 wrong, 0 correct on the right/wrong buttons; 1 to 4 for
         /// Fail, OK, Good and Excellent on the graded scale.
         /// </summary>
-        public int GetAnswer { get; set; }
+        public int Rating { get; set; }
 
         /// <summary>
         /// Asks how the card went: Correct and Wrong in normal play (playMode true), Fail, OK,
@@ -26,7 +26,7 @@ namespace GradFlash
         {
             InitializeComponent();
             // No rating yet: a prompt closed without one matches none of the caller's cases.
-            GetAnswer = int.MinValue;
+            Rating = int.MinValue;
             StandardButtons.Visibility = playMode ? Visibility.Visible : Visibility.Collapsed;
             SpacedButtons.Visibility = playMode ? Visibility.Collapsed : Visibility.Visible;
             Title = "Answer";
@@ -35,39 +35,39 @@ namespace GradFlash
         
         private void WrongButton_Click(object sender, RoutedEventArgs e)
         {
-            GetAnswer = -1;
-            // Setting DialogResult closes the window, so GetAnswer must be assigned before it for
+            Rating = -1;
+            // Setting DialogResult closes the window, so Rating must be assigned before it for
             // the caller to read the rating.
             DialogResult = true;
         }
         
         private void CorrectButton_Click(object sender, RoutedEventArgs e)
         {
-            GetAnswer = 0;
+            Rating = 0;
             DialogResult = true;
         }
 
         private void FailButton_Click(object sender, RoutedEventArgs e)
         {
-            GetAnswer = 1;
+            Rating = 1;
             DialogResult = true;
         }
 
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
-            GetAnswer = 2;
+            Rating = 2;
             DialogResult = true;
         }
 
         private void GoodButton_Click(object sender, RoutedEventArgs e)
         {
-            GetAnswer = 3;
+            Rating = 3;
             DialogResult = true;
         }
 
         private void ExcellentButton_Click(object sender, RoutedEventArgs e)
         {
-            GetAnswer = 4;
+            Rating = 4;
             DialogResult = true;
         }
 	}

@@ -21,7 +21,7 @@ namespace GradFlash {
         int NumMissed;
         #endregion
 
-        private GotoCardDialog source;
+        private GotoCardDialog gotoCardDialog;
         private bool firstSideShowing;
 
         public PlayControl() {
@@ -35,7 +35,7 @@ namespace GradFlash {
                 if(int.TryParse(TxtAdvanceDelay.Text, out delay) && delay > 0)
                     Settings.Instance.AdvanceDelay = delay;
             };
-            source = new GotoCardDialog();
+            gotoCardDialog = new GotoCardDialog();
             spNormalViewSelection.Visibility = spNormalButtons.Visibility = Settings.Instance.PlayMode ? Visibility.Visible : Visibility.Collapsed;
             spSpacedButtons.Visibility = spReview.Visibility = ReviewMissedCheckBox.Visibility = Settings.Instance.PlayMode ? Visibility.Collapsed : Visibility.Visible;
             // StopTimers detaches both.
@@ -142,15 +142,13 @@ namespace GradFlash {
         private void RestartFlipTimers() {
             ProgressBarClock.Visibility = Visibility.Visible;
             ImgPlay.Source = new BitmapImage(new Uri("/Resources/Pause.png", UriKind.RelativeOrAbsolute));
-            System.Windows.Controls.ToolTipService.SetToolTip(btnPlay, "Pause");
+            ToolTipService.SetToolTip(btnPlay, "Pause");
             // The delay is read from the settings in whole seconds each time play starts, which is
             // why Play_Updated restarts the timers for a change to take effect.
             FlipTimer = new DispatcherTimer() { Interval = new TimeSpan(0, 0, Settings.Instance.AdvanceDelay) };
             FlipTimer.Tick += new EventHandler(FlipTimer_Tick);
             FlipTimer.Start();
             ProgressBarClock.Value = 0;
-            // ProgressBarClockTimer is not created in this file, so it must exist before play
-            // starts.
             ProgressBarClockTimer.Start();
         }
 
@@ -160,7 +158,7 @@ namespace GradFlash {
         /// </summary>
         private void StopFlipTimers() {
             ImgPlay.Source = new BitmapImage(new Uri("/Resources/Play.png", UriKind.RelativeOrAbsolute));
-            System.Windows.Controls.ToolTipService.SetToolTip(btnPlay, "Play");
+            ToolTipService.SetToolTip(btnPlay, "Play");
             ProgressBarClock.Visibility = Visibility.Collapsed;
 
             if(FlipTimer != null) {
@@ -171,8 +169,8 @@ namespace GradFlash {
                 ProgressBarClockTimer.Stop();
             }
 
-            ResetCounts();
-            InitalizeSpecialViewToZero();
+            RebuildPlayCollection();
+            InitializeSummaryView();
             SetCardIndexTo(0);
         }
 
@@ -182,7 +180,6 @@ namespace GradFlash {
         /// </summary>
         /// <param name="cardSets"></param>
         public void SetCardSets(List<CardSet> cardSets) {
-            // cardCollection is not created in this file, so it must exist before this is called.
             // The collection is emptied in place, which keeps the same list bound as the
             // DataContext.
             cardCollection.Clear();
@@ -193,8 +190,8 @@ namespace GradFlash {
             }
             this.DataContext = cardCollection;
 
-            ResetCounts();
-            InitalizeSpecialViewToZero();
+            RebuildPlayCollection();
+            InitializeSummaryView();
             // The play collection and the counters must be rebuilt before a card is shown, because
             // SetCardIndexTo indexes into the new collection.
             SetCardIndexTo(0);
@@ -203,7 +200,7 @@ namespace GradFlash {
         /// <summary>
         /// Rebuilds the play collection for the current mode without shuffling.
         /// </summary>
-        private void ResetCounts() {
+        private void RebuildPlayCollection() {
             if(Settings.Instance.PlayMode)
                 SetupForPlayMode(false);
             else
@@ -224,9 +221,9 @@ namespace GradFlash {
         /// Chooses the cards included in the play collection in Play mode, as selected in the
         /// combo box, and puts the indices of their positions in cardCollection in it.
         /// </summary>
-        /// <param name="b">If true, then shuffle the order of the indicies in the play collection</param>
+        /// <param name="shuffle">If true, then shuffle the order of the indicies in the play collection</param>
 
-        private void SetupForPlayMode(bool b) {
+        private void SetupForPlayMode(bool shuffle) {
             PlayIndexCollection = new List<int>();
             string selection = ((ComboBoxItem)(cbPlaySelection.SelectedValue)).Content.ToString();
             IEnumerable<Card> selected;
@@ -242,39 +239,39 @@ namespace GradFlash {
 
             // selected is a deferred query. It is enumerated once for Count and once in the loop,
             // against the same unchanged cardCollection.
-            int[] array = new int[selected.Count()];
-            int Num = 0;
+            int[] indices = new int[selected.Count()];
+            int i = 0;
             foreach(Card card in selected) {
                 // IndexOf returns the first equal card, so if the same card appears twice in
                 // cardCollection, both entries map to one index.
-                array[Num++] = cardCollection.IndexOf(card);
+                indices[i++] = cardCollection.IndexOf(card);
             }
 
-            if(b)
-                array = ShuffleArray(array);
+            if(shuffle)
+                indices = ShuffleArray(indices);
 
-            PlayIndexCollection.AddRange(array);
+            PlayIndexCollection.AddRange(indices);
         }
 
         /// <summary>
         /// Puts the indices of the cards missed on their last viewing into the play collection.
         /// </summary>
-        /// <param name="b">If true, then shuffle the ordering of the indices.</param>
-        private void SetupForMissedReview(bool b) {
+        /// <param name="shuffle">If true, then shuffle the ordering of the indices.</param>
+        private void SetupForMissedReview(bool shuffle) {
             PlayIndexCollection = new List<int>();
 
             // A card counts as missed when its last and next view dates fall on the same day,
             // which only UpdateCardScore sets, for answers below 4.
-            IEnumerable<Card> temp = cardCollection.Where(c => c.LastViewed.HasValue && c.NextView.HasValue && c.LastViewed.Value.Date == c.NextView.Value.Date);
-            int[] cardArray = new int[temp.Count()];
-            int Num = 0;
-            foreach(Card card in temp) {
-                cardArray[Num++] = cardCollection.IndexOf(card);
+            IEnumerable<Card> cards = cardCollection.Where(c => c.LastViewed.HasValue && c.NextView.HasValue && c.LastViewed.Value.Date == c.NextView.Value.Date);
+            int[] indices = new int[cards.Count()];
+            int i = 0;
+            foreach(Card card in cards) {
+                indices[i++] = cardCollection.IndexOf(card);
             }
-            if(b)
-                cardArray = ShuffleArray(cardArray);
+            if(shuffle)
+                indices = ShuffleArray(indices);
 
-            PlayIndexCollection.AddRange(cardArray);
+            PlayIndexCollection.AddRange(indices);
         }
 
         /// <summary>
@@ -282,12 +279,12 @@ namespace GradFlash {
         /// only the missed cards when 'Review missed' is checked and there are any, otherwise
         /// the new cards, then the missed cards, then the cards that are due (always shuffled).
         /// </summary>
-        /// <param name="b">If true, then shuffle the ordering of the indices.</param>
-        private void SetupForReviewMode(bool b) {
+        /// <param name="shuffle">If true, then shuffle the ordering of the indices.</param>
+        private void SetupForReviewMode(bool shuffle) {
             // If the missed review turns up no cards, the check box is cleared and the full review
             // collection is built instead, so the panel never stays on an empty missed list.
             if(CheckReviewMissed) {
-                SetupForMissedReview(b);
+                SetupForMissedReview(shuffle);
                 if(PlayIndexCollection.Count > 0)
                     return;
 
@@ -298,55 +295,55 @@ namespace GradFlash {
 
             // New cards have never been viewed: both dates are null, as after
             // ResetStatusForReview.
-            IEnumerable<Card> temp = cardCollection.Where(c => !c.LastViewed.HasValue && !c.NextView.HasValue);
-            int[] cardArray = new int[temp.Count()];
-            int Num = 0;
-            foreach(Card card in temp) {
-                cardArray[Num++] = cardCollection.IndexOf(card);
+            IEnumerable<Card> cards = cardCollection.Where(c => !c.LastViewed.HasValue && !c.NextView.HasValue);
+            int[] indices = new int[cards.Count()];
+            int i = 0;
+            foreach(Card card in cards) {
+                indices[i++] = cardCollection.IndexOf(card);
             }
-            if(b)
-                cardArray = ShuffleArray(cardArray);
+            if(shuffle)
+                indices = ShuffleArray(indices);
 
-            PlayIndexCollection.AddRange(cardArray);
+            PlayIndexCollection.AddRange(indices);
 
             DateTime today = DateTime.Now.Date;
-            temp = cardCollection.Where(c => c.LastViewed.HasValue && c.NextView.HasValue && c.LastViewed.Value.Date == c.NextView.Value.Date);
-            cardArray = new int[temp.Count()];
-            Num = 0;
-            foreach(Card card in temp) {
-                cardArray[Num++] = cardCollection.IndexOf(card);
+            cards = cardCollection.Where(c => c.LastViewed.HasValue && c.NextView.HasValue && c.LastViewed.Value.Date == c.NextView.Value.Date);
+            indices = new int[cards.Count()];
+            i = 0;
+            foreach(Card card in cards) {
+                indices[i++] = cardCollection.IndexOf(card);
             }
-            if(b)
-                cardArray = ShuffleArray(cardArray);
+            if(shuffle)
+                indices = ShuffleArray(indices);
 
-            PlayIndexCollection.AddRange(cardArray);
+            PlayIndexCollection.AddRange(indices);
 
             // Due cards were last seen before today and are due today or earlier. Missed cards,
             // whose two dates are equal, are left out here; they were added in the missed group
             // above.
-            temp = cardCollection.Where(c => c.LastViewed.HasValue && c.LastViewed.Value.Date < today && c.NextView.HasValue && c.NextView.Value.Date <= today && c.LastViewed.Value.Date != c.NextView.Value.Date);
-            cardArray = new int[temp.Count()];
-            Num = 0;
-            foreach(Card card in temp) {
-                cardArray[Num++] = cardCollection.IndexOf(card);
+            cards = cardCollection.Where(c => c.LastViewed.HasValue && c.LastViewed.Value.Date < today && c.NextView.HasValue && c.NextView.Value.Date <= today && c.LastViewed.Value.Date != c.NextView.Value.Date);
+            indices = new int[cards.Count()];
+            i = 0;
+            foreach(Card card in cards) {
+                indices[i++] = cardCollection.IndexOf(card);
             }
 
-            // The due group is always shuffled, whatever b says.
-            PlayIndexCollection.AddRange(ShuffleArray(cardArray));
+            // The due group is always shuffled, whatever shuffle says.
+            PlayIndexCollection.AddRange(ShuffleArray(indices));
         }
 
         /// <summary>
         /// Removes the index at the given position from the play collection.
         /// </summary>
-        /// <param name="b">The position in PlayIndexCollection to remove.</param>
-        private void ResetIndexesForPlay(int b) {
-            PlayIndexCollection.RemoveAt(b);
+        /// <param name="position">The position in PlayIndexCollection to remove.</param>
+        private void RemovePlayIndexAt(int position) {
+            PlayIndexCollection.RemoveAt(position);
         }
 
         /// <summary>
         /// Updates the counters of the summary bar for the current mode.
         /// </summary>
-        private void InitalizeSpecialViewToZero() {
+        private void InitializeSummaryView() {
             if(Settings.Instance.PlayMode)
                 InitializePlaySummaryView();
             else
@@ -450,7 +447,7 @@ namespace GradFlash {
             PlayIndex = index;
             ShowCardSide();
             TxtCardIndex.Text = (PlayIndex + 1).ToString();
-            TxtCardCount.Text = (PlayIndexCollection.Count()).ToString();
+            TxtCardCount.Text = PlayIndexCollection.Count().ToString();
 
             if(Settings.Instance.PlayMode) {
                 string status = cardCollection[PlayIndexCollection[PlayIndex]].Status;
@@ -489,13 +486,13 @@ namespace GradFlash {
         /// <summary>
         /// Shows a specific card side and makes its rich text read-only
         /// </summary>
-        /// <param name="newCard">The card side to show</param>
-        private void ShowCard(Canvas newCard) {
-            CardFaceCanvasContainer.Content = newCard;
+        /// <param name="face">The card side to show</param>
+        private void ShowCard(Canvas face) {
+            CardFaceCanvasContainer.Content = face;
 
             // Only RichTextBoxes that are direct children of the canvas are made read-only; nested
             // ones are left as they are.
-            foreach(UIElement child in ((Panel)newCard).Children) {
+            foreach(UIElement child in face.Children) {
                 var richText = child as RichTextBox;
 
                 if(richText != null) {
@@ -507,7 +504,7 @@ namespace GradFlash {
         /// <summary>
         /// Restarts the timers while playing so that changed settings take effect.
         /// </summary>
-        void Play_Updated(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
+        void Play_Updated(object sender, PropertyChangedEventArgs e) {
             if(FlipTimer != null) {
                 StopFlipTimers();
                 RestartFlipTimers();
@@ -561,7 +558,7 @@ namespace GradFlash {
             ProgressBarClockTimer.Start();
 
             Answer answer = sender as Answer;
-            switch(answer.GetAnswer) {
+            switch(answer.Rating) {
                 case -1:
                     BtnIncorrect_Click(null, null);
                     break;
@@ -669,8 +666,8 @@ namespace GradFlash {
                 card.EF = 2.5;
             }
 
-            ResetCounts();
-            InitalizeSpecialViewToZero();
+            RebuildPlayCollection();
+            InitializeSummaryView();
             SetCardIndexTo(0);
         }
 
@@ -683,8 +680,8 @@ namespace GradFlash {
                 card.Status = "New";
             }
 
-            ResetCounts();
-            InitalizeSpecialViewToZero();
+            RebuildPlayCollection();
+            InitializeSummaryView();
             SetCardIndexTo(0);
         }
         #endregion
@@ -740,7 +737,7 @@ namespace GradFlash {
                 PlayIndex--;
             }
 
-            InitalizeSpecialViewToZero();
+            InitializeSummaryView();
 
             // Once no new cards are left, the panel switches to the missed cards. Setting
             // SelectedItem raises SelectionChanged, which rebuilds the play collection before
@@ -797,7 +794,7 @@ namespace GradFlash {
                 PlayIndex--;
             }
 
-            InitalizeSpecialViewToZero();
+            InitializeSummaryView();
 
             if(contentName == "New Only" && NumNew == 0) {
                 foreach(var item in cbPlaySelection.Items) {
@@ -838,8 +835,8 @@ namespace GradFlash {
             // Raised while the XAML loads.
             if(cardCollection == null)
                 return;
-            ResetCounts();
-            InitalizeSpecialViewToZero();
+            RebuildPlayCollection();
+            InitializeSummaryView();
             SetCardIndexTo(0);
             FlipButton.Focus();
         }
@@ -909,14 +906,14 @@ namespace GradFlash {
             // Good and Excellent remove the card from this session, so the card now at the same
             // position is the next one to show. That is why SetCardIndexTo below is given
             // PlayIndex and not PlayIndex + 1.
-            ResetIndexesForPlay(PlayIndex);
+            RemovePlayIndexAt(PlayIndex);
 
             // The last missed card has been answered, so the panel leaves missed review and
             // rebuilds the normal review collection.
             if(CheckReviewMissed && PlayIndexCollection.Count == 0) {
                 ReviewMissedCheckBox.IsChecked = false;
-                ResetCounts();
-                InitalizeSpecialViewToZero();
+                RebuildPlayCollection();
+                InitializeSummaryView();
                 PlayIndex = 0;
                 if(FlipTimer != null) {
                     StopFlipTimers();
@@ -953,12 +950,12 @@ namespace GradFlash {
 
             Card currentCard = cardCollection[PlayIndexCollection[PlayIndex]];
             UpdateCardScore(currentCard, 5);
-            ResetIndexesForPlay(PlayIndex);
+            RemovePlayIndexAt(PlayIndex);
 
             if(CheckReviewMissed && PlayIndexCollection.Count == 0) {
                 ReviewMissedCheckBox.IsChecked = false;
-                ResetCounts();
-                InitalizeSpecialViewToZero();
+                RebuildPlayCollection();
+                InitializeSummaryView();
                 PlayIndex = 0;
                 if(FlipTimer != null) {
                     StopFlipTimers();
@@ -1063,12 +1060,12 @@ namespace GradFlash {
         private int CalculateIV(double ef, int userSelection) {
             // Rounds any fraction up. Example: answer 5 with EF 2.6 gives 13.0, which stays 13;
             // answer 4 with EF 2.5 gives 10.0; EF 2.36 with answer 5 gives 11.8, which becomes 12.
-            var temp = (userSelection * ef);
+            var interval = userSelection * ef;
 
-            if(temp % 1 != 0)
-                return (int)temp + 1;
+            if(interval % 1 != 0)
+                return (int)interval + 1;
 
-            return (int)temp;
+            return (int)interval;
         }
 
         /// <summary>
@@ -1082,8 +1079,8 @@ namespace GradFlash {
         /// </summary>
 
         private void ReviewMissedCheckBox_Click(object sender, RoutedEventArgs e) {
-            ResetCounts();
-            InitalizeSpecialViewToZero();
+            RebuildPlayCollection();
+            InitializeSummaryView();
             SetCardIndexTo(0);
             FlipButton.Focus();
         }
@@ -1122,25 +1119,25 @@ namespace GradFlash {
             FlipButton_Click(null, null);
         }
         private void GotoCardButton_Click(object sender, RoutedEventArgs e) {
-            source.Closed += new EventHandler(source_Closed);
-            source.Show();
+            gotoCardDialog.Closed += new EventHandler(gotoCardDialog_Closed);
+            gotoCardDialog.Show();
         }
 
-        void source_Closed(object sender, EventArgs e) {
+        void gotoCardDialog_Closed(object sender, EventArgs e) {
             // The handler is removed on every close, so reopening the dialog does not add a second
             // handler.
-            source.Closed -= new EventHandler(source_Closed);
+            gotoCardDialog.Closed -= new EventHandler(gotoCardDialog_Closed);
 
-            if(!source.DialogResult.GetValueOrDefault())
+            if(!gotoCardDialog.DialogResult.GetValueOrDefault())
                 return;
 
-            int card;
-            if(!int.TryParse(source.CardNumber.Text, out card))
+            int cardNumber;
+            if(!int.TryParse(gotoCardDialog.CardNumber.Text, out cardNumber))
                 return;
 
             // The user types a one-based card number. Numbers outside the play collection are
             // ignored rather than wrapped.
-            int cardIndex = card - 1;
+            int cardIndex = cardNumber - 1;
 
             if(cardIndex >= 0 && cardIndex < PlayIndexCollection.Count()) {
                 SetCardIndexTo(cardIndex);
