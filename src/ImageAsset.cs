@@ -28,7 +28,7 @@ namespace GradFlash
             try
             {
                 if (FileName != null)
-                    stream = Storage.OpenDataFileForReading(FileName);
+                    stream = Storage.OpenMediaFileForReading(FileName);
             }
             catch (Exception e) when (e is IOException || e is IsolatedStorageException || e is ArgumentException)
             {

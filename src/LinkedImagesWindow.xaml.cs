@@ -22,7 +22,7 @@ namespace GradFlash
         WebClient downloader;
         List<XElement> assetsToDownload;
         XElement assetBeingDownloaded;
-        int assetsDownloadStatus;
+        int failedDownloads;
         int totalAssetsToDownload;
         int totalAssetsDownloaded;
         long bytesToDownload;
@@ -103,7 +103,7 @@ namespace GradFlash
             LoaderProgressBar1.Value = 0.0;
             LoaderProgressBar2.Value = 0.0;
             LoaderProgressBar2.IsIndeterminate = false;
-            assetsDownloadStatus = 0;
+            failedDownloads = 0;
             totalAssetsDownloaded = 0;
             totalAssetsToDownload = 0;
             bytesToDownload = 0;
@@ -118,7 +118,7 @@ namespace GradFlash
         }
 
         // Report back from background worker thread and wait until the report has been handled.
-        void ReportBothProgress(LinkedImagesWindow.Progress state) {
+        void ReportBothProgress(Progress state) {
             // The flag is raised before reporting. ProgressChanged clears it on the UI thread, so
             // this worker waits until the UI has acted on the report.
             isProgressReportPending = true;
@@ -126,39 +126,39 @@ namespace GradFlash
             // The wait lets the worker read values the UI thread sets in response, such as
             // enoughSpaceOnDisk after a space request.
             while (isProgressReportPending) {
-                System.Threading.Thread.Sleep(1);
+                Thread.Sleep(1);
             }
         }
 
         void ProgressChanged(object sender, ProgressChangedEventArgs e) {
             // Reports whose UserState is not a Progress value are ignored. The handler still has
             // to clear the pending flag on every path that a worker waits on.
-            LinkedImagesWindow.Progress? progress = e.UserState as LinkedImagesWindow.Progress?;
+            Progress? progress = e.UserState as Progress?;
             if (progress == null) {
                 return;
             }
             switch (progress.GetValueOrDefault()) {
-                case LinkedImagesWindow.Progress.AssetProgressChanged:
-                    LoaderProgressBar2.Value = (double)e.ProgressPercentage;
+                case Progress.AssetProgressChanged:
+                    LoaderProgressBar2.Value = e.ProgressPercentage;
                     LoaderProgressBar2.IsIndeterminate = false;
                     // No worker waits on this report, so it leaves the pending flag to the report
                     // that is awaited.
                     return;
-                case LinkedImagesWindow.Progress.TotalProgressChanged:
+                case Progress.TotalProgressChanged:
                     totalAssetsDownloaded ++;
                     // Integer division truncates, so 1 of 3 assets shows 33. With zero assets the
                     // loop never runs, so this division is never reached.
-                    LoaderProgressBar1.Value = (double)(100 * totalAssetsDownloaded / totalAssetsToDownload);
+                    LoaderProgressBar1.Value = 100 * totalAssetsDownloaded / totalAssetsToDownload;
                     LoaderProgressBar2.Value = 0.0;
                     // The asset bar stays indeterminate until the first DownloadProgressChanged
                     // arrives for the next file.
                     LoaderProgressBar2.IsIndeterminate = true;
                     this.LoaderStatusText.Text = "Assets Loaded: " + totalAssetsDownloaded.ToString() + " of " + totalAssetsToDownload.ToString() + "...";
                     break;
-                case LinkedImagesWindow.Progress.AssetDownloadCompleted:
-                    assetsDownloadStatus ++;
+                case Progress.AssetDownloadCompleted:
+                    failedDownloads ++;
                     break;
-                case LinkedImagesWindow.Progress.AssetSpaceRequested:
+                case Progress.AssetSpaceRequested:
                     // The free-space request runs here on the UI thread. The worker waits for the
                     // result in ReportBothProgress.
                     enoughSpaceOnDisk = storage.RequestFreeSpace(bytesToDownload);
@@ -176,10 +176,10 @@ namespace GradFlash
             LoaderProgressBar2.IsIndeterminate = false;
 
             // Display message of download results on the progress log
-            if (assetsDownloadStatus < totalAssetsDownloaded)
+            if (failedDownloads < totalAssetsDownloaded)
             {
-                if (assetsDownloadStatus > 0) this.ProgressMessage.Text += "\nSome assets could not be loaded.";
-                this.ProgressMessage.Text += "\nCompleted downloading " + (totalAssetsDownloaded - assetsDownloadStatus).ToString() +
+                if (failedDownloads > 0) this.ProgressMessage.Text += "\nSome assets could not be loaded.";
+                this.ProgressMessage.Text += "\nCompleted downloading " + (totalAssetsDownloaded - failedDownloads).ToString() +
                     " of " + totalAssetsToDownload.ToString() + " assets.";
             }
             else
@@ -228,7 +228,7 @@ namespace GradFlash
                         // The worker thread waits here until OpenReadCompleted clears the flag.
                         // This keeps one request at a time on the single WebClient.
                         while (isDownloadInProgress) {
-                            System.Threading.Thread.Sleep(1);
+                            Thread.Sleep(1);
                         }
                     }
                     // Cancellation is only checked between assets. A running download always
@@ -261,8 +261,8 @@ namespace GradFlash
                 Stream output = e.Result;
                 try {
                     string guid = Guid.NewGuid().ToString();
-                    string resourcePath = System.IO.Path.Combine("Media", guid);
-                    storage.CreateDirectory("Media");
+                    string resourcePath = Path.Combine(Storage.MediaDirectory, guid);
+                    storage.CreateDirectory(Storage.MediaDirectory);
                     try {
                         // The full stream length is the amount of space requested before anything
                         // is written.
@@ -337,7 +337,7 @@ namespace GradFlash
             this.UnloaderStatusText.Text = "Assets Removed: " + assetsRemoveStatus.ToString() + " of " + totalAssetsToRemove.ToString() + "...";
             // Integer division, so 2 of 4 assets shows 50. The loop never reports when the list is
             // empty, so a zero count is not reached.
-            UnloaderProgressBar.Value = (double)(100 * assetsRemoveStatus / totalAssetsToRemove);
+            UnloaderProgressBar.Value = 100 * assetsRemoveStatus / totalAssetsToRemove;
             // This releases the worker waiting in RemoveWork after the UI has shown the new count.
             isRemoveInProgress = false;
         }
@@ -378,12 +378,12 @@ namespace GradFlash
                     // The worker waits until the UI thread has read the counters, so the label
                     // never skips a value.
                     while (isRemoveInProgress) {
-                        System.Threading.Thread.Sleep(1);
+                        Thread.Sleep(1);
                     }
 
                     XAttribute assetFileName = asset.Attribute("Name");
                     if (assetFileName != null) {
-                        string assetFilePath = Path.Combine("Media", assetFileName.Value);
+                        string assetFilePath = Path.Combine(Storage.MediaDirectory, assetFileName.Value);
                         // The attribute is removed and the entries are saved before the file is
                         // deleted. A failed delete then leaves an unused file, not an entry
                         // pointing at a missing file.

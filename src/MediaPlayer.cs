@@ -35,7 +35,7 @@ namespace GradFlash
         public MediaPlayer(string id) : this()
         {
             _source = id;
-            Content = MediaElement_MediaFailed(_source);
+            Content = CreateContent(_source);
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace GradFlash
         public MediaPlayer(Uri uri) : this()
         {
             _source = uri;
-            Content = MediaElement_MediaFailed(_source);
+            Content = CreateContent(_source);
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace GradFlash
         /// A string source is treated as a stored file name; a Uri source becomes a player or
         /// placeholder. Any other type fails the cast and shows an error, returning null.
         /// </summary>
-        FrameworkElement MediaElement_MediaFailed(object source)
+        FrameworkElement CreateContent(object source)
         {
             FrameworkElement containedElement = null;
             string fileName = source as string;
@@ -146,14 +146,13 @@ namespace GradFlash
                 // holds one.
                 page.Loaded += delegate
                 {
-                    _fileStream = Storage.OpenDataFileForReading(fileName);
+                    _fileStream = Storage.OpenMediaFileForReading(fileName);
                     OpenStreams.Add(_fileStream);
 
                     page.SetSource(_fileStream);
                 };
 
-                containedElement = page;
-                return containedElement;
+                return page;
             }
 
             try

@@ -92,14 +92,21 @@ namespace GradFlash
 		{
 			// Settings are written and saved only here; the checkboxes are read with Value, so
 			// they must not be left indeterminate.
-			if(optPlayNormal.IsChecked.Value)Settings.Instance.PlayMode=true;
-			else Settings.Instance.PlayMode=false;Settings.Instance.AutoPrompt=chkPrompt.IsChecked.Value;Settings.Instance.CheckLinkedImages=chkCheckLinkedImages.IsChecked.Value;Settings.Instance.Save();DialogResult=true;
+			if(optPlayNormal.IsChecked.Value)
+				Settings.Instance.PlayMode=true;
+			else
+				Settings.Instance.PlayMode=false;
+			Settings.Instance.AutoPrompt=chkPrompt.IsChecked.Value;
+			Settings.Instance.CheckLinkedImages=chkCheckLinkedImages.IsChecked.Value;
+			Settings.Instance.Save();
+			DialogResult=true;
 		}
 
 		private void CancelButton_Click(object sender, RoutedEventArgs e)
 		{
 			// Discards the brush colours already changed in place by the pickers.
-			Settings.Instance.Reload();DialogResult=false;
+			Settings.Instance.Reload();
+			DialogResult=false;
 		}
 
 		private void BtnResetSettings_Click(object sender, RoutedEventArgs e)
@@ -118,7 +125,7 @@ namespace GradFlash
 			// List items are the DateTime values added by FillBackupPoints.
 			DateTime time=(DateTime)lbPoints.SelectedItem;
 			var restore=new BackupRestore();
-			if(restore.Restore(new DateTime?(time)))
+			if(restore.Restore(time))
 			{
 				restore.Done+=BackupRestore_Done;
 				// The storage browser is unloaded before the restore runs and reloaded in the done
@@ -135,17 +142,16 @@ namespace GradFlash
 				return;
 			DateTime time=(DateTime)lbPoints.SelectedItem;
 			var restore=new BackupRestore();
-			if(restore.Delete(new DateTime?(time)))
+			if(restore.Delete(time))
 			{
 				restore.Done+=BackupRestore_Done;
 				restore.Show();
 			}
 		}
 
-		private void BackupRestore_Done(object sender,EventArgs e)
+		private void BackupRestore_Done(object sender,BackupRestoreArgs e)
 		{
-			BackupRestoreArgs brargs=(BackupRestoreArgs)e;
-			switch(brargs.Type)
+			switch(e.Type)
 			{
 				// Type 3 refreshes the point list after a delete; type 2 reloads the browser after
 				// a restore.

@@ -78,7 +78,7 @@ namespace GradFlash
             }
         }
 
-        public static Stream OpenDataFileForReading(string name) => new StorageSystem().OpenFileForReading(MediaPath(name));
+        public static Stream OpenMediaFileForReading(string name) => new StorageSystem().OpenFileForReading(MediaPath(name));
 
         public static List<XElement> LinkedImageAssets => Document.Root.Descendants("ImageAsset").Where(element => element.Attribute("Url") != null).ToList();
 
