@@ -170,7 +170,7 @@ namespace GradFlash
             {
                 // With no brush yet, the picker opens on opaque mid grey; a non-solid brush leaves
                 // the picker's own default.
-                colorPicker.SelectedColor = Color.FromArgb(255, 128, 128, 128);
+                colorPicker.SelectedColor = Colors.Gray;
             }
             
             cw.Show();
@@ -246,7 +246,7 @@ namespace GradFlash
         }  
     }
 
-    public partial class SelectedBrushEventArgs : EventArgs
+    public class SelectedBrushEventArgs : EventArgs
     {
         public readonly Brush SelectedBrush;
 

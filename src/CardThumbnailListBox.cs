@@ -17,7 +17,7 @@ namespace GradFlash
         /// Default thumbnail height is 127 pixels when no value is set.
         /// </summary>
         public static readonly DependencyProperty ItemHeightProperty =
-            DependencyProperty.Register("ItemHeight", typeof(double), typeof(CardThumbnailListBox), new PropertyMetadata((double)127.0, new PropertyChangedCallback(OnItemHeightChanged)));
+            DependencyProperty.Register("ItemHeight", typeof(double), typeof(CardThumbnailListBox), new PropertyMetadata(127.0, new PropertyChangedCallback(OnItemHeightChanged)));
 
         public double ItemHeight
         {

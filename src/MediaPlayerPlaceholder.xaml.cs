@@ -23,7 +23,7 @@ namespace GradFlash
             e.Handled = true;
             // The pop-up opens only when player HTML is produced for Source; otherwise the click
             // does nothing.
-            if (true == MediaPlayer.GetVideoServicesPlayerHTML(this.Source, out string html))
+            if (MediaPlayer.GetVideoServicesPlayerHTML(this.Source, out string html))
             {
                 WebBrowser webBrowser = new WebBrowser();
                 // The HTML is loaded only after the browser control has loaded inside the window.

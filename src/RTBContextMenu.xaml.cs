@@ -15,15 +15,15 @@ namespace GradFlash
     public class RTBContextMenu : Dialog
     {
 
-        private RichTextBox selection;
+        private RichTextBox richTextBox;
 
         private Button buttonCopy;
         private Button buttonCut;
         private Button buttonPaste;
 
-        public RTBContextMenu(RichTextBox selection)
+        public RTBContextMenu(RichTextBox richTextBox)
         {
-            this.selection = selection;
+            this.richTextBox = richTextBox;
         }
 
         /// <summary>
@@ -59,10 +59,10 @@ namespace GradFlash
 
 
             Border border = new Border();
-            border.BorderBrush = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 167, 171, 176));
+            border.BorderBrush = new SolidColorBrush(Color.FromArgb(255, 167, 171, 176));
             border.BorderThickness = new Thickness(1);
             border.Background = new SolidColorBrush(Colors.White);
-            border.Effect = new System.Windows.Media.Effects.DropShadowEffect() { BlurRadius = 3, Color = System.Windows.Media.Color.FromArgb(255, 230, 227, 236) };
+            border.Effect = new System.Windows.Media.Effects.DropShadowEffect() { BlurRadius = 3, Color = Color.FromArgb(255, 230, 227, 236) };
 
             Grid grid = new Grid();
             grid.Margin = new Thickness(1);
@@ -71,12 +71,12 @@ namespace GradFlash
 
             // With no column set, this rectangle lands in column 0 and shades the icon gutter.
             Rectangle rectangle0 = new Rectangle();
-            rectangle0.Fill = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 233, 238, 238));
+            rectangle0.Fill = new SolidColorBrush(Color.FromArgb(255, 233, 238, 238));
             grid.Children.Add(rectangle0);
 
             // This 1 px rectangle sits on the right edge of the gutter and forms the divider line.
             Rectangle rectangle1 = new Rectangle();
-            rectangle1.Fill = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 226, 228, 231));
+            rectangle1.Fill = new SolidColorBrush(Color.FromArgb(255, 226, 228, 231));
             rectangle1.HorizontalAlignment = HorizontalAlignment.Right;
             rectangle1.Width = 1;
             grid.Children.Add(rectangle1);
@@ -86,15 +86,15 @@ namespace GradFlash
             Button button1 = new Button();
             button1.Height = 22;
             button1.Margin = new Thickness(0,0,0,0);
-            button1.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
+            button1.HorizontalAlignment = HorizontalAlignment.Stretch;
             button1.VerticalAlignment = VerticalAlignment.Top;
-            button1.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left;
+            button1.HorizontalContentAlignment = HorizontalAlignment.Left;
             button1.Style = Application.Current.Resources["flatToolbarButtonStyle"] as Style;
             // Spans both columns so the whole row, icon and label, is clickable.
             Grid.SetColumnSpan(button1, 2);
 
             StackPanel stack1 = new StackPanel();
-            stack1.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            stack1.Orientation = Orientation.Horizontal;
 
             Image image1 = new Image();
             image1.HorizontalAlignment = HorizontalAlignment.Left;
@@ -118,14 +118,14 @@ namespace GradFlash
             Button button2 = new Button();
             button2.Height = 22;
             button2.Margin = new Thickness(0, 24, 0, 0);
-            button2.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
-            button2.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-            button2.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left;
+            button2.HorizontalAlignment = HorizontalAlignment.Stretch;
+            button2.VerticalAlignment = VerticalAlignment.Top;
+            button2.HorizontalContentAlignment = HorizontalAlignment.Left;
             button2.Style = Application.Current.Resources["flatToolbarButtonStyle"] as Style;
             Grid.SetColumnSpan(button2, 2);
 
             StackPanel stack2 = new StackPanel();
-            stack2.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            stack2.Orientation = Orientation.Horizontal;
 
             Image image2 = new Image();
             image2.HorizontalAlignment = HorizontalAlignment.Left;
@@ -147,14 +147,14 @@ namespace GradFlash
             Button button3 = new Button();
             button3.Height = 22;
             button3.Margin = new Thickness(0, 48, 0, 0);
-            button3.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
-            button3.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-            button3.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left;
+            button3.HorizontalAlignment = HorizontalAlignment.Stretch;
+            button3.VerticalAlignment = VerticalAlignment.Top;
+            button3.HorizontalContentAlignment = HorizontalAlignment.Left;
             button3.Style = Application.Current.Resources["flatToolbarButtonStyle"] as Style;
             Grid.SetColumnSpan(button3, 2);
 
             StackPanel stack3 = new StackPanel();
-            stack3.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            stack3.Orientation = Orientation.Horizontal;
 
             Image image3 = new Image();
             image3.HorizontalAlignment = HorizontalAlignment.Left;
@@ -184,10 +184,10 @@ namespace GradFlash
             // user first. A refusal throws, so each handler swallows the error and still closes.
             try
             {
-                Clipboard.SetText(selection.Selection.Text);
+                Clipboard.SetText(richTextBox.Selection.Text);
                 // Runs only after SetText succeeds, so a refused clipboard write never deletes the
                 // selected text.
-                selection.Selection.Text = "";
+                richTextBox.Selection.Text = "";
             }
             catch
             {
@@ -201,7 +201,7 @@ namespace GradFlash
         {
             try
             {
-                Clipboard.SetText(selection.Selection.Text);
+                Clipboard.SetText(richTextBox.Selection.Text);
             }
             catch (Exception exc)
             {
@@ -216,7 +216,7 @@ namespace GradFlash
             {
                 // Replaces the current selection. With nothing selected, the text is inserted at
                 // the caret.
-                selection.Selection.Text = Clipboard.GetText();
+                richTextBox.Selection.Text = Clipboard.GetText();
             }
             catch (Exception exc)
             {

@@ -13,7 +13,7 @@ namespace GradFlash
 
         private void ControlLoaded(object sender, RoutedEventArgs e)
         {
-            DependencyObject parent = this as DependencyObject;
+            DependencyObject parent = this;
 
             // Walks up the visual tree to the nearest PaneView. With none above, GetParent
             // eventually returns null and the loop never ends.

@@ -6,11 +6,6 @@ namespace GradFlash
     /// Raised after the picked colour has changed; the changing handler fires while it changes.
     /// </summary>
     public delegate void SelectedColorChangedHandler(object sender, SelectedColorEventArgs e);
-}
 
-
-
-namespace GradFlash
-{
     public delegate void SelectedColorChangingHandler(object sender, SelectedColorEventArgs e);
 }

@@ -10,18 +10,17 @@ namespace GradFlash
     {
         static StockSolidBrushes()
         {
-            Type c = typeof(Colors);
-            PropertyInfo[] array = c.GetProperties(BindingFlags.Public | 
+            PropertyInfo[] colorProperties = typeof(Colors).GetProperties(BindingFlags.Public | 
                                                    BindingFlags.Static);
             // Only Color-typed public static properties of Colors are taken, and Transparent is
             // dropped.
-            IEnumerable<Color> colorList = (from item in array
-                                            where item.PropertyType == typeof(Color) 
-                                                  && item.Name != "Transparent"
-                                            select (Color)item.GetValue(null, null));
+            IEnumerable<Color> colors = (from property in colorProperties
+                                            where property.PropertyType == typeof(Color) 
+                                                  && property.Name != "Transparent"
+                                            select (Color)property.GetValue(null, null));
             // The query is deferred, so every enumeration of Brushes builds fresh SolidColorBrush
             // instances.
-            Brushes = colorList.Select(b => new SolidColorBrush(b));
+            Brushes = colors.Select(color => new SolidColorBrush(color));
         }
 
         public static IEnumerable<SolidColorBrush> Brushes { get; private set; }
